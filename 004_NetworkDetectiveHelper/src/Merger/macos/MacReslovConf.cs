@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace NetworkDetectiveHelper.Merger.macos
+{
+    public class MacReslovConf
+    {
+        public string domain = "";
+        public List<string> dnsServers = new List<string>();
+    }
+}
