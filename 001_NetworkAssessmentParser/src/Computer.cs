@@ -49,11 +49,12 @@ namespace NetworkAssessmentParser
 
         /// <summary>
         /// Addresses, DNS entries and operating systems are each held as one string rather than a
-        /// list, in whatever format the caller supplies.
+        /// list, in whatever format the caller supplies. Addresses and operating systems start empty,
+        /// so a computer read without those elements still matches and counts without a null.
         /// </summary>
-        private string ipAddresses;
+        private string ipAddresses = string.Empty;
         private string dnsEntries;
-        private string operatingSystems;
+        private string operatingSystems = string.Empty;
         private List<Share> shares;
         private string cpu;
         private string ram;

@@ -11,7 +11,7 @@ namespace NetworkAssessmentParser
         private string name;
         private string ou;
         private string type;
-        private List<User> members;
+        private List<User> members = new List<User>();
 
         public string Name
         {

@@ -1423,7 +1423,7 @@ namespace NetworkAssessmentParser
 					}
 					// The IP is written onto the printer object already held by the domain, so
 					// this call changes domain data, not a copy.
-					printer.Ip = GetGlobalIpFromHostname(printer.Server, domain);
+					printer.Ip = GetGlobalIpFromHostname(printer.Server, d.Name);
 					printers.Add(printer);
 				}
 				// Printers reported by each computer are grouped under a second key per domain.
@@ -1445,7 +1445,7 @@ namespace NetworkAssessmentParser
 							printers = new List<Printer>();
 							retval.Add(domain, printers);
 						}
-						printer.Ip = GetGlobalIpFromHostname(printer.Server, domain);
+						printer.Ip = GetGlobalIpFromHostname(printer.Server, d.Name);
 						printers.Add(printer);
 					}
 				}

@@ -191,11 +191,13 @@ namespace NetworkAssessmentParser
         public static NetworkAssessment ParseXmlDocument(XmlDocument xDoc, string preparedBy, string preparedFor)
         {
             // The caller's culture is captured first because the document's culture may replace it
-            // below. The method puts it back just before returning.
+            // below. The method puts it back before returning or throwing.
             System.Globalization.CultureInfo orginalThreadCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
             //store off the current culture
             // create a return value for the parse method
             NetworkAssessment assessment = new NetworkAssessment();
+            try
+            {
 
             // get the culture string out of the doc and load it.
             XmlNodeList parentNode = xDoc.GetElementsByTagName("Root");
@@ -361,9 +363,13 @@ namespace NetworkAssessmentParser
             // Runs after every section has been read, so both ScanRecords and Domains are final.
             // It also overwrites any non-ad value taken from the network rows.
             SetNonAD(assessment);
-            // Restores the culture captured on entry, so callers on this thread keep their own
-            // date and number formatting after the parse.
+            }
+            finally
+            {
+            // Restores the culture captured on entry, also when parsing throws, so callers on this
+            // thread keep their own date and number formatting after the parse.
             System.Threading.Thread.CurrentThread.CurrentCulture = orginalThreadCulture;
+            }
             return assessment;
         }
         

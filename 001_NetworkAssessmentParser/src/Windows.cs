@@ -1671,20 +1671,19 @@ namespace NetworkAssessmentParser
 
 		/// <summary>
 		/// Walks Computers in list order and returns the first whose comma-separated IpAddresses
-		/// contains ip as a whole entry, or null when none does; a null ip throws in IndexOf.
+		/// contains ip as a whole entry, or null when none does.
 		/// </summary>
 		public Computer GetComputerByIp(string ip)
 		{
 			Computer c = null;
 			foreach (Computer computer in this.computers)
 			{
-				// IndexOf gives only the first place ip occurs in the string; -1 skips the
-				// computer at once.
-				int position = computer.IpAddresses.IndexOf(ip);
+				// With commas around both, only a whole entry is found (10.0.0.1 neither in
+				// 10.0.0.10 nor in 110.0.0.1); position is where ip starts in IpAddresses.
+				int position = ("," + computer.IpAddresses + ",").IndexOf("," + ip + ",");
 				if (position < 0)
 					continue;
 
-				// this will match 172.17.100.1 if what they ask for is 172.17.100.10
 				bool foundByLength = (position + ip.Length == computer.IpAddresses.Length);
 
 				// so look for another check, if they don't match full length
