@@ -487,8 +487,8 @@ namespace SecurityDetectiveDll
 				Utility.Zip.Compress(zipFileName,files,"ziptmp");
 				try
 				{
-					// Overwrites an existing zip in outdir; any copy failure is silently ignored.
-					File.Copy(zipFileName,outdir+"\\"+zipFileName,true); // copy that zip file to the output directory
+					// Overwrites an existing zip in outdir, if one is set; any copy failure is silently ignored.
+					if(outdir!="")File.Copy(zipFileName,outdir+"\\"+zipFileName,true); // copy that zip file to the output directory
 				} catch (Exception)
 				{
 					// do nothing
@@ -713,7 +713,7 @@ namespace SecurityDetectiveDll
 				Utility.Zip.Compress(zipFileName,files,"ziptmp");
 				try
 				{
-					File.Copy(zipFileName,outdir+"\\"+zipFileName,true); // copy that zip file to the output directory
+					if(outdir!="")File.Copy(zipFileName,outdir+"\\"+zipFileName,true); // copy that zip file to the output directory
 				} catch (Exception)
 				{
 					// do nothing

@@ -19,6 +19,14 @@ namespace SecurityDetectiveDll
 	public class PoliciesDetection
 
 	{
+		/// <summary>
+		/// Run's policies thread: the readings are taken by AddXml as it writes the section, so
+		/// there is nothing to gather ahead.
+		/// </summary>
+		public static void GetData()
+		{
+		}
+
 		public static void AddXml(ref XmlDocument xmlDoc, XmlElement parent)
 		{
 			try

@@ -1,6 +1,6 @@
 /*
- * Adds a screen-saver element with the ScreenSaverIsSecure and ScreenSaveActive policy values,
- * read as strings through QuickRead. Any exception is written to the progress log, and the section
+ * Called by AddXml (ScreenSaverDetection.cs): adds a screen-saver element with the
+ * ScreenSaverIsSecure and ScreenSaveActive policy values, read as strings through QuickRead. Any exception is written to the progress log, and the section
  * is then partial or missing.
  */
 using System;
@@ -9,10 +9,10 @@ using System.Xml;
 
 namespace SecurityDetectiveDll
 {
-	public class ScreenSaverDetection
+	public static partial class ScreenSaverDetection
 
 	{
-		public static void AddXml(ref XmlDocument xmlDoc, XmlElement parent)
+		static void AddPolicyXml(ref XmlDocument xmlDoc, XmlElement parent)
 		{
 			try
 			{

@@ -1,7 +1,8 @@
 /*
  * Reads the current user's screen saver settings from the Control Panel\Desktop registry key into
  * three static strings: whether it locks, its idle timeout and the screen saver program. AddXml
- * later copies those strings into a screensaver element. GetData must run first; until then, or
+ * later copies those strings into a screensaver element, then adds the policy values
+ * (ScreenSaverDetection.2.cs). GetData must run first; until then, or
  * when a value is missing, each string is empty.
  */
 using System;
@@ -15,7 +16,7 @@ namespace SecurityDetectiveDll
 {
 	#region Screen Saver
 	//--------------------------------------------------------------------------------------------
-    static class ScreenSaverDetection
+    static partial class ScreenSaverDetection
     {
 		public static string screenSaverIsSecure = "";
 		public static string screenSaveTimeOut = "";
@@ -27,9 +28,9 @@ namespace SecurityDetectiveDll
 			try
 			{
 				string systemname = Environment.MachineName;
-				// Opens HKEY_CURRENT_USER through the remote registry API, pointed at this
-				// machine's own name.
-				RegistryKey remoteLocal = RegistryKey.OpenRemoteBaseKey(RegistryHive.CurrentUser, systemname);
+				// Opens this machine's HKEY_CURRENT_USER directly; the remote registry API needs the
+				// Remote Registry service, which Mono's registry does not offer.
+				RegistryKey remoteLocal = Registry.CurrentUser;
 				RegistryKey controlKey = remoteLocal.OpenSubKey(@"Control Panel\Desktop",
 					false);
 

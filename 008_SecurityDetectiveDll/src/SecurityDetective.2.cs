@@ -6,8 +6,8 @@
  * public static fields here, and they report per-item progress through UpdatePorts and UpdateUrls.
  * AllFinished reads those counters under guiLock to build status messages for the front end.
  * StopEverything and WrapItUp can be called from another thread while Run is polling. Only
- * wrapItUp, allDone, silent and nozip are reset at the start of Run, so other flags and lists keep
- * their values from any earlier run in the same process.
+ * wrapItUp, allDone, cancelCollection, silent and nozip are reset at the start of Run, so other
+ * flags keep their values from any earlier run in the same process.
  */
 using System;
 using System.IO;
@@ -19,7 +19,7 @@ using Utility;
 
 namespace SecurityDetectiveDll
 {
-    public static class SecurityDetective
+    public static partial class SecurityDetective
     {
         /// <summary>
         /// Copied once from DataCollector.Version.version when the type is initialised; GetVersion
@@ -29,7 +29,7 @@ namespace SecurityDetectiveDll
         public static string protocol = "1.0";
 
         /// <summary>
-        /// Set only by StopEverything and never cleared by Run. PortCheckThread polls it and
+        /// Set by StopEverything and cleared when Run starts. PortCheckThread polls it and
         /// returns at once when it is set, without signalling its done event.
         /// </summary>
         public static bool cancelCollection = false;
@@ -176,6 +176,9 @@ namespace SecurityDetectiveDll
 
                 wrapItUp = false;
                 allDone = false;
+                cancelCollection = false;
+                // Names this run; the policy sections are filled only once it is set.
+                guid = Guid.NewGuid().ToString();
                 string logFile = "";
 
                 string targetBase = "";
@@ -697,6 +700,7 @@ namespace SecurityDetectiveDll
             }
 
             log.Write("Building URL List...", 0, true, true);
+            urlList.Clear();
             List<string> tempList = new List<string>();
 
             foreach (string x in list)

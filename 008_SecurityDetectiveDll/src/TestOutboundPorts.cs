@@ -53,6 +53,9 @@ namespace SecurityDetectiveDll
 		{
 			try
 			{
+				// A new run starts with an empty queue, cursor, worker pool and results.
+				_portsToCheck.Clear(); _nextIndex = 0; _threadPool.Clear();
+				tcpPortsConnected.Clear(); tcpPortsNotConnected.Clear(); udpPortsConnected.Clear(); udpPortsNotConnected.Clear();
 				log = new Log(Directory.GetCurrentDirectory(), "securityDetectivePorts", "log");
 				log.Open();
 				log.Write("Start of Log", 0, true, true);
@@ -238,10 +241,9 @@ namespace SecurityDetectiveDll
 			try
 			{
 				byte[] bytes = new byte[1024];
-				// The destination is SecurityDetective.externalServer, which must be an IP address
-				// literal; a host name makes Parse throw, and the port is then logged as an
-				// exception and reported not connected.
-				IPAddress sendAddr = IPAddress.Parse(SecurityDetective.externalServer);
+				// The destination is the server's first IPv4 address; an IP address literal is
+				// returned as it is.
+				IPAddress sendAddr = Array.Find(Dns.GetHostAddresses(server), a => a.AddressFamily == AddressFamily.InterNetwork);
 
 				// UDP Connection
 				// Refer to http://msdn.microsoft.com/en-us/library/system.net.sockets.udpclient.aspx 

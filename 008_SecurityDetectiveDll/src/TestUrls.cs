@@ -45,7 +45,7 @@ namespace SecurityDetectiveDll
     {
 		/// <summary>
 		/// Shared cursor into SecurityDetective.urlList; it is read and advanced only under the
-		/// lock on that list and never reset here, so each URL is handed out once.
+		/// lock on that list and reset by GetData, so each URL is handed out once per run.
 		/// </summary>
 		private static int _nextIndex = 0;
 		/// <summary>
@@ -64,6 +64,8 @@ namespace SecurityDetectiveDll
         {
 			try
 			{
+				// A new run starts at the top of the list with no workers.
+				_nextIndex = 0; _threadPool.Clear();
 				log = new Log(Directory.GetCurrentDirectory(), "securityDetectiveUrls", "log");
 				log.Open();
 				log.Write("Start of Log", 0, true, true);

@@ -13,6 +13,14 @@ namespace SecurityDetectiveDll
 	public class UsbDetection
 
 	{
+		/// <summary>
+		/// Run's USB thread: the registry is read by AddXml as it writes the section, so there is
+		/// nothing to gather ahead.
+		/// </summary>
+		public static void GetData()
+		{
+		}
+
 		public static void AddXml(ref XmlDocument xmlDoc, XmlElement parent)
 		{
 			try

@@ -50,11 +50,11 @@ namespace SecurityDetectiveDll
 		public static List<Wifi> wifiList = new List<Wifi>();
 
         /// <summary>
-        /// Appends to wifiList and never clears it, so a second call lists each adapter a second
-        /// time.
+        /// Clears wifiList and fills it anew.
         /// </summary>
         public static void GetData()
         {
+			wifiList.Clear();
 			try
 			{
 				// If the client cannot be created, the outer catch logs Wifi Ex3 and wifiList
