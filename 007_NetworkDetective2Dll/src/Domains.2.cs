@@ -256,11 +256,11 @@ namespace NetworkDetective2Dll
                 // The root DSE gives the configuration partition. The crossRef entries in that
                 // partition that carry a NETBIOSName supply each domain's DNS root, naming context
                 // and NetBIOS short name.
-                DirectoryEntry rootDse = MyUtility.GetDirectoryEntry("LDAP://rootDSE", adDc, adUser, adPwd);
+                DirectoryEntry rootDse = Utility.DomainController.DcUtilities.GetDirectoryEntry("LDAP://rootDSE", adDc, adUser, adPwd);
             
                   
                 confignc = (string)rootDse.Properties["configurationNamingContext"].Value;
-                DirectoryEntry root = MyUtility.GetDirectoryEntry(confignc, adDc, adUser, adPwd);
+                DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry(confignc, adDc, adUser, adPwd);
                 DirectorySearcher s2 = new DirectorySearcher(root);
                 s2.Filter = "(NETBIOSName=*)";
                 s2.PropertiesToLoad.Add("dnsroot");
@@ -395,7 +395,7 @@ namespace NetworkDetective2Dll
                         // 100-nanosecond ticks, so it is negated: -36288000000000 becomes
                         // 36288000000000 ticks, which is 42 days. If the read fails, the domain
                         // keeps its default maxPwdAge and collection continues.
-                        DirectoryEntry de = MyUtility.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
+                        DirectoryEntry de = Utility.DomainController.DcUtilities.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
                         var maxpwdage = ConvertLargeIntegerToInt64(de.Properties["maxPwdAge"].Value);
                         dd.maxPwdAge = TimeSpan.FromTicks(-maxpwdage);
                         TimeSpan span = TimeSpan.Parse(dd.maxPwdAge.ToString());
@@ -577,7 +577,7 @@ namespace NetworkDetective2Dll
         {
             try
             {
-                DirectoryEntry root = MyUtility.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
+                DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
                 DirectorySearcher s = new DirectorySearcher(root);
                 s.Filter = "(objectClass=computer)";
                 s.PropertiesToLoad.Add("name");
@@ -648,7 +648,7 @@ namespace NetworkDetective2Dll
                 // over written users, so skipped accounts leave no gaps: the first kept user is
                 // 1.dat.
                 XmlDocument xmlDoc = new XmlDocument();
-                DirectoryEntry root = MyUtility.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
+                DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
                 DirectorySearcher s = new DirectorySearcher(root);
                 // Computer objects also list user in their objectClass, so they are excluded
                 // explicitly. Setting Sort.PropertyName asks the server to return the results
@@ -969,7 +969,7 @@ namespace NetworkDetective2Dll
         {
             try
             {
-                DirectoryEntry root = MyUtility.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
+                DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
                 DirectorySearcher s = new DirectorySearcher(root);
                 s.Filter = "(objectClass=msDS-ManagedServiceAccount)";
                 s.PropertiesToLoad.Add("name");
@@ -1140,7 +1140,7 @@ namespace NetworkDetective2Dll
         {
             try
             {
-                DirectoryEntry root = MyUtility.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
+                DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
                 DirectorySearcher s = new DirectorySearcher(root);
                 s.Filter = "(|(objectClass=organizationalUnit) (objectClass=builtinDomain) (objectClass=container))";
                 s.PropertiesToLoad.Add("name");
@@ -1355,7 +1355,7 @@ namespace NetworkDetective2Dll
         {
             try
             {
-                DirectoryEntry root = MyUtility.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
+                DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
                 DirectorySearcher s = new DirectorySearcher(root);
                 s.Filter = "(objectClass=printQueue)";
                 s.PropertiesToLoad.Add("name");
@@ -1465,13 +1465,13 @@ namespace NetworkDetective2Dll
         {
             try
             {
-                DirectoryEntry rootDse = MyUtility.GetDirectoryEntry("", dc, adUser, adPwd);
+                DirectoryEntry rootDse = Utility.DomainController.DcUtilities.GetDirectoryEntry("", dc, adUser, adPwd);
                 // The configuration partition's DN is built by putting CN=Configuration, in front
                 // of the distinguished name read here: DC=corp,DC=local gives
                 // CN=Configuration,DC=corp,DC=local.
                 string ccddn = "CN=Configuration," + (string)rootDse.Properties["distinguishedName"].Value;
 
-                DirectoryEntry root = MyUtility.GetDirectoryEntry("LDAP://" + ccddn, dc, adUser, adPwd);
+                DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry("LDAP://" + ccddn, dc, adUser, adPwd);
                 DirectorySearcher s = new DirectorySearcher(root);
                 s.Filter = "(objectCategory=msExchExchangeServer)";
                 s.PropertiesToLoad.Add("name");
@@ -1575,7 +1575,7 @@ namespace NetworkDetective2Dll
         {
             try
             {
-                DirectoryEntry root = MyUtility.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
+                DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
                 DirectorySearcher s = new DirectorySearcher(root);
                 s.Filter = "(objectClass=group)";
                 s.PropertiesToLoad.Add("name");
@@ -1858,7 +1858,7 @@ namespace NetworkDetective2Dll
         {
             try
             {
-                DirectoryEntry root = MyUtility.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
+                DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
                 DirectorySearcher s = new DirectorySearcher(root);
                 s.Filter = "(objectClass=groupPolicyContainer)";
                 s.PropertiesToLoad.Add("displayname");
@@ -2057,7 +2057,7 @@ namespace NetworkDetective2Dll
 
             try
             {
-                DirectoryEntry root = MyUtility.GetDirectoryEntry(fullQuery, "", adUser, adPwd);
+                DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry(fullQuery, "", adUser, adPwd);
                 DirectorySearcher s = new DirectorySearcher(root);
                 // ou is passed by reference, so the counters incremented below land in the
                 // caller's MyOu before it is written to file and database.
@@ -3071,7 +3071,7 @@ namespace NetworkDetective2Dll
         {
             try
             {
-                DirectoryEntry root = MyUtility.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
+                DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
                 DirectorySearcher s = new DirectorySearcher(root);
                 s.Filter = "(|(objectClass=msDS-PasswordSettings))";
                 s.PropertiesToLoad.Add("name");
@@ -3205,7 +3205,7 @@ namespace NetworkDetective2Dll
 
                 try
                 {
-                    DirectoryEntry root = MyUtility.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
+                    DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
                     DirectorySearcher s = new DirectorySearcher(root);
                     s.Filter = "(objectClass=computer)";
                     s.PropertiesToLoad.Add("dnshostname");

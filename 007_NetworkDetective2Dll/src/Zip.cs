@@ -18,10 +18,10 @@ namespace NetworkDetective2Dll
         public static void Compress(string ziparchive, List<string> thingsToZip, string tmpDir)
         {
             // Empties and recreates the staging folder so each run starts with no leftover copies.
-            Utility.RemoveDir(tmpDir);
-            Utility.CreateDir(tmpDir);
+            Utility.MyUtility.RemoveDir(tmpDir);
+            Utility.MyUtility.CreateDir(tmpDir);
 
-            Utility.FileDelete(ziparchive);
+            Utility.MyUtility.FileDelete(ziparchive);
             List<MyZipItem> files = new List<MyZipItem>();
 
             //zip archive
@@ -30,7 +30,7 @@ namespace NetworkDetective2Dll
                 // If the name lacks the suffix, the suffixed name is the archive, so any old file
                 // under that name is also deleted.
                 ziparchive = ziparchive + ".zip";
-                Utility.FileDelete(ziparchive);
+                Utility.MyUtility.FileDelete(ziparchive);
             }
 
             //read the file list
@@ -93,7 +93,7 @@ namespace NetworkDetective2Dll
                 // The staged copy keeps the relative layout, e.g. tmpDir\logs\a\b.txt, so files
                 // with the same name from different folders don't collide.
                 string dirname = tmpDir + "\\" + myZipItem.zipname;
-                Utility.CopyFileWithCreateDir(myZipItem.path, dirname);
+                Utility.MyUtility.CopyFileWithCreateDir(myZipItem.path, dirname);
             }
             using (ZipFile zip = new ZipFile(ziparchive))
             {
@@ -107,7 +107,7 @@ namespace NetworkDetective2Dll
                 zip.Save();
             }
             // The staging folder is removed only after the archive is saved.
-            Utility.RemoveDir(tmpDir);
+            Utility.MyUtility.RemoveDir(tmpDir);
         }
         
         public static void Extract(string ziparchive, string outdir)
@@ -147,7 +147,7 @@ namespace NetworkDetective2Dll
         //given a directory structure we want parts of that structure without the parent dirs attached
         static public void CompressFolder(string ziparchive, string folder, string removeStartOfPath)
         {
-            Utility.FileDelete(ziparchive);
+            Utility.MyUtility.FileDelete(ziparchive);
             // Stored folders never start with a backslash, so a leading one is removed before
             // matching.
             if (removeStartOfPath.StartsWith("\\"))
