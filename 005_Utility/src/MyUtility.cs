@@ -150,7 +150,8 @@ namespace Utility
 
         /// <summary>
         /// Creates the folder and any missing parents; a failure is tried again up to retries more
-        /// times, a second apart.
+        /// times, a second apart. Backslashes become the system's separator (under Mono,
+        /// MONO_IOMAP maps them for file access but not for Directory.CreateDirectory).
         /// </summary>
         public static void CreateDir(string dir, int retries)
         {
@@ -158,7 +159,7 @@ namespace Utility
             {
                 try
                 {
-                    Directory.CreateDirectory(dir);
+                    Directory.CreateDirectory(dir.Replace('\\', Path.DirectorySeparatorChar));
                     return;
                 }
                 catch
