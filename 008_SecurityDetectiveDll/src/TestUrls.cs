@@ -364,6 +364,8 @@ namespace SecurityDetectiveDll
 				}
 				else 
 					TestUrls.WriteToLog(_urlToCheck.location + ": Failed - Response Code: " + respUrl.StatusCode);
+				// Frees the connection: only two per host are open at a time.
+				respUrl.Close();
 			}
 			catch (Exception ex)
 			{
