@@ -727,7 +727,7 @@ namespace NetworkDetectiveHelper.Merger
             string s3dbFile = "";
             // The NDF file is itself an archive holding the s3db database; ExtractS3DB reports the
             // extracted file name through s3dbFile.
-            string errmsg = SqliteHelper.ExtractS3DB(_ndfFile, _tmpDir, ref s3dbFile);
+            SqliteHelper.ExtractS3DB(_ndfFile, _tmpDir, ref s3dbFile);
             _ndfDbFile = _tmpDir + "\\" + s3dbFile;
             ndfDb = SqliteHelper.OpenDatabase(_ndfDbFile);
             // When the NDF database does not open, the method ends here, before the Merge Into
