@@ -92,6 +92,7 @@ namespace SecurityDetectiveDll
 			}
 			catch
 			{}
+			AddPolicyXml(ref xmlDoc, parentNode);
         }
 	}
 	#endregion
