@@ -1,0 +1,49 @@
+#!/bin/bash
+# Starts the stand-in Active Directory domain controller (stubs/ldap) for runs and tests: Debian's
+# slapd with ad.schema, rootdse.ldif and the made-up domain corp.example from corp.ldif, behind
+# ldapfront.py on 127.0.0.1 port ${LDAP_STANDIN_PORT:-389}. Runs give the collectors 127.0.0.1 as
+# the domain controller and CORP\scanadmin / Scan-Pass1 as credentials.
+# Idempotent: when both are already up it does nothing; otherwise it stops what its own pid files
+# name, loads a fresh copy of the domain into ${LDAP_STANDIN_DIR:-/tmp/ldap-standin} and starts both.
+# As root it also lists the domain's host names in /etc/hosts (on 127.0.1.x), the domain's DNS.
+set -euo pipefail
+HERE=$(cd "$(dirname "$0")" && pwd)
+RUN=${LDAP_STANDIN_DIR:-/tmp/ldap-standin}
+PORT=${LDAP_STANDIN_PORT:-389}
+BASE="DC=corp,DC=example"
+ROOTDN="CN=Administrator,CN=Users,$BASE"
+ROOTPW=Admin-Pass1
+URI="ldapi://$(python3 -c 'import sys, urllib.parse; print(urllib.parse.quote(sys.argv[1], safe=""))' "$RUN/ldapi")"
+
+alive() { [ -f "$RUN/$1.pid" ] && kill -0 "$(cat "$RUN/$1.pid" 2>/dev/null)" 2>/dev/null; }
+answers() { ldapsearch -x -H "ldap://127.0.0.1:$PORT" -b "" -s base namingContexts >/dev/null 2>&1; }
+
+if alive slapd && alive front && answers; then
+  echo "stand-in domain controller already running on 127.0.0.1:$PORT"
+  exit 0
+fi
+for p in front slapd; do
+  if alive $p; then kill "$(cat "$RUN/$p.pid")"; fi
+done
+for i in $(seq 50); do alive slapd || alive front || break; sleep 0.1; done
+
+rm -rf "$RUN"
+mkdir -p "$RUN/configuration" "$RUN/domain"
+sed "s|@RUN@|$RUN|g; s|@HERE@|$HERE|g" "$HERE/slapd.conf" > "$RUN/slapd.conf"
+/usr/sbin/slapd -f "$RUN/slapd.conf" -h "$URI/"
+for i in $(seq 50); do [ -S "$RUN/ldapi" ] && break; sleep 0.1; done
+
+# AD keeps every object's name (its first RDN's value) and distinguishedName; add them on load.
+awk '/^dn: /{ print; dn = substr($0, 5); rdn = dn; sub(/,.*/, "", rdn); sub(/^[^=]*=/, "", rdn)
+              print "distinguishedName: " dn; print "name: " rdn; next } { print }' "$HERE/corp.ldif" |
+  ldapadd -x -H "$URI" -D "$ROOTDN" -w "$ROOTPW" >/dev/null
+
+nohup python3 "$HERE/ldapfront.py" "$PORT" "$RUN/ldapi" "$BASE" "$ROOTDN" "$ROOTPW" >"$RUN/front.log" 2>&1 &
+echo $! > "$RUN/front.pid"
+for i in $(seq 50); do answers && break; sleep 0.1; done
+
+if [ -w /etc/hosts ] && ! grep -q "corp.example stand-in" /etc/hosts; then
+  { [ -z "$(tail -c1 /etc/hosts)" ] || echo; echo "# corp.example stand-in domain (stubs/ldap/start.sh)"
+    grep '^dNSHostName: ' "$HERE/corp.ldif" | awk '{ print "127.0.1." NR "\t" $2 }'; } >> /etc/hosts
+fi
+answers && echo "stand-in domain controller running on 127.0.0.1:$PORT ($RUN)"
