@@ -35,6 +35,10 @@ namespace DataCollector
         public Boolean skipAdComputers = false;
         public Boolean skipLogonEvents = false;
         /// <summary>
+        /// The newer name of skipDc, which 009's MainForm reads.
+        /// </summary>
+        public Boolean skipAd { get { return skipDc; } }
+        /// <summary>
         /// Display names of the skipped areas in a fixed order, rebuilt from scratch on each
         /// SetValues; nolog is never listed.
         /// </summary>
@@ -146,6 +150,23 @@ namespace DataCollector
             NdSettings.skipWhoIs = skipWhoIs;
             // Called only after every field and NdSettings value has been updated.
             _mainForm.SetSkipMsg();
+        }
+        /**
+         * Write the committed options as the switches LoadSettings reads back
+         */
+        public void AddFlags(List<string> flags)
+        {
+            if (nolog) flags.Add("-nolog");
+            if (skipAdComputers) flags.Add("-skipadcomputers");
+            if (skipLogonEvents) flags.Add("-skiplogonevents");
+            if (skipDc) flags.Add("-skipdc");
+            if (skipNetwork) flags.Add("-skipnetwork");
+            if (skipSqlServers) flags.Add("-skipsqlservers");
+            if (skipEventlogs) flags.Add("-skipeventlogs");
+            if (skipInternet) flags.Add("-skipinternet");
+            if (skipSpeedChecks) flags.Add("-skipspeedchecks");
+            if (skipWhoIs) flags.Add("-skipwhois");
+            if (skipDhcp) flags.Add("-skipdhcp");
         }
     }
 }

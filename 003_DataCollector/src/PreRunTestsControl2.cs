@@ -22,6 +22,7 @@ using System.Threading;
 using System.Diagnostics;
 using Utility;
 using Utility.DomainScanner;
+using DomainController = Utility.DomainController;
 using Utility.Network;
 using System.DirectoryServices;
 
@@ -107,6 +108,7 @@ namespace DataCollector
         private static bool netRunning = false;
         private static string aduser = "";
         private static string adpwd = "";
+        public static string credsUser = "", credsPwd = "", credsDomain = "";
 
         /// <summary>
         /// Row index under the last mouse down, set by MyUtility.DgvHitTest; -1 means no row.
@@ -137,8 +139,8 @@ namespace DataCollector
         #region Start / Initialize Routines
         /// <summary>
         /// Builds the styles, starts the refresh timer, starts 10 address workers and 20 test
-        /// workers as background threads so they never keep the process alive, and then starts the
-        /// three checks.
+        /// workers as background threads so they never keep the process alive. The host starts the
+        /// three checks with StartTests once it has set the ranges and credentials.
         /// </summary>
         public PreRunTestsControl(ToolStripStatusLabel statusLabel)
         {
@@ -184,8 +186,6 @@ namespace DataCollector
                 wt.myThread.Start();
                 testThreadPool.Add(wt);
             }
-
-            StartTests();
         }
 
         public void SetStatusLabel(Label label, string msg, Color foreColor)
@@ -730,7 +730,7 @@ namespace DataCollector
         /// Callers pass "" to recount without changing any entry. A computer whose fullAccess is
         /// not "yes", including one not tested yet, counts as bad.
         /// </summary>
-        public static void UpdateComputer(string name, string wmiAccess, string registryAccess, string status)
+        public static void UpdateComputer(string name, string ping, string wmiAccess, string registryAccess, string status)
         {
             lock (computerList)
             {
@@ -846,7 +846,7 @@ namespace DataCollector
                             status.status = "queued for testing";
                         }
                     }
-                    UpdateComputer("", "", "", "");
+                    UpdateComputer("", "", "", "", "");
                 }
                 catch
                 {
@@ -877,7 +877,7 @@ namespace DataCollector
                             status.status = "queued for testing";
                         }
                     }
-                    UpdateComputer("", "", "", "");
+                    UpdateComputer("", "", "", "", "");
                 }
                 catch
                 {

@@ -323,7 +323,7 @@ namespace DataCollector {
             sources.Add(localname + ".wdf"); // always save local wdf
             // ZIP AND DELETE
 
-            Zip.Compress(abFolderFileName, sources, "ziptmp");
+            Utility.Zip.Compress(abFolderFileName, sources, "ziptmp");
             // Only the network file is removed after compression; the local .cdf, .sdf and .wdf
             // files are left in place.
             File.Delete(ndfName);

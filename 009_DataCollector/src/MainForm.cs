@@ -29,7 +29,6 @@ using DataCollector;
 using DataCollector.Screens;
 using NetworkDetective2Dll;
 using SecurityDetectiveDll;
-using CommonTypes;
 using Utility;
 using VersionCheck;
 

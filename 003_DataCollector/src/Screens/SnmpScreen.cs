@@ -48,6 +48,22 @@ namespace DataCollector.Screens
                 flags.Add(strings);
             }
         }
+        /// <summary>
+        /// A comma would split one community string into two in the -snmp list that AddFlags
+        /// writes, so such an entry is refused.
+        /// </summary>
+        public bool ValidateControls()
+        {
+            foreach (DataGridViewRow row in dgv.Rows)
+            {
+                if (row.Cells[0].Value != null && row.Cells[0].Value.ToString().Contains(","))
+                {
+                    _mainForm.ShowError("Invalid Input", "A community string cannot contain a comma: " + row.Cells[0].Value);
+                    return false;
+                }
+            }
+            return true;
+        }
         public void LoadSettings(List<string> flags)
         {
             //load user configurations
