@@ -184,7 +184,7 @@ namespace Utility.DomainController
                 DirectoryEntry partitions = GetDirectoryEntry(ldapServer, "", user, pwd);
 
                 DirectorySearcher searcher = new DirectorySearcher(partitions);
-                searcher.Filter = "(|(objectClass=organizationalUnit) (objectClass=builtinDomain) (objectClass=container))";
+                searcher.Filter = "(|(objectClass=organizationalUnit)(objectClass=builtinDomain)(objectClass=container))";
 
                 // Without firstLevelOnly the search keeps DirectorySearcher's default subtree
                 // scope and returns nested OUs and containers too.
