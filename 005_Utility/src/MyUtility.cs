@@ -321,7 +321,7 @@ namespace Utility
         /// <summary>
         /// The WMI property as text, or def when it is null, missing or cannot be read.
         /// </summary>
-        public static string GetProperty(ManagementObject mo, string prop, string def)
+        public static string GetProperty(this ManagementBaseObject mo, string prop, string def)
         {
             try
             {

@@ -17,8 +17,6 @@ using System.Xml;
 using System.IO;
 using Utility;
 using System.Management;
-using NetworkDetective.WMI;
-using NetworkDetective;
 
 namespace NetworkDetective2Dll
 {

@@ -3,11 +3,8 @@
  * start at "-1" until they are set.
  */
 using System.Management;
-using NetworkDetective;
-using NetworkDetective.WMI;
 using Utility;
 using System.Xml.XPath;
-using HelperDLL;
 
 namespace NetworkDetective2Dll
 {

@@ -4,11 +4,8 @@
  */
 using System;
 using System.Management;
-using NetworkDetective;
-using NetworkDetective.WMI;
 using Utility;
 using System.Xml.XPath;
-using HelperDLL;
 
 namespace NetworkDetective2Dll
 {

@@ -227,7 +227,7 @@ namespace NetworkDetective2Dll
         }
 
         /// <summary>
-        /// do64 is passed through to Utility2.TargetKey for every key. A non-empty domain profile
+        /// do64 is passed through to MyUtility.TargetKey for every key. A non-empty domain profile
         /// value marks the firewall as installed, "1" means it is on, and any other non-empty value
         /// means it is installed but off.
         /// </summary>
@@ -237,8 +237,8 @@ namespace NetworkDetective2Dll
 
             try
             {
-                rk = Utility2.TargetKey(ComputerName, do64, "SYSTEM\\CurrentControlSet\\services\\SharedAccess\\Parameters\\FirewallPolicy\\DomainProfile");
-                string value = Utility2.GetTargetValue(rk, "EnableFirewall", "");
+                rk = Utility.MyUtility.TargetKey(ComputerName, do64, "SYSTEM\\CurrentControlSet\\services\\SharedAccess\\Parameters\\FirewallPolicy\\DomainProfile");
+                string value = Utility.MyUtility.GetTargetValue(rk, "EnableFirewall", "");
                 if (!String.IsNullOrEmpty(value))
                 {
                     windowsFirewallInstalled = true;
@@ -246,12 +246,12 @@ namespace NetworkDetective2Dll
 
                     // The public and standard profiles are only read once the domain profile value
                     // exists, so their flags stay false otherwise.
-                    rk = Utility2.TargetKey(ComputerName, do64, "SYSTEM\\CurrentControlSet\\services\\SharedAccess\\Parameters\\FirewallPolicy\\PublicProfile");
-                    value = Utility2.GetTargetValue(rk, "EnableFirewall", "");
+                    rk = Utility.MyUtility.TargetKey(ComputerName, do64, "SYSTEM\\CurrentControlSet\\services\\SharedAccess\\Parameters\\FirewallPolicy\\PublicProfile");
+                    value = Utility.MyUtility.GetTargetValue(rk, "EnableFirewall", "");
                     if (value == "1") windowsFirewallPublicOn = true;
 
-                    rk = Utility2.TargetKey(ComputerName, do64, "SYSTEM\\CurrentControlSet\\services\\SharedAccess\\Parameters\\FirewallPolicy\\StandardProfile");
-                    value = Utility2.GetTargetValue(rk, "EnableFirewall", "");
+                    rk = Utility.MyUtility.TargetKey(ComputerName, do64, "SYSTEM\\CurrentControlSet\\services\\SharedAccess\\Parameters\\FirewallPolicy\\StandardProfile");
+                    value = Utility.MyUtility.GetTargetValue(rk, "EnableFirewall", "");
                     // The StandardProfile key sets the Private flag.
                     if (value == "1") windowsFirewallPrivateOn = true;
                 }
@@ -259,15 +259,15 @@ namespace NetworkDetective2Dll
 
                 // The policy keys are checked even when the service keys were missing, so the Gp
                 // flags can be set while windowsFirewallInstalled stays false.
-                rk = Utility2.TargetKey(ComputerName, do64, "SOFTWARE\\Policies\\Microsoft\\WindowsFirewall\\DomainProfile");
-                value = Utility2.GetTargetValue(rk, "EnableFirewall", "");
+                rk = Utility.MyUtility.TargetKey(ComputerName, do64, "SOFTWARE\\Policies\\Microsoft\\WindowsFirewall\\DomainProfile");
+                value = Utility.MyUtility.GetTargetValue(rk, "EnableFirewall", "");
                 if (!String.IsNullOrEmpty(value))
                 {
                     windowsFirewallGpDetected = true;
                     if (value == "1") windowsFirewallGpDomainOn = true;
 
-                    rk = Utility2.TargetKey(ComputerName, do64, "SOFTWARE\\Policies\\Microsoft\\WindowsFirewall\\StandardProfile");
-                    value = Utility2.GetTargetValue(rk, "EnableFirewall", "");
+                    rk = Utility.MyUtility.TargetKey(ComputerName, do64, "SOFTWARE\\Policies\\Microsoft\\WindowsFirewall\\StandardProfile");
+                    value = Utility.MyUtility.GetTargetValue(rk, "EnableFirewall", "");
                     if (value == "1") this.windowsFirewallGpStandardOn = true;
                 }
             }

@@ -18,6 +18,7 @@ using NetworkDetectiveHelper;
 using Microsoft.Win32;
 using SQLiteHelper;
 using System.Threading;
+using System.Text.RegularExpressions;
 
 namespace NetworkDetective2Dll
 {
@@ -93,6 +94,11 @@ namespace NetworkDetective2Dll
           File.Delete(newDbFileName);
         // The template is looked up by a relative path, so it resolves against the process's
         // current working directory.
+        lock (blankLock)
+        {
+          if (!File.Exists("blank-database.s3db"))
+            CreateBlankDatabase("blank-database.s3db");
+        }
         File.Copy("blank-database.s3db", newDbFileName);
       }
       catch (System.Exception ex)
@@ -101,6 +107,35 @@ namespace NetworkDetective2Dll
         return ex.Message;
       }
       return "";
+    }
+
+    private static readonly object blankLock = new object();
+
+    /// <summary>
+    /// Makes the blank database from its schema, blank-database.sql, with the password and
+    /// settings of connectionString; throws with the database's error text.
+    /// </summary>
+    private void CreateBlankDatabase(string blankDbFileName)
+    {
+      string settings = Regex.Replace(connectionString, "Data Source=[^;]*;?", "", RegexOptions.IgnoreCase);
+      settings = Regex.Replace(settings, "FailIfMissing=True", "FailIfMissing=False", RegexOptions.IgnoreCase);
+      SQLiteDatabase db = new SQLiteDatabase("Data Source=" + blankDbFileName + ";" + settings);
+      string err = db.Open();
+      try
+      {
+        int rows = 0;
+        if (err == "")
+          err = db.ExecuteNonQuery(File.ReadAllText("blank-database.sql"), ref rows);
+      }
+      finally
+      {
+        db.Close();
+      }
+      if (err != "")
+      {
+        File.Delete(blankDbFileName);
+        throw new Exception("blank-database.sql: " + err);
+      }
     }
 
     #endregion

@@ -1,0 +1,64 @@
+-- Schema of blank-database.s3db, the empty database every run starts from (SQLiteOutput.CopyBlankDatabase
+-- makes blank-database.s3db from this file, encrypted with the password of the run's connection string,
+-- when it is not there yet). One table per kind of record SQLiteOutput writes; its columns are the
+-- names SQLiteOutput gives the records' fields (field name without underscores, first letter lower case)
+-- and the link columns it adds. Every table has the id the writers read back and the merger copies by.
+CREATE TABLE "antiSpywareProducts" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "type" TEXT, "isEnabled" TEXT, "upToDate" TEXT, "exePath" TEXT, "computerId" INTEGER);
+CREATE TABLE "antiVirusProducts" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "type" TEXT, "isEnabled" TEXT, "upToDate" TEXT, "exePath" TEXT, "computerId" INTEGER);
+CREATE TABLE "apps" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "version" TEXT, "systemComponent" TEXT, "computerId" INTEGER);
+CREATE TABLE "collectionDetails" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "property" TEXT, "value" TEXT);
+CREATE TABLE "computers" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "hipaarun" TEXT, "scanRecordId" INTEGER, "domainId" INTEGER, "wmiComputerName" TEXT, "rrComputerName" TEXT, "sse2Support" TEXT, "directXVersion" TEXT, "description" TEXT, "localRun" TEXT, "cdfrun" TEXT, "location" TEXT, "distinguishedName" TEXT, "osVersionFromRegistry" TEXT, "domainRole" TEXT, "workgroup" TEXT, "localDomain" TEXT, "processorName" TEXT, "name" TEXT, "ipAddresses" TEXT, "dnsEntries" TEXT, "os" TEXT, "cpu" TEXT, "ram" TEXT, "eventLogSystem" TEXT, "eventLogApp" TEXT, "winUpdate" TEXT, "schedTasks" TEXT, "serviceTag" TEXT, "cpuCount" TEXT, "cpuCoreCount" TEXT, "makeModel" TEXT, "windowsKey" TEXT, "remoteRegistryWorks" TEXT, "wmiRegistryWorks" TEXT, "wmiWorks" TEXT, "lastLogon" TEXT, "lastLogonTimestamp" TEXT, "caption" TEXT, "dep" TEXT, "depAvailable" TEXT, "installDate" TEXT, "lastBootUpTime" TEXT, "manufacturer" TEXT, "osArchitecture" TEXT, "osVersion" TEXT, "paeEnabled" TEXT, "systemDir" TEXT, "virtualMemory" TEXT, "windowsDir" TEXT);
+CREATE TABLE "cpus" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "tag" TEXT, "cores" TEXT, "maxClockSpeed" TEXT, "architecture" TEXT, "computerId" INTEGER);
+CREATE TABLE "dhcpServerEventLogs" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "type" TEXT, "date" TEXT, "time" TEXT, "source" TEXT, "eventid" TEXT, "msg" TEXT, "count" TEXT, "dhcpServerId" INTEGER);
+CREATE TABLE "dhcpServers" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "ip" TEXT);
+CREATE TABLE "disks" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "drive" TEXT, "totalGB" TEXT, "availGB" TEXT, "volumeSerialNumber" TEXT, "volumeName" TEXT, "driveType" TEXT, "computerId" INTEGER);
+CREATE TABLE "domainControllerEventLogs" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "type" TEXT, "date" TEXT, "time" TEXT, "source" TEXT, "eventid" TEXT, "msg" TEXT, "count" TEXT, "logName" TEXT);
+CREATE TABLE "domainControllers" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "forest" TEXT, "status" TEXT, "domainId" INTEGER);
+CREATE TABLE "domains" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "maxPwdAge" TEXT, "shortName" TEXT, "isWorkgroup" TEXT);
+CREATE TABLE "drivers" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "deviceName" TEXT, "description" TEXT, "deviceClass" TEXT, "manufacturer" TEXT, "providerName" TEXT, "driverDate" TEXT, "version" TEXT, "isSigned" TEXT, "signer" TEXT, "computerId" INTEGER);
+CREATE TABLE "encryptedDrives" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "drive" TEXT, "encryptionMethod" TEXT, "protectionStatus" TEXT, "driveType" TEXT, "volumeName" TEXT, "computerId" INTEGER);
+CREATE TABLE "encryptedFolders" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "computerId" INTEGER, "path" TEXT);
+CREATE TABLE "exchangeServers" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "version" TEXT, "distinguishedname" TEXT, "domainId" INTEGER);
+CREATE TABLE "externalDomains" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "domain" TEXT, "whois" TEXT);
+CREATE TABLE "firewallProducts" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "type" TEXT, "isEnabled" TEXT, "upToDate" TEXT, "exePath" TEXT, "computerId" INTEGER);
+CREATE TABLE "fsmoRoles" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "role" TEXT, "server" TEXT, "domainId" INTEGER);
+CREATE TABLE "groupPolicies" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "displayname" TEXT, "whencreated" TEXT, "gpcfilesyspath" TEXT, "adspath" TEXT, "guid" TEXT, "domainId" INTEGER);
+CREATE TABLE "groups" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "ou" TEXT, "type" TEXT, "objectSid" TEXT, "members" TEXT, "membersRaw" TEXT, "domainId" INTEGER);
+CREATE TABLE "hipaaMailFiles" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "filename" TEXT, "matchingExtension" TEXT, "computerId" INTEGER);
+CREATE TABLE "hipaaMedicalFiles" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "filename" TEXT, "matchingExtension" TEXT, "matchingRegex" TEXT, "computerId" INTEGER);
+CREATE TABLE "hipaaUrls" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "url" TEXT, "browser" TEXT, "filename" TEXT, "matchingRegex" TEXT, "computerId" INTEGER);
+CREATE TABLE "hypervGuests" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "elementName" TEXT, "guestOperatingSystem" TEXT, "notes" TEXT, "enabledState" TEXT, "uptime" TEXT, "memoryUsage" TEXT, "memoryAvailable" TEXT, "processorLoad" TEXT, "creationTime" TEXT, "numberOfProcessors" TEXT, "heartbeat" TEXT, "processorLoadHistory" TEXT, "healthState" TEXT, "operationalStatus" TEXT, "statusDescriptions" TEXT, "computerId" INTEGER);
+CREATE TABLE "internetAccess" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "msToGoogle" TEXT, "msToYahoo" TEXT, "tracerouteToGoogle" TEXT);
+CREATE TABLE "listeningPorts" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "port" TEXT, "scanRecordId" INTEGER);
+CREATE TABLE "localAccounts" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "accountType" TEXT, "disabled" TEXT, "fullName" TEXT, "lockout" TEXT, "passwordChangeable" TEXT, "passwordExpires" TEXT, "passwordRequired" TEXT, "lastLogon" TEXT, "computerId" INTEGER);
+CREATE TABLE "localProfiles" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "sid" TEXT, "localPath" TEXT, "status" TEXT, "roamingConfigured" TEXT, "roamingPath" TEXT, "roamingPreference" TEXT, "lastUseTime" TEXT, "name" TEXT, "lockOut" TEXT, "localAccount" TEXT, "computerId" INTEGER);
+CREATE TABLE "logonEvents" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "eventId" INTEGER, "accountDomain" TEXT, "accountName" TEXT, "logonType" TEXT, "authPackage" TEXT, "logonProcess" TEXT, "processName" TEXT, "sourceAddress" TEXT, "newestTime" TEXT, "oldestTime" TEXT, "message" TEXT, "count" TEXT, "countLastDay" TEXT, "countLastWeek" TEXT, "computerId" INTEGER);
+CREATE TABLE "memoryBanks" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "form" TEXT, "detail" TEXT, "size" TEXT, "speed" TEXT, "available" TEXT, "computerId" INTEGER);
+CREATE TABLE "mibIndexToName" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "indexNum" TEXT, "name" TEXT, "scanRecordId" INTEGER);
+CREATE TABLE "mibIndexToPortMac" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "indexNum" TEXT, "portMac" TEXT, "scanRecordId" INTEGER);
+CREATE TABLE "mibIndexToType" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "indexNum" TEXT, "type" TEXT, "scanRecordId" INTEGER);
+CREATE TABLE "mibIpToMac" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "ip" TEXT, "mac" TEXT, "scanRecordId" INTEGER);
+CREATE TABLE "mibLagToPort" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "lag" TEXT, "port" TEXT, "scanRecordId" INTEGER);
+CREATE TABLE "mibMacToPort" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "mac" TEXT, "port" TEXT, "scanRecordId" INTEGER);
+CREATE TABLE "mibPortToIndex" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "port" TEXT, "indexNum" TEXT, "scanRecordId" INTEGER);
+CREATE TABLE "mxRecords" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "externalDomainId" INTEGER);
+CREATE TABLE "ndts" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "server" TEXT, "location" TEXT, "output" TEXT, "error" TEXT);
+CREATE TABLE "nics" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "caption" TEXT, "gateway" TEXT, "ipAddresses" TEXT, "macAddress" TEXT, "serviceName" TEXT, "computerId" INTEGER);
+CREATE TABLE "ous" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "distinguishedname" TEXT, "gplink" TEXT, "isOU" TEXT, "showinadvancedviewonly" TEXT, "numComputer" TEXT, "numContact" TEXT, "numGroup" TEXT, "numInetOrgPerson" TEXT, "numMsExchDynamicDistributionList" TEXT, "numMsmqQueueAlias" TEXT, "numPrinter" TEXT, "numSharedFolder" TEXT, "numUser" TEXT, "domainId" INTEGER);
+CREATE TABLE "passwordsettings" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "domainId" INTEGER, "distinguishedname" TEXT, "maximumpasswordage" TEXT, "appliesto" TEXT);
+CREATE TABLE "physicalDisks" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "caption" TEXT, "configManagerErrorCode" TEXT, "deviceID" TEXT, "diskIndex" TEXT, "mediaType" TEXT, "model" TEXT, "name" TEXT, "partitions" TEXT, "serialNumber" TEXT, "size" TEXT, "status" TEXT, "computerId" INTEGER);
+CREATE TABLE "printerAlerts" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "alert" TEXT, "printerId" INTEGER);
+CREATE TABLE "printers" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "comment" TEXT, "description" TEXT, "location" TEXT, "manufacturer" TEXT, "model" TEXT, "modelNumber" TEXT, "name" TEXT, "server" TEXT, "shareName" TEXT, "attributes" TEXT, "portName" TEXT, "computerId" INTEGER, "scanRecordId" INTEGER, "domainId" INTEGER);
+CREATE TABLE "scanRecords" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "ip" TEXT, "hostname" TEXT, "macAddress" TEXT, "ms" TEXT, "webServerType" TEXT, "sysObjectID" TEXT, "sysDescr" TEXT, "sysUpTime" TEXT, "sysContact" TEXT, "sysName" TEXT, "sysLocation" TEXT, "sysServices" TEXT);
+CREATE TABLE "serviceAccounts" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "domainId" INTEGER, "access" TEXT, "displayname" TEXT, "distinguishedName" TEXT, "pwdexpires" TEXT, "name" TEXT, "lastLogon" TEXT, "lastLogonTimestamp" TEXT, "pwdlastset" TEXT);
+CREATE TABLE "services" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "displayName" TEXT, "startName" TEXT, "startMode" TEXT, "started" TEXT, "computerId" INTEGER);
+CREATE TABLE "shares" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "type" TEXT, "name" TEXT, "path" TEXT, "computerId" INTEGER);
+CREATE TABLE "sharesFolderSecurity" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "identity" TEXT, "type" TEXT, "rights" TEXT, "error" TEXT, "details" TEXT, "inheritanceFlags" TEXT, "isInherited" TEXT, "propagationFlags" TEXT, "shareId" INTEGER);
+CREATE TABLE "sharesTrustees" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "accessMask" TEXT, "aceType" TEXT, "shareId" INTEGER);
+CREATE TABLE "sqlServers" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "server" TEXT, "instance" TEXT, "version" TEXT, "isclustered" TEXT, "databaseCount" TEXT, "enabledJobsCount" TEXT);
+CREATE TABLE "systemSlots" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "slot" TEXT, "status" TEXT, "usage" TEXT, "computerId" INTEGER);
+CREATE TABLE "tcpIpPrinterPorts" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "portNumber" TEXT, "protocol" TEXT, "hostAddress" TEXT, "description" TEXT, "computerId" INTEGER);
+CREATE TABLE "timeServers" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "ip" TEXT, "domainId" INTEGER);
+CREATE TABLE "users" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "domainId" INTEGER, "access" TEXT, "displayname" TEXT, "distinguishedName" TEXT, "pwdexpires" TEXT, "name" TEXT, "memberof" TEXT, "primarygroupid" TEXT, "lastLogon" TEXT, "lastLogonTimestamp" TEXT, "pwdlastset" TEXT);
+CREATE TABLE "videoControllers" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "caption" TEXT, "computerId" INTEGER);
+CREATE TABLE "windowsFirewallSettings" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "computerId" INTEGER, "installed" TEXT, "domainSettingOn" TEXT, "privateSettingOn" TEXT, "publicSettingOn" TEXT, "gpDetected" TEXT, "gpDomainOn" TEXT, "gpStandardOn" TEXT);

@@ -1,0 +1,78 @@
+// Stand-in for the SnmpSharpNet library (an SNMP client no registry here serves), with only the
+// members the project calls. SimpleSnmp.Get hands the request on to net-snmp's snmpget (Debian
+// package snmp) and reads its answer; no answer, or no snmpget, gives null.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+
+namespace SnmpSharpNet
+{
+    public enum SnmpVersion { Ver1 = 0, Ver2 = 1 }
+
+    public class Oid
+    {
+        private string oid;
+
+        public Oid(string oid) { this.oid = oid; }
+
+        public override string ToString() { return oid; }
+    }
+
+    public class AsnType
+    {
+        private string value;
+
+        public AsnType(string value) { this.value = value; }
+
+        public override string ToString() { return value; }
+    }
+
+    public class SimpleSnmp
+    {
+        private string peer;
+        private string community;
+
+        public SimpleSnmp(string peerName, string community)
+        {
+            peer = peerName;
+            this.community = community;
+        }
+
+        /// <summary>
+        /// One GET of all the oids, one second timeout, no retry. Values come as snmpget prints
+        /// them without their type (strings without quotes, time ticks as a number).
+        /// </summary>
+        public Dictionary<Oid, AsnType> Get(SnmpVersion version, string[] oids)
+        {
+            try
+            {
+                ProcessStartInfo psi = new ProcessStartInfo("snmpget");
+                psi.Arguments = (version == SnmpVersion.Ver1 ? "-v1" : "-v2c") + " -c \"" + community + "\" -t 1 -r 0 -On -Oq -Ot -Oe " + peer + " " + string.Join(" ", oids);
+                psi.UseShellExecute = false;
+                psi.RedirectStandardOutput = true;
+                psi.RedirectStandardError = true;
+                using (Process p = Process.Start(psi))
+                {
+                    string output = p.StandardOutput.ReadToEnd();
+                    p.WaitForExit();
+                    if (p.ExitCode != 0)
+                        return null;
+                    Dictionary<Oid, AsnType> result = new Dictionary<Oid, AsnType>();
+                    foreach (string line in output.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        string l = line.TrimEnd('\r');
+                        int space = l.IndexOf(' ');
+                        if (space < 0)
+                            continue;
+                        result.Add(new Oid(l.Substring(0, space)), new AsnType(l.Substring(space + 1).Trim('"')));
+                    }
+                    return result;
+                }
+            }
+            catch
+            {
+                return null;
+            }
+        }
+    }
+}
