@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.IO;
+using System.Text;
 using Microsoft.Data.Sqlite;
 
 namespace SQLiteHelper
@@ -18,8 +19,6 @@ namespace SQLiteHelper
     {
         private string _connectionString;
         private SqliteConnection _conn;
-        private string _journalMode = "";
-        private string _synchronous = "";
 
         public SQLiteDatabase(string connectionString)
         {
@@ -38,20 +37,23 @@ namespace SQLiteHelper
                 if (Path.DirectorySeparatorChar == '/') dataSource = dataSource.Replace('\\', '/');
                 csb.DataSource = dataSource;
                 csb.Mode = Get(given, "FailIfMissing").ToLower() == "true" ? SqliteOpenMode.ReadWrite : SqliteOpenMode.ReadWriteCreate;
-                csb.Password = Get(given, "Password");
+                string password = Get(given, "Password");
                 int timeout;
                 if (int.TryParse(Get(given, "Connection Timeout"), out timeout)) csb.DefaultTimeout = timeout;
                 // a closed database must let go of its file: the callers zip, move and delete it next
                 csb.Pooling = false;
-                _journalMode = Get(given, "Journal Mode");
-                _synchronous = Get(given, "Synchronous");
+                string journalMode = Get(given, "Journal Mode");
+                string synchronous = Get(given, "Synchronous");
 
                 _conn = new SqliteConnection(csb.ConnectionString);
                 _conn.Open();
                 int rows = 0;
                 string err = "";
-                if (_journalMode != "") err = ExecuteNonQuery("PRAGMA journal_mode = " + _journalMode, ref rows);
-                if (err == "" && _synchronous != "") err = ExecuteNonQuery("PRAGMA synchronous = " + _synchronous, ref rows);
+                // the key goes in before any statement reads the file (the provider's own Password
+                // runs a query first, which an encrypted file refuses)
+                if (password != "" && SQLitePCL.raw.sqlite3_key(_conn.Handle, Encoding.UTF8.GetBytes(password)) != 0) err = "The password was not accepted.";
+                if (err == "" && journalMode != "") err = ExecuteNonQuery("PRAGMA journal_mode = " + journalMode, ref rows);
+                if (err == "" && synchronous != "") err = ExecuteNonQuery("PRAGMA synchronous = " + synchronous, ref rows);
                 if (err != "") Close();
                 return err;
             }
