@@ -5,7 +5,8 @@
 # the domain controller and CORP\scanadmin / Scan-Pass1 as credentials.
 # Idempotent: when both are already up it does nothing; otherwise it stops what its own pid files
 # name, loads a fresh copy of the domain into ${LDAP_STANDIN_DIR:-/tmp/ldap-standin} and starts both.
-# As root it also lists the domain's host names in /etc/hosts (on 127.0.1.x), the domain's DNS.
+# Where /etc/hosts is writable (CI runs as root) it lists there the names of the domain's computers
+# on 127.0.1.x, as the domain's DNS would, so that looking them up stays on this machine.
 set -euo pipefail
 HERE=$(cd "$(dirname "$0")" && pwd)
 RUN=${LDAP_STANDIN_DIR:-/tmp/ldap-standin}
@@ -17,6 +18,17 @@ URI="ldapi://$(python3 -c 'import sys, urllib.parse; print(urllib.parse.quote(sy
 
 alive() { [ -f "$RUN/$1.pid" ] && kill -0 "$(cat "$RUN/$1.pid" 2>/dev/null)" 2>/dev/null; }
 answers() { ldapsearch -x -H "ldap://127.0.0.1:$PORT" -b "" -s base namingContexts >/dev/null 2>&1; }
+
+if [ -w /etc/hosts ]; then
+  # One line per computer account: 127.0.1.N, its dNSHostName if any, its name; rewritten each start.
+  mark="# corp.example stand-in (stubs/ldap)"
+  hosts=$(grep -v "$mark" /etc/hosts || true)
+  { echo "$hosts"
+    awk -v mark="$mark" 'BEGIN { RS = "" } /\nobjectClass: computer\n/ {
+      cn = ""; dns = ""; n = split($0, l, "\n")
+      for (i = 1; i <= n; i++) { if (l[i] ~ /^cn: /) cn = substr(l[i], 5); if (l[i] ~ /^dNSHostName: /) dns = substr(l[i], 14) " " }
+      printf "127.0.1.%d\t%s%s\t%s\n", ++k, dns, tolower(cn), mark }' "$HERE/corp.ldif"; } > /etc/hosts
+fi
 
 if alive slapd && alive front && answers; then
   echo "stand-in domain controller already running on 127.0.0.1:$PORT"
@@ -42,8 +54,4 @@ nohup python3 "$HERE/ldapfront.py" "$PORT" "$RUN/ldapi" "$BASE" "$ROOTDN" "$ROOT
 echo $! > "$RUN/front.pid"
 for i in $(seq 50); do answers && break; sleep 0.1; done
 
-if [ -w /etc/hosts ] && ! grep -q "corp.example stand-in" /etc/hosts; then
-  { [ -z "$(tail -c1 /etc/hosts)" ] || echo; echo "# corp.example stand-in domain (stubs/ldap/start.sh)"
-    grep '^dNSHostName: ' "$HERE/corp.ldif" | awk '{ print "127.0.1." NR "\t" $2 }'; } >> /etc/hosts
-fi
 answers && echo "stand-in domain controller running on 127.0.0.1:$PORT ($RUN)"
