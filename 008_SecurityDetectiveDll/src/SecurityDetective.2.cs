@@ -460,6 +460,7 @@ namespace SecurityDetectiveDll
                     // Fixed before the ports thread starts, so the remaining count shown by
                     // AllFinished is relative to this total.
                     portsTotal = outboundTcpList.Count + outboundUdpList.Count;
+                portsFinished = 0;
                 }
 
                 if (testUrls)
@@ -500,6 +501,7 @@ namespace SecurityDetectiveDll
                     // 11.
                     BuildUrlList(tUrlList1);
                     urlsTotal = urlList.Count;
+                urlsFinished = 0;
                 }
 
                 ipaddresses = MyUtility.GetIpAddresses();
