@@ -567,9 +567,10 @@ namespace NetworkDetective2Dll
                         strPropagationFlags = acl.PropagationFlags.ToString();
                         detail = "";
 
-                        // Each name is appended, in this fixed order, when the rule's rights share
-                        // at least one bit with that name's mask; every append starts with a space
-                        // that Trim removes below.
+                        // Each name is appended, in this fixed order, when the rule's rights hold
+                        // its bit, or all the bits of the composite FullControl, Modify, Read,
+                        // ReadAndExecute and Write; every append starts with a space that Trim
+                        // removes below.
                         if (((int)acl.FileSystemRights & (int)Mask.FileAppendData) > 0) detail += " AppendData";
                         if (((int)acl.FileSystemRights & (int)Mask.WriteDac) > 0) detail += " ChangePermissions";
                         if (((int)acl.FileSystemRights & (int)Mask.FileAppendData) > 0) detail += " CreateDirectories";
@@ -577,11 +578,11 @@ namespace NetworkDetective2Dll
                         if (((int)acl.FileSystemRights & 0x10000) > 0) detail += " Delete";
                         if (((int)acl.FileSystemRights & 0x00000040) > 0) detail += " DeleteSubdirectoriesAndFiles";
                         if (((int)acl.FileSystemRights & 0x00000020) > 0) detail += " ExecuteFile";
-                        if (((int)acl.FileSystemRights & 0x001F01FF) > 0) detail += " FullControl";
+                        if (((int)acl.FileSystemRights & 0x001F01FF) == 0x001F01FF) detail += " FullControl";
                         if (((int)acl.FileSystemRights & (int)Mask.FileReadData) > 0) detail += " ListDirectory";
-                        if (((int)acl.FileSystemRights & 0x0003035F) > 0) detail += " Modify";
-                        if (((int)acl.FileSystemRights & 0x00020089) > 0) detail += " Read";
-                        if (((int)acl.FileSystemRights & 0x000200a9) > 0) detail += " ReadAndExecute";
+                        if (((int)acl.FileSystemRights & 0x000301BF) == 0x000301BF) detail += " Modify";
+                        if (((int)acl.FileSystemRights & 0x00020089) == 0x00020089) detail += " Read";
+                        if (((int)acl.FileSystemRights & 0x000200a9) == 0x000200a9) detail += " ReadAndExecute";
                         if (((int)acl.FileSystemRights & 0x00000080) > 0) detail += " ReadAttributes";
                         if (((int)acl.FileSystemRights & (int)Mask.FileReadData) > 0) detail += " ReadData";
                         if (((int)acl.FileSystemRights & 0x00000008) > 0) detail += " ReadExtendedAttributes";
@@ -589,7 +590,7 @@ namespace NetworkDetective2Dll
                         if (((int)acl.FileSystemRights & (int)Mask.Synchronize) > 0) detail += " Synchronize";
                         if (((int)acl.FileSystemRights & (int)Mask.WriteOwner) > 0) detail += " TakeOwnership";
                         if (((int)acl.FileSystemRights & 0x00000020) > 0) detail += " Traverse";
-                        if (((int)acl.FileSystemRights & (int)(Mask.FileWriteData | Mask.FileAppendData | Mask.FileWriteEA | Mask.FileWriteAttributes)) > 0) detail += " Write";
+                        if (((int)acl.FileSystemRights & (int)(Mask.FileWriteData | Mask.FileAppendData | Mask.FileWriteEA | Mask.FileWriteAttributes)) == (int)(Mask.FileWriteData | Mask.FileAppendData | Mask.FileWriteEA | Mask.FileWriteAttributes)) detail += " Write";
                         if (((int)acl.FileSystemRights & 0x00000100) > 0) detail += " WriteAttributes";
                         if (((int)acl.FileSystemRights & (int)Mask.FileWriteData) > 0) detail += " WriteData";
                         if (((int)acl.FileSystemRights & (int)Mask.FileWriteEA) > 0) detail += " WriteExtendedAttributes";
@@ -647,7 +648,7 @@ namespace NetworkDetective2Dll
                                 break;
                             }
                         }
-                        if (extrashare == null) return;
+                        if (extrashare == null) continue;
 
 
                         InvokeMethodOptions options = new InvokeMethodOptions();
@@ -894,9 +895,9 @@ namespace NetworkDetective2Dll
                         searcher.Options.Timeout = new TimeSpan(0, 0, 10);
                         collection = searcher.Get();
 
-                        // max is the number of Win32_PhysicalMemoryArray instances.
+                        // max is the number of memory slots, MemoryDevices of each memory array.
                         int max = 0;
-                        foreach (ManagementObject item in collection) max++;
+                        foreach (ManagementObject item in collection) max += Convert.ToInt32(item.GetProperty("MemoryDevices", "0"));
 
                         query = new ObjectQuery("SELECT * FROM  Win32_PhysicalMemory");
                         searcher = new ManagementObjectSearcher(this._wmiScopeCimv2, query);
@@ -947,7 +948,7 @@ namespace NetworkDetective2Dll
                         this.ram = total.ToString();
 
                         // add unused memory banks as available, based on the max from the PhysicalMemeryArray query
-                        for (int i = ndetectedMax; i < max+1; i++)
+                        for (int i = ndetectedMax; i < max; i++)
                         {
                             MyMemoryBank myBank = new MyMemoryBank();
                             myBank.name = "Memory Bank" + i.ToString();
@@ -1978,8 +1979,8 @@ namespace NetworkDetective2Dll
         /// </summary>
         public void GetAppsViaWmi(bool do64)
         {
-            // The context values are added to the shared class's options, so this clone lets the
-            // 64-bit pass restore the options as they were when that pass began.
+            // The context values are added to the shared class's options, so this clone lets each
+            // pass restore the options as they were when it began.
             ConnectionOptions saveOptions = (ConnectionOptions)this._wmiRegistry.Scope.Options.Clone();
             try
             {
@@ -2018,9 +2019,8 @@ namespace NetworkDetective2Dll
                 }
             }
             catch { }
-            // Only the 64-bit pass restores the options, so the 32-bit pass leaves its context
-            // values in place for the 64-bit pass that GetAllAppsViaWmi runs next.
-            if (do64) this._wmiRegistry.Scope.Options = saveOptions;
+            // Restored after both passes, so the later registry reads use the default view again.
+            this._wmiRegistry.Scope.Options = saveOptions;
         }
         #endregion
 

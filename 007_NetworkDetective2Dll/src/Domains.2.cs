@@ -189,6 +189,8 @@ namespace NetworkDetective2Dll
         /// </summary>
         internal static long ConvertLargeIntegerToInt64(object largeInteger)
         {
+            // Mono's DirectoryEntry gives the value as its text.
+            if (largeInteger is IConvertible) return Convert.ToInt64(largeInteger);
             Int32 highPart = (Int32)largeInteger.GetType().InvokeMember("HighPart", System.Reflection.BindingFlags.GetProperty, null, largeInteger, null);
             Int32 lowPart = (Int32)largeInteger.GetType().InvokeMember("LowPart", System.Reflection.BindingFlags.GetProperty, null, largeInteger, null);
             var result = ((Int64)highPart << 32) + (UInt32)lowPart;
@@ -279,7 +281,7 @@ namespace NetworkDetective2Dll
                 {
                     string dnsRoot = domain.Properties["dnsroot"][0].ToString();
                     string ncName = domain.Properties["ncname"][0].ToString();
-                    string ldapServer = "LDAP://" + dnsRoot + "/" + ncName;
+                    string ldapServer = "LDAP://" + (adDc != "" ? adDc : dnsRoot) + "/" + ncName;
 
                     string shortName = domain.Properties["name"][0].ToString();
                     NetworkDetective.WriteToMainLog("Found domain '" + dnsRoot + "'.");
@@ -342,10 +344,20 @@ namespace NetworkDetective2Dll
 
                     // Explicit credentials are used only when both user and password are given.
                     // Otherwise the context runs as the current Windows identity.
-                    if (adUser != "" && adPwd != "")
-                        currentContext = new DirectoryContext(DirectoryContextType.Domain, dnsRoot, adUser, adPwd);
-                    else
-                        currentContext = new DirectoryContext(DirectoryContextType.Domain, dnsRoot);
+                    try
+                    {
+                        if (adUser != "" && adPwd != "")
+                            currentContext = new DirectoryContext(DirectoryContextType.Domain, dnsRoot, adUser, adPwd);
+                        else
+                            currentContext = new DirectoryContext(DirectoryContextType.Domain, dnsRoot);
+                    }
+                    catch (Exception e)
+                    {
+                        // Mono has no System.DirectoryServices.ActiveDirectory. The context's only
+                        // users, the controller and time-server threads, then log their own errors.
+                        currentContext = null;
+                        NetworkDetective.WriteToMainLog("DirectoryContext: " + e.Message);
+                    }
 
                     // Every .dat path for this domain hangs off dpath, so it has to be set before
                     // the first DomainXmlToDisk call and before any collector starts.
@@ -379,7 +391,7 @@ namespace NetworkDetective2Dll
                         MyUtility.CreateDir(tempPath + "\\dcs");
                     }
 
-                    NetworkDetective.WriteToMainLog("Current Directory Context: " + currentContext.Name, 0);
+                    NetworkDetective.WriteToMainLog("Current Directory Context: " + dnsRoot, 0);
                     // base.dat is rewritten several times as domain data arrives: here with only
                     // the name, again after maxPwdAge, again from EnumDomainControllers once FSMO
                     // roles are known, and finally after all collector threads end.
@@ -653,7 +665,7 @@ namespace NetworkDetective2Dll
                 // Computer objects also list user in their objectClass, so they are excluded
                 // explicitly. Setting Sort.PropertyName asks the server to return the results
                 // ordered by name.
-                s.Filter = "(&(objectClass=user) (!objectClass=computer))";
+                s.Filter = "(&(objectClass=user)(!(objectClass=computer)))";
                 s.PropertiesToLoad.Add("name");
                 s.PropertiesToLoad.Add("userAccountControl");
                 s.PropertiesToLoad.Add("SAMAccountName");
@@ -665,7 +677,9 @@ namespace NetworkDetective2Dll
                 s.PropertiesToLoad.Add("primarygroupid");
                 s.PageSize = 1000;
                 s.ClientTimeout = new TimeSpan(0, 30, 0);
-                s.Sort.PropertyName = "name";
+                // Mono's DirectorySearcher has no server-side sort (NotImplementedException); the
+                // results then come in the server's order.
+                try { s.Sort.PropertyName = "name"; } catch (NotImplementedException) { }
 
                 SearchResultCollection userCollection = s.FindAll();
                 int count2 = 1;
@@ -698,7 +712,7 @@ namespace NetworkDetective2Dll
                     {
                         try
                         {
-                            AdsUserFlags de = (AdsUserFlags)dirEntry.Properties["userAccountControl"].Value;
+                            AdsUserFlags de = (AdsUserFlags)Convert.ToInt32(dirEntry.Properties["userAccountControl"].Value);
 
                             // CheckAdsFlag returns true when AccountDisabled is absent, so true
                             // here means the account is enabled.
@@ -707,7 +721,7 @@ namespace NetworkDetective2Dll
                             else
                                 access = "disabled";
 
-                            int flags = (int)dirEntry.Properties["userAccountControl"][0];
+                            int flags = Convert.ToInt32(dirEntry.Properties["userAccountControl"][0]);
 
                             // The value written as PwdExpires is TRUE when the don't-expire bit is
                             // clear: 0x0200 gives TRUE and 0x10200 gives FALSE.
@@ -733,27 +747,27 @@ namespace NetworkDetective2Dll
                         // FromFileTime reads the value as 100-nanosecond intervals since 1601 UTC
                         // and returns local time, so the file text follows the collecting
                         // machine's time zone and culture.
-                        last_logon = DateTime.FromFileTime((Int64)r.Properties["lastLogon"][0]).ToString();
-                        last_dt = DateTime.FromFileTime((Int64)r.Properties["lastLogon"][0]);
+                        last_logon = DateTime.FromFileTime(Convert.ToInt64(r.Properties["lastLogon"][0])).ToString();
+                        last_dt = DateTime.FromFileTime(Convert.ToInt64(r.Properties["lastLogon"][0]));
                     }
                     string last_logon_ts = "<never>";
                     DateTime last_ts_dt = new DateTime();
                     if (r.Properties.Contains("lastlogontimestamp"))
                     {
-                        last_logon_ts = DateTime.FromFileTime((Int64)r.Properties["lastlogontimestamp"][0]).ToString();
-                        last_ts_dt = DateTime.FromFileTime((Int64)r.Properties["lastlogontimestamp"][0]);
+                        last_logon_ts = DateTime.FromFileTime(Convert.ToInt64(r.Properties["lastlogontimestamp"][0])).ToString();
+                        last_ts_dt = DateTime.FromFileTime(Convert.ToInt64(r.Properties["lastlogontimestamp"][0]));
                     }
                     string pwd_last_set = "";
                     DateTime pwd_last_set_dt = new DateTime();
 
-                    // A pwdLastSet that is not an Int64 throws on the cast. The catch keeps the
+                    // A pwdLastSet that is not a number throws in the conversion. The catch keeps the
                     // user with an empty PwdLastSet instead of dropping the account.
                     try
                     {
                         if (r.Properties.Contains("pwdLastSet"))
                         {
-                            pwd_last_set = DateTime.FromFileTime((Int64)r.Properties["pwdLastSet"][0]).ToString();
-                            pwd_last_set_dt = DateTime.FromFileTime((Int64)r.Properties["pwdLastSet"][0]);
+                            pwd_last_set = DateTime.FromFileTime(Convert.ToInt64(r.Properties["pwdLastSet"][0])).ToString();
+                            pwd_last_set_dt = DateTime.FromFileTime(Convert.ToInt64(r.Properties["pwdLastSet"][0]));
                         }
                     }
                     catch
@@ -854,7 +868,7 @@ namespace NetworkDetective2Dll
         /// </summary>
         private static bool CheckAdsFlag(AdsUserFlags flagToCheck, DirectoryEntry user)
         {
-            AdsUserFlags userFlags = (AdsUserFlags)user.Properties["userAccountControl"].Value;
+            AdsUserFlags userFlags = (AdsUserFlags)Convert.ToInt32(user.Properties["userAccountControl"].Value);
 
             if (userFlags.ToString().Contains(flagToCheck.ToString()))
                 return false;
@@ -982,7 +996,7 @@ namespace NetworkDetective2Dll
                 s.PropertiesToLoad.Add("primarygroupid");
                 s.PageSize = 1000;
                 s.ClientTimeout = new TimeSpan(0, 30, 0);
-                s.Sort.PropertyName = "name";
+                try { s.Sort.PropertyName = "name"; } catch (NotImplementedException) { }
 
                 SearchResultCollection userCollection = s.FindAll();
                 int count2 = 1;
@@ -1007,14 +1021,14 @@ namespace NetworkDetective2Dll
                     {
                         try
                         {
-                            AdsUserFlags de = (AdsUserFlags)dirEntry.Properties["userAccountControl"].Value;
+                            AdsUserFlags de = (AdsUserFlags)Convert.ToInt32(dirEntry.Properties["userAccountControl"].Value);
 
                             if (CheckAdsFlag(AdsUserFlags.AccountDisabled, dirEntry))
                                 access = "enabled";
                             else
                                 access = "disabled";
 
-                            int flags = (int)dirEntry.Properties["userAccountControl"][0];
+                            int flags = Convert.ToInt32(dirEntry.Properties["userAccountControl"][0]);
 
                             // Same meaning as in GetUsers: TRUE when the don't-expire bit is
                             // clear.
@@ -1034,15 +1048,15 @@ namespace NetworkDetective2Dll
                     DateTime last_dt = new DateTime();
                     if (r.Properties.Contains("lastLogon"))
                     {
-                        last_logon = DateTime.FromFileTime((Int64)r.Properties["lastLogon"][0]).ToString();
-                        last_dt = DateTime.FromFileTime((Int64)r.Properties["lastLogon"][0]);
+                        last_logon = DateTime.FromFileTime(Convert.ToInt64(r.Properties["lastLogon"][0])).ToString();
+                        last_dt = DateTime.FromFileTime(Convert.ToInt64(r.Properties["lastLogon"][0]));
                     }
                     string last_logon_ts = "<never>";
                     DateTime last_ts_dt = new DateTime();
                     if (r.Properties.Contains("lastlogontimestamp"))
                     {
-                        last_logon_ts = DateTime.FromFileTime((Int64)r.Properties["lastlogontimestamp"][0]).ToString();
-                        last_ts_dt = DateTime.FromFileTime((Int64)r.Properties["lastlogontimestamp"][0]);
+                        last_logon_ts = DateTime.FromFileTime(Convert.ToInt64(r.Properties["lastlogontimestamp"][0])).ToString();
+                        last_ts_dt = DateTime.FromFileTime(Convert.ToInt64(r.Properties["lastlogontimestamp"][0]));
                     }
                     string pwd_last_set = "";
                     DateTime pwd_last_set_dt = new DateTime();
@@ -1050,8 +1064,8 @@ namespace NetworkDetective2Dll
                     {
                         if (r.Properties.Contains("pwdLastSet"))
                         {
-                            pwd_last_set = DateTime.FromFileTime((Int64)r.Properties["pwdLastSet"][0]).ToString();
-                            pwd_last_set_dt = DateTime.FromFileTime((Int64)r.Properties["pwdLastSet"][0]);
+                            pwd_last_set = DateTime.FromFileTime(Convert.ToInt64(r.Properties["pwdLastSet"][0])).ToString();
+                            pwd_last_set_dt = DateTime.FromFileTime(Convert.ToInt64(r.Properties["pwdLastSet"][0]));
                         }
                     }
                     catch
@@ -1142,7 +1156,7 @@ namespace NetworkDetective2Dll
             {
                 DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry(currentDomainLdapServer, "", adUser, adPwd);
                 DirectorySearcher s = new DirectorySearcher(root);
-                s.Filter = "(|(objectClass=organizationalUnit) (objectClass=builtinDomain) (objectClass=container))";
+                s.Filter = "(|(objectClass=organizationalUnit)(objectClass=builtinDomain)(objectClass=container))";
                 s.PropertiesToLoad.Add("name");
                 s.PropertiesToLoad.Add("gplink");
                 s.PropertiesToLoad.Add("showinadvancedviewonly");
@@ -1465,11 +1479,10 @@ namespace NetworkDetective2Dll
         {
             try
             {
-                DirectoryEntry rootDse = Utility.DomainController.DcUtilities.GetDirectoryEntry("", dc, adUser, adPwd);
-                // The configuration partition's DN is built by putting CN=Configuration, in front
-                // of the distinguished name read here: DC=corp,DC=local gives
-                // CN=Configuration,DC=corp,DC=local.
-                string ccddn = "CN=Configuration," + (string)rootDse.Properties["distinguishedName"].Value;
+                // The configuration partition is the forest's, named by the controller's root DSE
+                // (in a child domain it is not CN=Configuration under the domain's own DN).
+                DirectoryEntry rootDse = Utility.DomainController.DcUtilities.GetDirectoryEntry("LDAP://rootDSE", dc, adUser, adPwd);
+                string ccddn = (string)rootDse.Properties["configurationNamingContext"].Value;
 
                 DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry("LDAP://" + ccddn, dc, adUser, adPwd);
                 DirectorySearcher s = new DirectorySearcher(root);
@@ -1585,7 +1598,7 @@ namespace NetworkDetective2Dll
                 s.PropertiesToLoad.Add("objectsid");
                 s.PageSize = 1000;
                 s.ClientTimeout = new TimeSpan(0, 30, 0);
-                s.Sort.PropertyName = "name";
+                try { s.Sort.PropertyName = "name"; } catch (NotImplementedException) { }
 
                 SearchResultCollection groupCollection = s.FindAll();
                 int count2 = 1;
@@ -2053,7 +2066,7 @@ namespace NetworkDetective2Dll
         public static void GetContainerCounts(ref MyOu ou)
         {
             string fullQuery = "";
-            fullQuery = "LDAP://" + currentDomain.name + "/" + ou.distinguishedname;
+            fullQuery = "LDAP://" + (adDc != "" ? adDc : currentDomain.name) + "/" + ou.distinguishedname;
 
             try
             {
@@ -2227,19 +2240,21 @@ namespace NetworkDetective2Dll
             OutputXml.AddXmlElement(xmlDoc, computerElement, "OsVersionFromRegistry", e.OsVersionFromRegistry);
             OutputXml.AddXmlElement(xmlDoc, computerElement, "MakeModel", e.MakeModel);
 
-            OutputXml.AddXmlElement(xmlDoc, computerElement, "OperatingSystem", e.MakeModel);
-            OutputXml.AddXmlElement(xmlDoc, computerElement, "Caption", e.OperatingSystem.caption);
-            OutputXml.AddXmlElement(xmlDoc, computerElement, "DEP", e.OperatingSystem.dep);
-            OutputXml.AddXmlElement(xmlDoc, computerElement, "Manufacturer", e.OperatingSystem.manufacturer);
-            OutputXml.AddXmlElement(xmlDoc, computerElement, "OsVersion", e.OperatingSystem.osVersion);
-            OutputXml.AddXmlElement(xmlDoc, computerElement, "SystemDir", e.OperatingSystem.systemDir);
-            OutputXml.AddXmlElement(xmlDoc, computerElement, "WindowsDir", e.OperatingSystem.windowsDir);
-            OutputXml.AddXmlElement(xmlDoc, computerElement, "VirtualMemory", e.OperatingSystem.virtualMemory);
-            OutputXml.AddXmlElement(xmlDoc, computerElement, "InstallDate", e.OperatingSystem.installDate);
-            OutputXml.AddXmlElement(xmlDoc, computerElement, "osarchitecture", e.OperatingSystem.osArchitecture);
-            OutputXml.AddXmlElement(xmlDoc, computerElement, "paeenabled", e.OperatingSystem.paeEnabled);
-            OutputXml.AddXmlElement(xmlDoc, computerElement, "depavailable", e.OperatingSystem.depAvailable);
-            OutputXml.AddXmlElement(xmlDoc, computerElement, "lastBootUpTime", e.OperatingSystem.lastBootUpTime);
+            // The operating system details are children of OperatingSystem, as the parser reads them.
+            XmlElement osElement = xmlDoc.CreateElement("OperatingSystem");
+            computerElement.AppendChild(osElement);
+            OutputXml.AddXmlElement(xmlDoc, osElement, "Caption", e.OperatingSystem.caption);
+            OutputXml.AddXmlElement(xmlDoc, osElement, "DEP", e.OperatingSystem.dep);
+            OutputXml.AddXmlElement(xmlDoc, osElement, "Manufacturer", e.OperatingSystem.manufacturer);
+            OutputXml.AddXmlElement(xmlDoc, osElement, "OsVersion", e.OperatingSystem.osVersion);
+            OutputXml.AddXmlElement(xmlDoc, osElement, "SystemDir", e.OperatingSystem.systemDir);
+            OutputXml.AddXmlElement(xmlDoc, osElement, "WindowsDir", e.OperatingSystem.windowsDir);
+            OutputXml.AddXmlElement(xmlDoc, osElement, "VirtualMemory", e.OperatingSystem.virtualMemory);
+            OutputXml.AddXmlElement(xmlDoc, osElement, "InstallDate", e.OperatingSystem.installDate);
+            OutputXml.AddXmlElement(xmlDoc, osElement, "OSArchitecture", e.OperatingSystem.osArchitecture);
+            OutputXml.AddXmlElement(xmlDoc, osElement, "PAEEnabled", e.OperatingSystem.paeEnabled);
+            OutputXml.AddXmlElement(xmlDoc, osElement, "depavailable", e.OperatingSystem.depAvailable);
+            OutputXml.AddXmlElement(xmlDoc, osElement, "lastBootUpTime", e.OperatingSystem.lastBootUpTime);
 
             // Each share carries two nested lists, trustees and folder security entries, each with
             // its own wrapper inside the share element.
@@ -2640,13 +2655,13 @@ namespace NetworkDetective2Dll
             string s = "";
             try
             {
-                int rrtotal = 0;
-                int wmiwin32total = 0;
-                int wmiRegistryWin32Total = 0;
-                int remoteRegistryTotal = 0;
                 s += "domaincount:" + domainList.Count + Environment.NewLine;
                 foreach (MyDomain d in domainList)
                 {
+                    int rrtotal = 0;
+                    int wmiwin32total = 0;
+                    int wmiRegistryWin32Total = 0;
+                    int remoteRegistryTotal = 0;
                     string s2 = "";
                     foreach (ComputerWorker e in d.computerList)
                     {
@@ -2751,15 +2766,15 @@ namespace NetworkDetective2Dll
                         e.LastLogon = "<never>";
                         if (r.Properties.Contains("lastLogon"))
                         {
-                            e.LastLogon = DateTime.FromFileTime((Int64)r.Properties["lastLogon"][0]).ToString();
-                            e.lastLogonForDb = DateTime.FromFileTime((Int64)r.Properties["lastLogon"][0]);
+                            e.LastLogon = DateTime.FromFileTime(Convert.ToInt64(r.Properties["lastLogon"][0])).ToString();
+                            e.lastLogonForDb = DateTime.FromFileTime(Convert.ToInt64(r.Properties["lastLogon"][0]));
                         }
 
                         e.LastLogonTimestamp = "<never>";
                         if (r.Properties.Contains("lastlogontimestamp"))
                         {
-                            e.LastLogonTimestamp = DateTime.FromFileTime((Int64)r.Properties["lastlogontimestamp"][0]).ToString();
-                            e.lastLogonTimestampForDb = DateTime.FromFileTime((Int64)r.Properties["lastlogontimestamp"][0]);
+                            e.LastLogonTimestamp = DateTime.FromFileTime(Convert.ToInt64(r.Properties["lastlogontimestamp"][0])).ToString();
+                            e.lastLogonTimestampForDb = DateTime.FromFileTime(Convert.ToInt64(r.Properties["lastlogontimestamp"][0]));
                         }
 
                         // The file is named after the entry's index in the search results rather
@@ -3154,7 +3169,7 @@ namespace NetworkDetective2Dll
             {
                 string dnsRoot = domain.Properties["dnsroot"][0].ToString();
                 string ncName = domain.Properties["ncname"][0].ToString();
-                string ldapServer = "LDAP://" + dnsRoot + "/" + ncName;
+                string ldapServer = "LDAP://" + (adDc != "" ? adDc : dnsRoot) + "/" + ncName;
 
                 NetworkDetective.WriteToMainLog("Found domain '" + dnsRoot + "'.", 3);
                 NetworkDetective.WriteToMainLog("LDAP Server: '" + ldapServer + "'.", 3);
@@ -3195,12 +3210,19 @@ namespace NetworkDetective2Dll
                 currentDomainLdapServer = ldapServer;
                 currentNcName = ncName;
 
-                if (adUser != "" && adPwd != "")
-                    currentContext = new DirectoryContext(DirectoryContextType.Domain, dnsRoot, adUser, adPwd);
-                else
-                    currentContext = new DirectoryContext(DirectoryContextType.Domain, dnsRoot);
+                try
+                {
+                    if (adUser != "" && adPwd != "")
+                        currentContext = new DirectoryContext(DirectoryContextType.Domain, dnsRoot, adUser, adPwd);
+                    else
+                        currentContext = new DirectoryContext(DirectoryContextType.Domain, dnsRoot);
+                }
+                catch (Exception)
+                {
+                    currentContext = null;
+                }
 
-                NetworkDetective.WriteToMainLog("Current Directory Context: " + currentContext.Name, 3);
+                NetworkDetective.WriteToMainLog("Current Directory Context: " + dnsRoot, 3);
                 NetworkDetective.WriteToMainLog("Getting DNS hostnames for computers in domain...", 3);
 
                 try
