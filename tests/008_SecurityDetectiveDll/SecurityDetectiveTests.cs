@@ -45,6 +45,8 @@ namespace Tests
             finally
             {
                 Directory.SetCurrentDirectory(cwd);
+                Environment.SetEnvironmentVariable("windir", null);
+                Environment.SetEnvironmentVariable("ProgramFiles", null);
             }
             XmlDocument doc = new XmlDocument();
             if (File.Exists(Path.Combine(dir, "t.sdf.xml")))
