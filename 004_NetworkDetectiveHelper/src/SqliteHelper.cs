@@ -16,8 +16,9 @@ namespace NetworkDetectiveHelper
 
         static object dbLock = new object();
 
-        public static void ExtractS3DB(string ziparchive, string outdir, ref string s3dbFile)
+        public static string ExtractS3DB(string ziparchive, string outdir, ref string s3dbFile)
         {
+            try {
             using (Ionic.Zip.ZipFile zip1 = Ionic.Zip.ZipFile.Read(ziparchive)) 
             {
                 foreach (Ionic.Zip.ZipEntry e in zip1) 
@@ -31,6 +32,8 @@ namespace NetworkDetectiveHelper
                     } catch {}
                 }
             }
+            } catch (Exception ex) { return ex.Message; } // not a zip (a Mac scan is text)
+            return "";
         }
 
         private static bool IsInsideFolder(string baseDir, string entryName)

@@ -181,7 +181,7 @@ namespace NetworkDetectiveHelper.Merger
             timer1.Stop();
             _stopNow = true;
             DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            ndfDb.Close();
+            if (ndfDb != null) ndfDb.Close();
             Close();
         }
 
@@ -207,7 +207,6 @@ namespace NetworkDetectiveHelper.Merger
             // and the worker inserts it and maps CUSTOM rows to it.
             _customDomain = customTextBox.Text;
             DoMerge();
-            ndfDb.Close();
         }
 
         /// <summary>
@@ -230,6 +229,7 @@ namespace NetworkDetectiveHelper.Merger
             _totalComputersToMerge = 0;
             _computersMerged = 0;
             skipList.Clear();
+            skipListFiles.Clear();
             for (int i = 0; i < cdfDataGridView.Rows.Count; i++)
             {
                 // Starts as "exclude", so a Merge Into value that cannot be cast to string leaves
@@ -578,6 +578,7 @@ namespace NetworkDetectiveHelper.Merger
             cdfDataGridView.Enabled = true;
             refreshLinkLabel.Enabled = true;
             customTextBox.Enabled = true;
+            ndfDb.Close();
             if (_stopNow) DialogResult = System.Windows.Forms.DialogResult.Cancel;
             else DialogResult = System.Windows.Forms.DialogResult.OK;
             Close();
@@ -727,7 +728,7 @@ namespace NetworkDetectiveHelper.Merger
             string s3dbFile = "";
             // The NDF file is itself an archive holding the s3db database; ExtractS3DB reports the
             // extracted file name through s3dbFile.
-            SqliteHelper.ExtractS3DB(_ndfFile, _tmpDir, ref s3dbFile);
+            string errmsg = SqliteHelper.ExtractS3DB(_ndfFile, _tmpDir, ref s3dbFile);
             _ndfDbFile = _tmpDir + "\\" + s3dbFile;
             ndfDb = SqliteHelper.OpenDatabase(_ndfDbFile);
             // When the NDF database does not open, the method ends here, before the Merge Into
@@ -792,6 +793,7 @@ namespace NetworkDetectiveHelper.Merger
                 bool opened = false;
                 try
                 {
+                    s3dbFile = "";
                     SqliteHelper.ExtractS3DB(cdfFile, _tmpDir, ref s3dbFile);
                     if (s3dbFile != "")
                     {
@@ -1151,6 +1153,7 @@ namespace NetworkDetectiveHelper.Merger
                 Dictionary<string, string> dictionary = new Dictionary<string, string>();
                 foreach (DataRow dr in dt.Rows)
                 {
+                    cols = ndfDb.GetColumnNamesForTable(tableName);
                     dictionary.Clear();
                     string oldShareId = "";
                     foreach (string col in cols)
