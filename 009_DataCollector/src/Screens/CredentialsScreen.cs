@@ -296,7 +296,7 @@ namespace DataCollector.Screens {
 
             #region test connection and get list of domains
             try {
-                domainList = DcUtilities.GetDomainsAndOus(credsUser, credsPwd, "", false, true);
+                domainList = DcUtilities.GetDomainsAndOus(credsUser, credsPwd, credsDomain, false, true);
             } catch (Exception ex) {
                 workError = ex.Message;
             } // try-catch ds test
