@@ -2404,6 +2404,9 @@ namespace NetworkDetective2Dll
                 {
                     try
                     {
+                        // A junction or symbolic link is not followed: it leads to a folder walked
+                        // elsewhere, or back up the tree without end.
+                        if ((File.GetAttributes(sdir) & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint) continue;
                         // The current flag is passed down, so folders under an encrypted one skip
                         // the attribute test.
                         this.DirectorySearch(sdir, skipEncryptionCheck);
