@@ -504,6 +504,8 @@ namespace NetworkDetective2Dll
         public static void RunLocal(string cwd, string folderBase, string localName, string comment, bool forHipaa)
         {
             allDoneLocalRun = false;
+            wrapItUp = false;
+            cancelCollection = false;
             SQLiteOutput localSql = null;
             try
             {
