@@ -211,6 +211,8 @@ namespace NetworkDetectiveHelper.Merger
             this.cdfDataGridView.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
             this.cdfDataGridView.Size = new System.Drawing.Size(682, 266);
             this.cdfDataGridView.TabIndex = 22;
+            this.cdfDataGridView.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.cdfDataGridView_DataError);
+            this.cdfDataGridView.MouseDown += new System.Windows.Forms.MouseEventHandler(this.cdfDataGridView_MouseDown);
             // 
             // ComputerColumn
             // 
