@@ -75,7 +75,7 @@ namespace Utility
     {
       byte[] resBuf = ReadBytes(tcpClient, bufLen, ref bytesRead, ref errBuf);
 
-      return Utility.MyTcp.GetStringFromBytes(resBuf);
+      return encoder.GetString(resBuf, 0, bytesRead);
 
     }
 
@@ -206,6 +206,12 @@ namespace Utility
         byte[] cmdLenBytes = ReadBytes(tcpClient, 6, ref bytesRead, ref errBuf);
 
         if (errBuf != "") return;
+        if (bytesRead != 6)
+        {
+          errBuf = "Failed to read command header.";
+          return;
+        }
+        bytesRead = 0;
 
         string cmd = System.Text.Encoding.ASCII.GetString(cmdLenBytes, 0, 2);
 
@@ -240,6 +246,7 @@ namespace Utility
           fs.Close();
 
         }
+        else File.Create(filename).Close();
 
         if (bytesRead != cmdLen)
         {

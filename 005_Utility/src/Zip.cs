@@ -25,12 +25,12 @@ namespace Utility
         {
             MyUtility.RemoveDir(tmpDir);
             MyUtility.CreateDir(tmpDir);
-            MyUtility.FileDelete(ziparchive);
             List<MyZipItem> theItems = new List<MyZipItem>();
 
             // An archive name with no dot anywhere gets ".zip" appended, so "backup" becomes
             // "backup.zip".
             if (!ziparchive.Contains(".")) ziparchive += ".zip";
+            MyUtility.FileDelete(ziparchive);
 
             foreach (string item in thingsToZip)
             {
@@ -360,11 +360,10 @@ namespace Utility
                             newItem.zippath = split[0];
                             for (int i = 1; i < split.Length - 1; i++)
                                 newItem.zippath += "\\" + split[i];
-                            // The prefix check limits trimming to folders that start with the
-                            // given text, but Replace then removes every occurrence. For example,
-                            // "site\img" with "site" becomes "\img".
+                            // Only the leading text is cut. For example, "site\img" with "site"
+                            // becomes "\img".
                             if (removeStartOfPath != "" && newItem.zippath.StartsWith(removeStartOfPath))
-                                newItem.zippath = newItem.zippath.Replace(removeStartOfPath, string.Empty);
+                                newItem.zippath = newItem.zippath.Substring(removeStartOfPath.Length);
                             zipout.AddFile(dirfile, newItem.zippath);
                         }
                         else zipout.AddFile(dirfile, "");

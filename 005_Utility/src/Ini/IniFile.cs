@@ -23,11 +23,11 @@ namespace Utility.Ini
         public IniFile(string IniFile)
         {
             iniFile = IniFile;
-            // Only a colon in the second character counts as a full path; a name shorter than two
-            // characters throws here, and the catch keeps the name as given.
+            // A rooted path (drive, UNC or \dir) is kept; any other name is taken from the exe's
+            // folder.
             try // does it already have the full path?
             {
-                if (!(IniFile[1] == ':'))
+                if (!Path.IsPathRooted(IniFile))
                 {
                     // if not, assume that it is in local directory.
                     iniFile = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\" + IniFile;

@@ -1,8 +1,8 @@
 /*
  * Compares two objects of type T by the value of one property chosen at run time through a
- * PropertyDescriptor, ascending or descending. The constructor fetches Comparer<P>.Default for the
- * property's type P by reflection and holds it as a non-generic IComparer, so the boxed values
- * returned by GetValue can be compared.
+ * PropertyDescriptor, ascending or descending. Setting the property fetches Comparer<P>.Default
+ * for the property's type P by reflection and holds it as a non-generic IComparer, so the boxed
+ * values returned by GetValue can be compared.
  */
 using System;
 using System.Collections;
@@ -14,20 +14,13 @@ namespace MyPropertyComparer
 {
     public class PropertyComparer<T> : IComparer<T>
     {
-        private readonly IComparer comparer;
+        private IComparer comparer;
         private PropertyDescriptor propertyDescriptor;
         private int reverse;
 
         public PropertyComparer(PropertyDescriptor property, ListSortDirection direction)
         {
-            propertyDescriptor = property;
-            Type comparerForPropertyType = typeof(Comparer<>).MakeGenericType(property.PropertyType);
-            comparer =
-               (IComparer)comparerForPropertyType.InvokeMember(
-                                    "Default",
-                                    BindingFlags.Static | BindingFlags.GetProperty | BindingFlags.Public,
-                                    null, null, null);
-            SetListSortDirection(direction);
+            SetPropertyAndDirection(property, direction);
         }
 
         #region IComparer<T> Members
@@ -45,6 +38,12 @@ namespace MyPropertyComparer
         private void SetPropertyDescriptor(PropertyDescriptor descriptor)
         {
             propertyDescriptor = descriptor;
+            Type comparerForPropertyType = typeof(Comparer<>).MakeGenericType(descriptor.PropertyType);
+            comparer =
+               (IComparer)comparerForPropertyType.InvokeMember(
+                                    "Default",
+                                    BindingFlags.Static | BindingFlags.GetProperty | BindingFlags.Public,
+                                    null, null, null);
         }
 
         private void SetListSortDirection(ListSortDirection direction)
@@ -54,8 +53,7 @@ namespace MyPropertyComparer
 
         public void SetPropertyAndDirection(PropertyDescriptor descriptor, ListSortDirection direction)
         {
-            // Only the descriptor and direction change; the comparer built in the constructor for
-            // the first property's type is kept.
+            // The comparer is rebuilt for the new property's type.
             SetPropertyDescriptor(descriptor);
             SetListSortDirection(direction);
         }

@@ -181,7 +181,7 @@ namespace Utility.Network
         while (current <= end)
         {
           result++;
-          current++;
+          if (current++ == end) break;
         }
       }
 
@@ -211,7 +211,7 @@ namespace Utility.Network
       while (current <= end)
       {
         result++;
-        current++;
+        if (current++ == end) break;
       }
 
       return result;
