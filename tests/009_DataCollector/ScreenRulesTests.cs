@@ -37,8 +37,10 @@ namespace Tests
                 "-ipranges", "10.0.0.1-10.0.0.20", "-snmp", "public,private", "-mbsa", "-updates", "-outdir", dir, "-outbase", "scan1",
                 "-comment", "first run", "# NDC END", "# GUI START", "-scantype", "ndc", "-nolog", "-skipsqlservers", "-skipdhcp", "# GUI END" });
 
+            string cwd = Directory.GetCurrentDirectory();
             mainForm.LoadSettingFromFile(ndp);
             mainForm.SaveRuntimeSettingToFile(saved);
+            Directory.SetCurrentDirectory(cwd);
 
             List<string> lines = File.ReadAllLines(saved).ToList();
             AssertRun(lines, "-credsuser", "admin", "-credsepwd");
