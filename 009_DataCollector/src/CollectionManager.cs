@@ -146,6 +146,8 @@ namespace DataCollector {
                 Console.WriteLine("Run file '" + runFile + "' does not exist.");
                 return;
             }
+            // the collectors read it after changing to the exe folder
+            runFile = Path.GetFullPath(runFile);
 
             string[] runFileArgs = File.ReadAllLines(runFile);
 
@@ -298,8 +300,9 @@ namespace DataCollector {
             List<string> sources = new List<string>();
 
 
-            // final drop location is outfolder\outbase with .hdf (HIPAA) or .zip extension
-            string abFolderFileName = outfolder + "\\" + outbase;
+            // final drop location is outfolder\outbase with .hdf (HIPAA) or .zip extension; without
+            // an outfolder the current folder, where the network collector writes its .ndf
+            string abFolderFileName = Path.Combine(outfolder, outbase);
             // Adds the extension only when the name does not already end with it, compared
             // case-insensitively, so an outbase of scan1.ZIP is kept as given.
             if (forHipaa) {

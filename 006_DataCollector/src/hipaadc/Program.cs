@@ -25,6 +25,7 @@ namespace hipaadc
         /// </summary>
         private static string outbase = "";
         private static string comment = "";
+        private static List<string> cmdArgs;
 
         private static System.Threading.Thread ldcThread;
         private static System.Threading.Thread sdcThread;
@@ -35,6 +36,7 @@ namespace hipaadc
             cwd = Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
 
             List<string> arglist = new List<string>(args);
+            cmdArgs = arglist;
 
             //version number
             if (MyUtility.ArgHave(arglist, "-v"))
@@ -48,6 +50,8 @@ namespace hipaadc
                 return;
             }
 
+            // the collectors change to the exe folder, where the package is then made
+            Directory.SetCurrentDirectory(cwd);
             //create output directory
             MyUtility.CreateDir("output");
 
@@ -131,6 +135,8 @@ namespace hipaadc
             arglist.Add("-nozip");
             arglist.Add("-sdfbase");
             arglist.Add(outbase);
+            // the command line follows: its -comment, and the security switches (-portserver, -urls ...)
+            arglist.AddRange(cmdArgs);
 
             SecurityDetectiveDll.SecurityDetective.Run(arglist, cwd);
         }
@@ -145,9 +151,9 @@ namespace hipaadc
             filelist.Add(outbase + ".sdf");
             filelist.Add(outbase + ".wdf");
 
-            // Relative to the process's current directory, like the folder created in Main, not to
-            // cwd; for example, base name X gives output\X.hdf.
-            string output = "output\\" + outbase + ".hdf";
+            // Relative to the process's current directory, the exe folder like the folder created
+            // in Main; for example, base name X gives output\X.hdf.
+            string output = Path.Combine("output", outbase + ".hdf");
 
             Zip.Compress(output, filelist, "ziptmp");
         }
