@@ -148,6 +148,7 @@ namespace DataCollector
             NdSettings.skipSpeedChecks = skipSpeedChecks;
             NdSettings.skipSqlServers = skipSqlServers;
             NdSettings.skipWhoIs = skipWhoIs;
+            NdSettings.skipDhcp = skipDhcp;
             // Called only after every field and NdSettings value has been updated.
             _mainForm.SetSkipMsg();
         }

@@ -147,7 +147,7 @@ namespace DataCollector {
                 return;
             }
             // the collectors read it after changing to the exe folder
-            runFile = Path.GetFullPath(runFile);
+//X
 
             string[] runFileArgs = File.ReadAllLines(runFile);
 
@@ -319,17 +319,19 @@ namespace DataCollector {
             // .*.ndf/.*.cdf/.*.sdf/.*.wdf => .zip
             sources.Clear();
             // The .ndf is included only for a network run, and .cdf/.sdf only for local and
-            // security runs; the .wdf named after the local run is added every time.
+            // security runs; the .wdf named after the local run comes with a security run, which
+            // makes it (an older one left in the folder is not packed into other runs).
             if (ndc) sources.Add(ndfName);
             if (ldc) sources.Add(localname + ".cdf");
             if (sdc) sources.Add(localname + ".sdf");
-            sources.Add(localname + ".wdf"); // always save local wdf
+            if (sdc) sources.Add(localname + ".wdf");
             // ZIP AND DELETE
 
             Utility.Zip.Compress(abFolderFileName, sources, "ziptmp");
-            // Only the network file is removed after compression; the local .cdf, .sdf and .wdf
-            // files are left in place.
-            File.Delete(ndfName);
+            // Only the network file is removed, and only once the archive holds it (Compress
+            // deletes an old archive first and swallows its errors); the local .cdf, .sdf and
+            // .wdf files are left in place.
+            if (File.Exists(abFolderFileName)) File.Delete(ndfName);
         } // method: FinalZipAndCopy
 
 

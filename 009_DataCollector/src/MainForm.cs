@@ -81,7 +81,7 @@ namespace DataCollector
         /// </summary>
         private bool useAdvDomainScreen = true;
 
-        public static string dbpwd = "DB_PASSWORD_PLACEHOLDER";
+        public static string dbpwd = NetworkDetectiveHelper.SqliteHelper.dbpwd; // the password the collectors write with
         public static string extraDbParams = "FailIfMissing=True; Connection Timeout=120;Version=3;Pooling=True;Max Pool Size=200; Journal Mode=Off; Synchronous=Full;UTF16Encoding=True;Password=" + dbpwd;
 
         /// <summary>
@@ -1119,19 +1119,20 @@ namespace DataCollector
 
         /// <summary>
         /// Asks each chosen collector to wrap up, then polls every 250 ms until each one reports
-        /// done. A local scan also triggers the network wrap-up call.
+        /// done. A local scan also triggers the network wrap-up call, and both network scan types
+        /// wait for the network collector.
         /// </summary>
         public static void WrapItUp()
         {
             try
             {
-                if (ndcChecked == true || ldcChecked == true)
+                if (ndcChecked == true || sdcNetChecked == true || ldcChecked == true)
                 {
                     NetworkDetective.WrapItUp();
                 }
                 if (sdcChecked == true) SecurityDetective.WrapItUp();
 
-                while (ndcChecked && NetworkDetective.allDone == false) { Thread.Sleep(250); };
+                while ((ndcChecked || sdcNetChecked) && NetworkDetective.allDone == false) { Thread.Sleep(250); };
                 while (ldcChecked && NetworkDetective.allDoneLocalRun == false) { Thread.Sleep(250); };
                 while (sdcChecked && SecurityDetective.allDone == false) { Thread.Sleep(250); };
             

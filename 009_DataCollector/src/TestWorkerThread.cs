@@ -1,6 +1,6 @@
 /*
  * Runs a worker loop that keeps taking a computer name from PreRunTestsControl, probes it, and
- * reports back through UpdateComputer and FinishedIp. Each probe runs on its own background thread
+ * reports back through UpdateComputer. Each probe runs on its own background thread
  * so the worker can drop it when StopWork sets the shared stop flag. The worker checks that flag
  * every 200 ms while waiting on a probe and after each item. The probe pings first, then tries a
  * WMI connection to root\CIMV2, and tries the remote LocalMachine registry hive only if WMI fails.
@@ -59,8 +59,8 @@ namespace DataCollector
                 PreRunTestsControl.GetNextComputer(ref name);
                 if (!String.IsNullOrEmpty(name))
                 {
-                    // Exceptions from the probe are swallowed so that FinishedIp is still called
-                    // once for every name taken.
+                    // Exceptions from the probe are swallowed. FinishedIp counts the addresses of
+                    // the range walk, not computers, so it is not called here.
                     try
                     {
                         TestComputerWrapper();
@@ -68,7 +68,6 @@ namespace DataCollector
                     catch
                     {
                     }
-                    PreRunTestsControl.FinishedIp();
                 }
 
                 lock (this)

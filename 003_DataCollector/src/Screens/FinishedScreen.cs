@@ -2,7 +2,7 @@
  * Shows the last wizard page. SetControls fills in the output folder, shows or hides the summary
  * button and, for a run that was ended early, puts in a longer partial-data message. The Open
  * Folder button and the summary button both go through the owning MainForm: the first calls its
- * OpenFolder, and the second reads the output file path from its runScreen.
+ * OpenFolder, and the second reads the output archive's path from its runScreen.
  */
 using System;
 using System.Windows.Forms;
@@ -43,7 +43,12 @@ namespace DataCollector.Screens
         {
             string report = "";
             ResultsSummaryForm form = new ResultsSummaryForm();
-            form.LoadNdf(_mainForm.runScreen.outfile, ref report);
+            // The archive FinalZipAndCopy made: the chosen name in the chosen folder, with .zip
+            // (.hdf for HIPAA) put on unless the name ends so.
+            string ext = MainForm.forHipaa ? ".hdf" : ".zip";
+            string file = System.IO.Path.Combine(_mainForm.runScreen.outfolder, _mainForm.runScreen.outfile);
+            if (!file.ToLower().EndsWith(ext)) file += ext;
+            form.LoadNdf(file, ref report);
             // The summary dialog opens only when LoadNdf leaves report empty; otherwise nothing is
             // shown.
             if (report == "")

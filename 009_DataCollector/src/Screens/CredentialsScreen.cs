@@ -209,7 +209,7 @@ namespace DataCollector.Screens {
         /// <summary>
         /// Appends flag/value pairs: the user name, the password passed through EncryptionUtil, and
         /// the domain only in domain mode. -ad is added only when domain mode is on and
-        /// NdSettings.skipAd is set.
+        /// NdSettings.skipAd is not set.
         /// </summary>
         public void AddFlags(List<string> flags) {
             flags.Add("-credsuser");
@@ -224,7 +224,7 @@ namespace DataCollector.Screens {
                 flags.Add(credsDomainTextBox.Text);
             } // if
 
-            if (radioButtonDomain.Checked && NdSettings.skipAd) flags.Add("-ad");
+            if (radioButtonDomain.Checked && !NdSettings.skipAd) flags.Add("-ad");
         }
 
 
