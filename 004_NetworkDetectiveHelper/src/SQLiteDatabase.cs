@@ -100,13 +100,14 @@ namespace SQLiteHelper
                 using (SqliteCommand cmd = NewCommand(sql, null))
                 using (SqliteDataReader reader = cmd.ExecuteReader())
                 {
-                    // SQLite types each value, not each column: the columns hold objects
-                    for (int i = 0; i < reader.FieldCount; i++) dt.Columns.Add(reader.GetName(i), typeof(object));
-                    object[] values = new object[reader.FieldCount];
+                    // SQLite types each value, not each column: the columns hold objects. As
+                    // DataTable.Load, a table filled before keeps its columns and gains new ones.
+                    for (int i = 0; i < reader.FieldCount; i++) if (!dt.Columns.Contains(reader.GetName(i))) dt.Columns.Add(reader.GetName(i), typeof(object));
                     while (reader.Read())
                     {
-                        reader.GetValues(values);
-                        dt.Rows.Add(values);
+                        DataRow row = dt.NewRow();
+                        for (int i = 0; i < reader.FieldCount; i++) row[reader.GetName(i)] = reader.GetValue(i);
+                        dt.Rows.Add(row);
                     }
                 }
             }
