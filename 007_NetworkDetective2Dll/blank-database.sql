@@ -41,7 +41,7 @@ CREATE TABLE "mibIpToMac" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "ip" TEXT, "m
 CREATE TABLE "mibLagToPort" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "lag" TEXT, "port" TEXT, "scanRecordId" INTEGER);
 CREATE TABLE "mibMacToPort" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "mac" TEXT, "port" TEXT, "scanRecordId" INTEGER);
 CREATE TABLE "mibPortToIndex" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "port" TEXT, "indexNum" TEXT, "scanRecordId" INTEGER);
-CREATE TABLE "mxRecords" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "externalDomainId" INTEGER);
+CREATE TABLE "mxRecords" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "preference" TEXT, "ttl" TEXT, "externalDomainId" INTEGER);
 CREATE TABLE "ndts" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "server" TEXT, "location" TEXT, "output" TEXT, "error" TEXT);
 CREATE TABLE "nics" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "caption" TEXT, "gateway" TEXT, "ipAddresses" TEXT, "macAddress" TEXT, "serviceName" TEXT, "computerId" INTEGER);
 CREATE TABLE "ous" ("id" INTEGER PRIMARY KEY AUTOINCREMENT, "name" TEXT, "distinguishedname" TEXT, "gplink" TEXT, "isOU" TEXT, "showinadvancedviewonly" TEXT, "numComputer" TEXT, "numContact" TEXT, "numGroup" TEXT, "numInetOrgPerson" TEXT, "numMsExchDynamicDistributionList" TEXT, "numMsmqQueueAlias" TEXT, "numPrinter" TEXT, "numSharedFolder" TEXT, "numUser" TEXT, "domainId" INTEGER);

@@ -1557,8 +1557,67 @@ namespace NetworkDetective2Dll
             return true;
         }
 
+        /// <summary>
+        /// The DHCP servers authorised in the forest, after GetData (it runs with GetData's
+        /// controller and credentials). Each dHCPClass object under CN=NetServices,CN=Services of
+        /// the configuration partition, except DhcpRoot that lists them all, is one server, named as
+        /// the object; its dhcpServers values ("i&lt;ip&gt;$rcn=&lt;name&gt;$...") give its addresses.
+        /// The DHCP entries of its System log of the last 30 days, read over WMI, go with it to
+        /// dhcpservers\N.dat of the last domain collected and to the dhcpServers tables.
+        /// </summary>
         public static void GetDhcpServerInfo()
         {
+            NetworkDetective.WriteToMainLog("Getting DHCP servers...");
+            try
+            {
+                string confignc;
+                using (DirectoryEntry rootDse = Utility.DomainController.DcUtilities.GetDirectoryEntry("LDAP://rootDSE", adDc, adUser, adPwd))
+                    confignc = (string)rootDse.Properties["configurationNamingContext"].Value;
+                List<SearchResult> servers = new List<SearchResult>();
+                // Disposed here, so that their connections are closed on this thread and not by
+                // Mono's finalizer.
+                using (DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry("LDAP://CN=NetServices,CN=Services," + confignc, adDc, adUser, adPwd))
+                using (DirectorySearcher s = new DirectorySearcher(root, "(objectClass=dHCPClass)", new string[] { "name", "dhcpServers" }))
+                    foreach (SearchResult r in s.FindAll())
+                        servers.Add(r);
+                int count = 1;
+                foreach (SearchResult r in servers)
+                {
+                    MyDhcpServer dhcp = new MyDhcpServer();
+                    dhcp.hostname = MyUtility.GetStringFromProperty(r.Properties, "name");
+                    if (dhcp.hostname == "DhcpRoot")
+                        continue;
+                    foreach (string v in MyUtility.GetStringListFromProperty(r.Properties, "dhcpServers"))
+                        if (v.StartsWith("i") && v.IndexOf('$') > 1)
+                            dhcp.ipList.Add(v.Substring(1, v.IndexOf('$') - 1));
+                    NetworkDetective.WriteToMainLog("DHCP server: " + dhcp.hostname + " (" + string.Join(", ", dhcp.ipList.ToArray()) + ")");
+
+                    pwEventLog elog = new pwEventLog();
+                    elog.logName = "System";
+                    ManagementScope ms = null;
+                    ConnectionOptions co = null;
+                    string errMsg = "";
+                    if (GetWmiScope("\\\\" + dhcp.hostname + "\\root\\CIMV2", ref ms, ref co, ref errMsg))
+                        EventlogsViaWmi.GetEventLogEntriesLastDays(ms, ref elog, "System", -30, "(SourceName = 'DhcpServer' or SourceName = 'Microsoft-Windows-DHCP-Server')");
+                    else
+                        NetworkDetective.WriteToMainLog("DHCP server " + dhcp.hostname + " event log: " + errMsg);
+
+                    string entries = "";
+                    foreach (pwEventLogEntry e in elog.entriesDictionary.Values)
+                        entries += e.Date + " " + e.Time + " " + e.Eventid + " " + e.Msg + "\n";
+                    XmlDocument xmlDoc = new XmlDocument();
+                    XmlElement el = xmlDoc.CreateElement("dhcpserver");
+                    OutputXml.AddXmlElement(xmlDoc, el, "name", dhcp.hostname);
+                    OutputXml.AddXmlElement(xmlDoc, el, "ip", string.Join(", ", dhcp.ipList.ToArray()));
+                    OutputXml.AddXmlElement(xmlDoc, el, "eventlogentries", entries);
+                    NetworkDetective.WriteData(dpath + "\\dhcpservers\\" + count++ + ".dat", el.OuterXml);
+                    NetworkDetective.ndfSql.DdcpServerToDatabase("dhcpServers", dhcp, elog);
+                }
+            }
+            catch (Exception e)
+            {
+                NetworkDetective.WriteToMainLog("GetDhcpServerInfo: " + e.ToString());
+            }
         }
 
         /// <summary>

@@ -342,8 +342,8 @@ namespace NetworkDetective2Dll
                         msg = msg.Replace('\n', ' ');
                         // Each entry goes to the shared pwEventLog through EventLogs.AddEntry.
                         // AddEntry gets the type, source name, dashed date and time, and the
-                        // trimmed message with its line breaks intact.
-                        EventLogs.AddEntry(eventLog, type, date, time, sourceName, eventId, eventMessage);
+                        // trimmed message on one line, as the local reader EventLogs gives it.
+                        EventLogs.AddEntry(eventLog, type, date, time, sourceName, eventId, msg);
                     }
                     catch
                     {
@@ -517,6 +517,7 @@ namespace NetworkDetective2Dll
                     }
                 }
                 result += buf;
+                outer = true;
                 // The next host is the text between 'Whois Server: ' and the following line feed.
                 // The length check below ends the chain when that label is absent or the value is
                 // blank.

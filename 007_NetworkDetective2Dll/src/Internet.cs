@@ -182,9 +182,17 @@ namespace NetworkDetective2Dll
 
             MyUtility.SendMessageToGUI(NetworkDetective._guiProcess, "INTERNET:Getting traceroute to google...");
             NetworkDetective.WriteToMainLog("Getting traceroute to google...", 0, true, true);
-            // A name that cannot be resolved makes Traceroute throw, and this method does not
-            // catch it.
-            internetInfo.tracerouteToGoogle = Traceroute("www.google.com");
+            // A name that cannot be resolved makes Traceroute throw; the trace is then left empty
+            // and the error logged (on the collector's thread it would end the process).
+            try
+            {
+                internetInfo.tracerouteToGoogle = Traceroute("www.google.com");
+            }
+            catch (Exception ex)
+            {
+                internetInfo.tracerouteToGoogle = "";
+                NetworkDetective.WriteToMainLog("Traceroute: " + ex.Message, 0, true, true);
+            }
             NetworkDetective.WriteToMainLog("Trace: '" + internetInfo.tracerouteToGoogle + "'", 0, true, true);
 
         }

@@ -2,8 +2,8 @@
  * Starts and joins the network collection (Run) and the local computer collection (RunLocal).
  * Run reads its switches from the arguments and from the lines of a -file run file, opens the main
  * log and the run's database (<outbase>.s3db, made from blank-database.s3db), starts one thread
- * per enabled collector (AD, network sweep, SQL servers, internet, event logs), polls them until
- * they end or WrapItUp/StopEverything stops them, writes the report files and the collection
+ * per enabled collector (AD, network sweep, SQL servers, internet, event logs, whois), polls them
+ * until they end or WrapItUp/StopEverything stops them, writes the report files and the collection
  * details, and packs <outdir>\<outbase>.ndf, a zip holding the database (and the log unless
  * -nolog). RunLocal collects this computer into <localName>.s3db and packs <localName>.cdf.
  * allDone and allDoneLocalRun are set last, also after a failure. All state is static, shared by
@@ -105,6 +105,10 @@ namespace NetworkDetective2Dll
         public static List<string> snmpCommunities = new List<string>();
         public static List<string> localIpList = new List<string>();
         public static List<string> dnsServerList = new List<string>();
+        /// <summary>
+        /// The organisation's internet domains (-whois "a.com,b.org"), looked up in whois and DNS.
+        /// </summary>
+        public static List<string> externalDomains = new List<string>();
 
         // What the HIPAA local run searches for: mail files by extension, medical documents by
         // extension whose path matches a pattern, browser history addresses matching a pattern.
@@ -124,6 +128,7 @@ namespace NetworkDetective2Dll
         private static Thread sqlThread = null;
         private static Thread internetThread = null;
         private static Thread eventlogThread = null;
+        private static Thread whoisThread = null;
 
         #region Run
 
@@ -274,6 +279,7 @@ namespace NetworkDetective2Dll
             getMbsa = MyUtility.ArgHave(argList, "-mbsa");
             updates = MyUtility.ArgHave(argList, "-updates");
             getWhoIs = MyUtility.ArgHave(argList, "-whois");
+            externalDomains = MyUtility.StringToList(MyUtility.ArgGetString(argList, "-whois", ""), true);
             nolog = MyUtility.ArgHave(argList, "-nolog");
             saveToNdf = MyUtility.ArgHave(argList, "-savexml");
             // -outest: the OU test of Tests.RunOuTest, AD without DNS, printers, time servers, DCs
@@ -365,7 +371,7 @@ namespace NetworkDetective2Dll
 
         private static void StartCollectors()
         {
-            adThread = netThread = sqlThread = internetThread = eventlogThread = null;
+            adThread = netThread = sqlThread = internetThread = eventlogThread = whoisThread = null;
             adComputersFinished = false;
             if (getDc)
             {
@@ -396,14 +402,25 @@ namespace NetworkDetective2Dll
                 internetThread = StartThread(delegate { new Internet().GetData(); });
             if (getEventlogs)
                 eventlogThread = StartThread(GetEventLogs);
+            if (getWhoIs)
+                whoisThread = StartThread(GetExternalDomains);
         }
 
         /// <summary>
-        /// The event logs of the machine this runs on (a domain controller in a normal run): the
-        /// last 30 days of each log, to ndf\eventlog and the database.
+        /// The event logs of the domain controller: the last 30 days of each log, to ndf\eventlog
+        /// and the database. The controller -addc names is read over WMI; without it, the machine
+        /// this runs on (a domain controller in a normal run) through the EventLog API.
         /// </summary>
         private static void GetEventLogs()
         {
+            System.Management.ManagementScope scope = null;
+            System.Management.ConnectionOptions co = null;
+            string err = "";
+            if (adDc != "" && !Domains.GetWmiScope("\\\\" + adDc + "\\root\\CIMV2", ref scope, ref co, ref err))
+            {
+                WriteToMainLog("Event logs of " + adDc + ": " + err);
+                return;
+            }
             foreach (string logName in new string[] { "Application", "System", "Security", "Directory Service", "DNS Server" })
             {
                 if (cancelCollection)
@@ -412,7 +429,10 @@ namespace NetworkDetective2Dll
                 {
                     WriteToMainLog("Getting event log " + logName + "...");
                     pwEventLog eventLog = null;
-                    EventLogs.GetEventLogEntriesLastDays(logName, ref eventLog, -30);
+                    if (scope != null)
+                        EventlogsViaWmi.GetEventLogEntriesLastDays(scope, ref eventLog, logName, -30);
+                    else
+                        EventLogs.GetEventLogEntriesLastDays(logName, ref eventLog, -30);
                     EventLogs.EventLogXmlToDisk(eventLog);
                     ndfSql.EventLogToDatabase(eventLog);
                 }
@@ -424,12 +444,32 @@ namespace NetworkDetective2Dll
         }
 
         /// <summary>
+        /// Each external domain's whois record (from the whois server of its top-level domain,
+        /// following referrals) and MX records, to the externalDomains and mxRecords tables.
+        /// </summary>
+        private static void GetExternalDomains()
+        {
+            foreach (string domain in externalDomains)
+            {
+                if (cancelCollection)
+                    return;
+                WriteToMainLog("Getting whois and MX records of " + domain + "...");
+                WhoIs whois = new WhoIs();
+                string server;
+                whois.whoisServerList.TryGetValue(domain.Substring(domain.LastIndexOf('.') + 1), out server);
+                if (!whois.GetData(server ?? "", 43, domain))
+                    WriteToMainLog("WhoIs " + domain + ": no answer from " + server);
+                ndfSql.ExternalDomainToDatabase(domain, whois.result, mpDNS.GetMxRecords(domain));
+            }
+        }
+
+        /// <summary>
         /// Polls the collector threads every half second until all have ended or the run is wrapped
         /// up or cancelled; stopped collectors are aborted.
         /// </summary>
         private static void WaitForCollectors()
         {
-            Thread[] threads = new Thread[] { adThread, netThread, sqlThread, internetThread, eventlogThread };
+            Thread[] threads = new Thread[] { adThread, netThread, sqlThread, internetThread, eventlogThread, whoisThread };
             while (true)
             {
                 bool alive = false;
@@ -596,6 +636,7 @@ namespace NetworkDetective2Dll
             CleanThreadAbort(sqlThread);
             CleanThreadAbort(internetThread);
             CleanThreadAbort(eventlogThread);
+            CleanThreadAbort(whoisThread);
         }
 
         private static void StopCollectors()

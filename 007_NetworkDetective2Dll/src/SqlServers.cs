@@ -172,7 +172,8 @@ namespace NetworkDetective2Dll
 
                         List<string> databases = new List<string>();
                         List<string> jobs = new List<string>();
-                        GetDatabasesAndJobs(server, ref failed, ref databases, ref jobs);
+                        // A named instance is reached as server\instance.
+                        GetDatabasesAndJobs(instance == "" ? server : server + "\\" + instance, ref failed, ref databases, ref jobs);
 
                         XmlDocument xmlDoc = new XmlDocument();
                         XmlElement root = xmlDoc.CreateElement("row");
@@ -225,8 +226,8 @@ namespace NetworkDetective2Dll
                         }
                         NetworkDetective.ndfSql.FieldsToDatabase("sqlServers", fields);
                         // The path is relative and built from the server name; for example, server
-                        // SRV1 gives ndf\sqlserver\SRV1.dat.
-                        NetworkDetective.WriteData(@"ndf\sqlserver\" + server + ".dat", root.OuterXml);
+                        // SRV1 gives ndf\sqlserver\SRV1.dat, its instance SQL2 ndf\sqlserver\SRV1-SQL2.dat.
+                        NetworkDetective.WriteData(@"ndf\sqlserver\" + server + (instance == "" ? "" : "-" + instance) + ".dat", root.OuterXml);
                     }
                 }
             }
