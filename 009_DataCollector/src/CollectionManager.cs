@@ -147,7 +147,7 @@ namespace DataCollector {
                 return;
             }
             // the collectors read it after changing to the exe folder
-//X
+            runFile = Path.GetFullPath(runFile);
 
             string[] runFileArgs = File.ReadAllLines(runFile);
 
