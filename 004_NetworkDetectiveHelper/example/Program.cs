@@ -22,14 +22,15 @@ namespace MergerExample
             }
             string tmpDir = args.Length > 1 ? args[1] : Path.Combine(Path.GetTempPath(), "MergerExample");
 
-            MergerMainForm form = new MergerMainForm(args[0], tmpDir);
-            DialogResult result = form.ShowDialog();
-
-            Console.WriteLine("DialogResult: " + result);
-            Console.WriteLine("errorList (" + form.errorList.Count + "):");
-            foreach (string s in form.errorList) Console.WriteLine("  " + s);
-            Console.WriteLine("skipList: " + string.Join(", ", form.skipList.ToArray()));
-            Console.WriteLine("skipListFiles: " + string.Join(", ", form.skipListFiles.ToArray()));
+            using (MergerMainForm form = new MergerMainForm(args[0], tmpDir))
+            {
+                DialogResult result = form.ShowDialog();
+                Console.WriteLine("DialogResult: " + result);
+                Console.WriteLine("errorList (" + form.errorList.Count + "):");
+                foreach (string s in form.errorList) Console.WriteLine("  " + s);
+                Console.WriteLine("skipList: " + string.Join(", ", form.skipList.ToArray()));
+                Console.WriteLine("skipListFiles: " + string.Join(", ", form.skipListFiles.ToArray()));
+            }
             return 0;
         }
     }
