@@ -418,14 +418,17 @@ namespace DataCollector
 
                 Thread.Sleep(1000);
 
-                DirectoryEntry rootDse = new DirectoryEntry("LDAP://rootDSE");
+                // Through the credentials' domain when one is given, as the credential test binds
+                // (a serverless bind finds no controller under Mono).
+                string server = credsDomain == "" ? "" : credsDomain + "/";
+                DirectoryEntry rootDse = new DirectoryEntry("LDAP://" + server + "rootDSE");
                 string ncName = (string) rootDse.Properties["configurationNamingContext"].Value;
 
                 DirectoryEntry de = null;
                 // An empty user name binds with the current credentials; otherwise the given user
                 // and password are used with secure authentication.
-                if (aduser == "") de = new DirectoryEntry("LDAP://" + ncName);
-                else de = new DirectoryEntry("LDAP://" + ncName, aduser, adpwd, AuthenticationTypes.Secure);
+                if (aduser == "") de = new DirectoryEntry("LDAP://" + server + ncName);
+                else de = new DirectoryEntry("LDAP://" + server + ncName, aduser, adpwd, AuthenticationTypes.Secure);
 
                 DirectorySearcher dssAD = new DirectorySearcher(de);
                 dssAD.Filter = "(NETBIOSName=*)";
@@ -470,7 +473,7 @@ namespace DataCollector
 
                     string myDomain = "LDAP://" + domainName + "/" + ncName2;
 
-                    DirectoryEntry deAD = new DirectoryEntry(myDomain);
+                    DirectoryEntry deAD = aduser == "" ? new DirectoryEntry(myDomain) : new DirectoryEntry(myDomain, aduser, adpwd, AuthenticationTypes.Secure);
 
                     DirectorySearcher dss = new DirectorySearcher(deAD);
                     dss.Filter = "(objectClass=computer)";
@@ -506,8 +509,9 @@ namespace DataCollector
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                errMsg = ex.Message;
             }
 
             if (errMsg == "")
@@ -579,9 +583,10 @@ namespace DataCollector
                         {
                             // fullAccess is derived here and in AddComputerToTable, and
                             // UpdateComputer counts good and bad from it. The counters therefore
-                            // follow what the table last computed.
+                            // follow what the table last computed. TestWorkerThread tests the
+                            // registry only where WMI fails ("-" otherwise).
                             status.fullAccess = "no";
-                            if (status.wmiAccess == "yes" && status.registryAccess == "yes") status.fullAccess = "yes";
+                            if (status.wmiAccess == "yes" && status.registryAccess != "no") status.fullAccess = "yes";
                             // Starts at 1 to skip the name column. The order follows the grid
                             // columns: Info, Full Access, ICMP, Port Scan, WMI, Remote Registry,
                             // Status. ICMP and Port Scan are always "yes".
@@ -1043,7 +1048,7 @@ namespace DataCollector
         private void AddComputerToTable(ComputerStatus computer)
         {
             computer.fullAccess = "no";
-            if (computer.wmiAccess == "yes" && computer.registryAccess == "yes") computer.fullAccess = "yes";
+            if (computer.wmiAccess == "yes" && computer.registryAccess != "no") computer.fullAccess = "yes";
 
             //FULL ONLY
             if (fullRadio && computer.fullAccess == "no") return;

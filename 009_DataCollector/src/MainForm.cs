@@ -1309,6 +1309,9 @@ namespace DataCollector
 
                 if (!runScreen.ValidateControls())
                     return;
+                // a scan type unticked since an earlier save leaves no section behind
+                ndfFlags.Clear();
+                sdfFlags.Clear();
 
                 // the NDC flags (including OUs) get updated in the GetNdfFlags() call - call that before
                 //  we setup the global flags and collect the lists for saving

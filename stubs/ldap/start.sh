@@ -6,7 +6,8 @@
 # Idempotent: when both are already up it does nothing; otherwise it stops what its own pid files
 # name, loads a fresh copy of the domain into ${LDAP_STANDIN_DIR:-/tmp/ldap-standin} and starts both.
 # Where /etc/hosts is writable (CI runs as root) it lists there the names of the domain's computers
-# on 127.0.1.x, as the domain's DNS would, so that looking them up stays on this machine.
+# on 127.0.1.x, as the domain's DNS would, so that looking them up stays on this machine, and the
+# domain's own name on 127.0.0.1 (a domain name finds its controller), as the GUI binds to the typed domain.
 set -euo pipefail
 HERE=$(cd "$(dirname "$0")" && pwd)
 RUN=${LDAP_STANDIN_DIR:-/tmp/ldap-standin}
@@ -24,6 +25,7 @@ if [ -w /etc/hosts ]; then
   mark="# corp.example stand-in (stubs/ldap)"
   hosts=$(grep -v "$mark" /etc/hosts || true)
   { echo "$hosts"
+    printf "127.0.0.1\tcorp.example\t%s\n" "$mark"
     awk -v mark="$mark" 'BEGIN { RS = "" } /\nobjectClass: computer\n/ {
       cn = ""; dns = ""; n = split($0, l, "\n")
       for (i = 1; i <= n; i++) { if (l[i] ~ /^cn: /) cn = substr(l[i], 5); if (l[i] ~ /^dNSHostName: /) dns = substr(l[i], 14) " " }

@@ -208,8 +208,8 @@ namespace DataCollector.Screens {
 
         /// <summary>
         /// Appends flag/value pairs: the user name, the password passed through EncryptionUtil, and
-        /// the domain only in domain mode. -ad is added only when domain mode is on and
-        /// NdSettings.skipAd is not set.
+        /// the domain (also as the collector's -addc) only in domain mode. -ad is added only when
+        /// domain mode is on and NdSettings.skipAd is not set.
         /// </summary>
         public void AddFlags(List<string> flags) {
             flags.Add("-credsuser");
@@ -221,6 +221,10 @@ namespace DataCollector.Screens {
 
             if (radioButtonDomain.Checked) {
                 flags.Add("-credsdomain");
+                flags.Add(credsDomainTextBox.Text);
+                // the collector reaches the directory where the credential test did, through the
+                // typed domain (a serverless bind finds no controller under Mono)
+                flags.Add("-addc");
                 flags.Add(credsDomainTextBox.Text);
             } // if
 
