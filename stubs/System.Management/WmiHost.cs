@@ -28,7 +28,8 @@
 // output parameters of methods (<method name="..." Out="type" />; ReturnValue is uint32). A class
 // may have a <class> element and no instances. The properties of a class are those its <class>
 // element and its instances name; an instance lacking one has it null.
-// Dates (datetime) are DMTF text: 20240131093000.000000+060. A ref is an object path such as
+// Dates (datetime) are DMTF text: 20240131093000.000000+060, or now-N: N days (a decimal) before now,
+// for data that must stay recent (event logs). A ref is an object path such as
 // Win32_UserAccount.Domain='PC1',Name='admin'; associations (Win32_LoggedOnUser...) are instances
 // with ref properties, and ASSOCIATORS OF and GetRelated follow them.
 // A property may also be a child element: text, or <v> items for an array, or instances of a class
@@ -193,6 +194,8 @@ namespace System.Management
             }
             if (type == "object") return element == null || !element.HasElements ? null : Embedded(element.Elements().First(), ns);
             Type clr = ClrType(type);
+            if (type == "datetime" && text.StartsWith("now-"))
+                return (DateTime.UtcNow - TimeSpan.FromDays(double.Parse(text.Substring(4), CultureInfo.InvariantCulture))).ToString("yyyyMMddHHmmss") + ".000000+000";
             if (clr == typeof(string)) return text;
             if (clr == typeof(bool)) return text.Trim() == "1" || Is(text.Trim(), "true");
             if (clr == typeof(char)) return text[0];
