@@ -732,8 +732,8 @@ namespace DataCollector
 
         /// <summary>
         /// Stores the results for the named computer and recounts every total in the same pass.
-        /// Callers pass "" to recount without changing any entry. A computer whose fullAccess is
-        /// not "yes", including one not tested yet, counts as bad.
+        /// Callers pass "" to recount without changing any entry. A computer without full access
+        /// (working WMI), including one not tested yet, counts as bad.
         /// </summary>
         public static void UpdateComputer(string name, string ping, string wmiAccess, string registryAccess, string status)
         {
@@ -765,7 +765,8 @@ namespace DataCollector
                         comp.testRunning = false;
                     }
                     if (comp.tested) tested++;
-                    if (comp.fullAccess == "yes") good++;
+                    // from the results themselves: fullAccess is refreshed only later, on the UI thread
+                    if (comp.wmiAccess == "yes" && comp.registryAccess != "no") good++;
                     else bad++;
                     if (comp.wmiAccess == "no") wmi++;
                     if (comp.registryAccess == "no") reg++;
