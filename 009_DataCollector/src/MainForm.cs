@@ -884,6 +884,7 @@ namespace DataCollector
                     collectionTimer.Stop();
                     if (cancelCollection == false)
                     {
+                        CheckForCollectionErrors();
                         CollectionManager.FinalZipAndCopy(runScreen.outfolder, runScreen.outfile, localName, scanTypeScreen.ndcChecked || scanTypeScreen.sdcNetChecked,
                         scanTypeScreen.ldcChecked, scanTypeScreen.sdcChecked, forHipaa);
                     }
@@ -918,6 +919,7 @@ namespace DataCollector
                 // first collector argument.
                 if (cancelCollection == false && wrapItUp == false)
                 {
+                    CheckForCollectionErrors();
                     CollectionManager.FinalZipAndCopy(runScreen.outfolder, runScreen.outfile, localName, scanTypeScreen.ndcChecked || scanTypeScreen.sdcNetChecked,
                         scanTypeScreen.ldcChecked, scanTypeScreen.sdcChecked, forHipaa);
                 }
@@ -1485,7 +1487,7 @@ namespace DataCollector
                 ndcError = true;
                 try
                 {
-                    string outfile = runScreen.outfile + ".s3db";
+                    string outfile = GetFlagValue(ndfFlags, "-outbase") + ".s3db"; // the name the collector was given (no .zip)
                     string connstr = "Data Source=" + outfile + ";";
                     SQLiteHelper.SQLiteDatabase mSQLiteDB = new SQLiteHelper.SQLiteDatabase(connstr + MainForm.extraDbParams);
                     mSQLiteDB.Open();
