@@ -351,6 +351,8 @@ namespace DataCollector
                     // For a checked domain the children are gray, so ouList stays empty, meaning
                     // the whole domain.
                     GetSelectedOuEndPoints(dnode, ref dc.ouList);
+                    // A domain left partial after its last OU was unticked has nothing selected.
+                    if (dnode.ForeColor == partialColor && dc.ouList.Count == 0) continue;
                     selectedDomainList.Add(dc);
 
                 }

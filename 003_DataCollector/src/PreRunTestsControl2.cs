@@ -1179,9 +1179,10 @@ namespace DataCollector
         }
 
         /// <summary>
-        /// Takes the last cn= or ou= part of the distinguished name, searching from the right, and
-        /// keeps the computer only if that lower-cased name is in wantedOuList.
-        /// "CN=PC1,OU=Sales,DC=corp,DC=local" yields "sales". A name with no cn= or ou= part is
+        /// Builds the lower-cased path of the computer's container from the cn= and ou= parts
+        /// above its own name, outermost first, and keeps the computer only if that path is a
+        /// wantedOuList entry or lies under one: "CN=PC1,OU=East,OU=Sales,DC=corp,DC=local" yields
+        /// "sales/east", which "sales" and "sales/east" take. A name with no container part is
         /// always kept, and so is every name when the list is empty.
         /// </summary>
         public static bool WantedOu(string distinguishedname)
@@ -1190,19 +1191,18 @@ namespace DataCollector
             {
                 string computerOu = "";
                 string[] items2 = distinguishedname.Split(',');
-                for (int k = items2.Length - 1; k >= 0; k--)
+                for (int k = items2.Length - 1; k >= 1; k--)
                 {
                     string item2 = items2[k].ToLower();
                     if (item2.StartsWith("cn=") || item2.StartsWith("ou="))
                     {
-                        computerOu = item2.Substring(3);
-                        break;
+                        computerOu += (computerOu == "" ? "" : "/") + item2.Substring(3);
                     }
                 }
 
                 if (computerOu != "")
                 {
-                    if (!wantedOuList.Contains(computerOu)) return false;
+                    if (!wantedOuList.Exists(s => computerOu == s || computerOu.StartsWith(s + "/"))) return false;
                 }
             }
             return true;

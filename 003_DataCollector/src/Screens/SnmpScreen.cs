@@ -108,7 +108,7 @@ namespace DataCollector.Screens
                 foreach (var l in lines)
                 {
                     string t = l.Trim();
-                    if (!entries.Contains(t)) entries.Add(t);
+                    if (t != "" && !entries.Contains(t)) entries.Add(t);
                 }
                 foreach (var e in entries)
                 {
