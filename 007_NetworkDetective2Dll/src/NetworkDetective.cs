@@ -341,7 +341,10 @@ namespace NetworkDetective2Dll
             {
                 // Win32_ComputerSystem.DomainRole 4 and 5 are backup and primary domain controllers.
                 foreach (System.Management.ManagementObject cs in new System.Management.ManagementObjectSearcher("root\\CIMV2", "SELECT DomainRole FROM Win32_ComputerSystem").Get())
-                    weAreDc = MyUtility.GetProperty(cs, "DomainRole", "0") == "4" || MyUtility.GetProperty(cs, "DomainRole", "0") == "5";
+                {
+                    string role = MyUtility.GetProperty(cs, "DomainRole", "0");
+                    weAreDc = role == "4" || role == "5";
+                }
             }
             catch
             {

@@ -460,7 +460,7 @@ namespace SecurityDetectiveDll
                     // Fixed before the ports thread starts, so the remaining count shown by
                     // AllFinished is relative to this total.
                     portsTotal = outboundTcpList.Count + outboundUdpList.Count;
-                portsFinished = 0;
+                    portsFinished = 0;
                 }
 
                 if (testUrls)
@@ -501,7 +501,7 @@ namespace SecurityDetectiveDll
                     // 11.
                     BuildUrlList(tUrlList1);
                     urlsTotal = urlList.Count;
-                urlsFinished = 0;
+                    urlsFinished = 0;
                 }
 
                 ipaddresses = MyUtility.GetIpAddresses();
