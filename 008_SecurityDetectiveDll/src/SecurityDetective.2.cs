@@ -263,6 +263,7 @@ namespace SecurityDetectiveDll
 
                 // No log.Write call may happen before this Open; earlier steps report only through
                 // the front-end message.
+                if (log != null) log.Close(); // left open by a cancelled run
                 log = new Utility.Log(cwd, logFile);
                 log.Open();
 

@@ -56,6 +56,7 @@ namespace SecurityDetectiveDll
 				// A new run starts with an empty queue, cursor, worker pool and results.
 				_portsToCheck.Clear(); _nextIndex = 0; _threadPool.Clear();
 				tcpPortsConnected.Clear(); tcpPortsNotConnected.Clear(); udpPortsConnected.Clear(); udpPortsNotConnected.Clear();
+				if (log != null) log.Close(); // left open by a cancelled run
 				log = new Log(Directory.GetCurrentDirectory(), "securityDetectivePorts", "log");
 				log.Open();
 				log.Write("Start of Log", 0, true, true);

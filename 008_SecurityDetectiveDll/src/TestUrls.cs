@@ -66,6 +66,7 @@ namespace SecurityDetectiveDll
 			{
 				// A new run starts at the top of the list with no workers.
 				_nextIndex = 0; _threadPool.Clear();
+				if (log != null) log.Close(); // left open by a cancelled run
 				log = new Log(Directory.GetCurrentDirectory(), "securityDetectiveUrls", "log");
 				log.Open();
 				log.Write("Start of Log", 0, true, true);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using System.Xml;
 using Ionic.Zip;
 using Microsoft.Win32;
@@ -21,9 +22,14 @@ namespace Tests
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "sdtest-" + Guid.NewGuid().ToString("N"));
 
-        // Runs SecurityDetective.Run as 010 does, in a fresh folder (with Program Files at pf/ and
-        // the Wi-Fi stand-in's wlanapi.dll under system32/), keeping the plaintext XML as t.sdf.xml.
+        // Runs SecurityDetective.Run as 010 does (or as the given run starts it), in a fresh folder (with Program Files
+        // at pf/ and the Wi-Fi stand-in's wlanapi.dll under system32/), keeping the plaintext XML as t.sdf.xml.
         XmlDocument Run(params string[] args)
+        {
+            return Run(() => SecurityDetective.Run(new List<string>(args) { "-savexml", "-sdfbase", "t" }, dir));
+        }
+
+        XmlDocument Run(Action run)
         {
             Directory.CreateDirectory(Path.Combine(dir, "pf"));
             Directory.CreateDirectory(Path.Combine(dir, "system32"));
@@ -40,7 +46,7 @@ namespace Tests
             string cwd = Directory.GetCurrentDirectory();
             try
             {
-                SecurityDetective.Run(new List<string>(args) { "-savexml", "-sdfbase", "t" }, dir);
+                run();
             }
             finally
             {
@@ -151,6 +157,37 @@ namespace Tests
             using (ZipFile zip = ZipFile.Read(Path.Combine(dir, "t.zip")))
                 Assert.Equal(new[] { "t.sdf", "t.wdf" }, new List<string>(zip.EntryFileNames).ToArray());
             Assert.False(File.Exists(Path.Combine(Path.GetPathRoot(dir), "t.zip")));
+        }
+
+        // The GUI's run (CollectionManager) cancelled while the ports are tested, then started again in the
+        // same process, as Collection Canceled's Restart does.
+        [Fact]
+        public void RunAfterCancelWritesEveryCheckAndItsLogs()
+        {
+            Directory.CreateDirectory(dir);
+            string runFile = Path.Combine(dir, "run.ndp");
+            File.WriteAllLines(runFile, new[] { "-testports", "-testurls", "-policies", "-screensaver", "-usb", "-portserver", "127.0.0.1", "-tcpports", "47021",
+                "-udpports", "47069 47161", "-portto", "5", "-portthreads", "1", "-urls", "http://127.0.0.1:47180/|SW", "-savexml", "-sdfbase", "t" });
+            DataCollector.NdSettings.cwd = dir;
+            SecurityDetective.portsFinished = 0;
+            XmlDocument doc = Run(() =>
+            {
+                DataCollector.CollectionManager.StartCollections(false, false, true, runFile, "", false);
+                while (SecurityDetective.portsFinished < 2)
+                    Thread.Sleep(100);
+                DataCollector.CollectionManager.StopEverything();
+                Thread.Sleep(1000);
+                DataCollector.CollectionManager.StartCollections(false, false, true, runFile, "", false);
+                while (DataCollector.CollectionManager.GetCollectionStatus().sdcRunning)
+                    Thread.Sleep(500);
+            });
+            Assert.Equal("47069", Text(doc, "//outboundPorts/udpPortsConnected"));
+            Assert.Equal("47161", Text(doc, "//outboundPorts/udpPortsNotConnected"));
+            Assert.Equal("True", Text(doc, "//urls/url/connected"));
+            Assert.NotNull(doc.SelectSingleNode("//usb/UsbStorServiceIsDisabled"));
+            Assert.NotNull(doc.SelectSingleNode("//screensaver/screenSaveTimeOut"));
+            foreach (string name in new[] { "securityDetectiveMain.log", "securityDetectivePorts.log", "securityDetectiveUrls.log" })
+                Assert.Contains("47", File.ReadAllText(Path.Combine(dir, name)));
         }
 
         [Fact]
