@@ -1,17 +1,20 @@
 #!/usr/bin/env python3
 """LDAP front of the stand-in Active Directory domain controller (stubs/ldap), started by start.sh.
 
-Listens on 127.0.0.1 and relays each LDAP connection to slapd's socket, answering two requests the
-way a domain controller does where slapd cannot:
+Listens on 127.0.0.1 and on the domain controllers' own addresses (start.sh lists their names there in
+/etc/hosts, so the collectors reach a controller by its name too) and relays each LDAP connection to
+slapd's socket, answering three requests the way a domain controller does where slapd cannot:
 - a simple bind whose name is no DN ("user", "DOMAIN\\user", "user@domain"; AD resolves these, and
   Mono's DirectoryEntry sends the user name it is given as is) binds as the account found by
   sAMAccountName or userPrincipalName; an unknown name binds as a DN that does not exist, so slapd
   answers invalidCredentials as AD does;
 - a search based at "rootDSE" (Mono's DirectoryEntry sends that for LDAP://<dc>/rootDSE, which
-  slapd rejects as no DN) reads the root DSE.
+  slapd rejects as no DN) reads the root DSE;
+- a search whose filter is (objectCategory=<class name>) asks for the DN that AD expands that name to,
+  CN=<Class-Name>,CN=Schema,CN=Configuration,<domain DN>.
 In search results, DNs get AD's upper-case CN=, OU=, DC= (slapd writes them in lower case; the
 collectors cut DNs at "CN=", ",DC" ...). Everything else passes through unchanged, both ways.
-Usage: ldapfront.py <port> <slapd socket> <domain DN> <lookup DN> <lookup password>
+Usage: ldapfront.py <port> <slapd socket> <domain DN> <lookup DN> <lookup password> [address,...]
 """
 import re, socket, subprocess, sys, threading, urllib.parse
 
@@ -65,11 +68,23 @@ def rewrite(msg):
             return msg
         new = element(0x04, account_dn(name).encode()) + msg[n_end:op_end]
         op = element(0x60, msg[op_start:v_end] + new)
-    elif op_tag == 0x63:  # SearchRequest: baseObject first
+    elif op_tag == 0x63:  # SearchRequest: baseObject, scope, derefAliases, sizeLimit, timeLimit, typesOnly, filter, ...
         _, b_start, b_end = header(msg, op_start)
-        if msg[b_start:b_end].lower() != b"rootdse":
-            return msg
-        op = element(0x63, element(0x04, b"") + msg[b_end:op_end])
+        base = b"" if msg[b_start:b_end].lower() == b"rootdse" else msg[b_start:b_end]
+        pos = b_end
+        for _ in range(5):
+            pos = header(msg, pos)[2]
+        f_tag, f_start, f_end = header(msg, pos)
+        filt = msg[pos:f_end]
+        if f_tag == 0xA3:  # equalityMatch: attributeDesc, assertionValue
+            _, a_start, a_end = header(msg, f_start)
+            _, v_start, v_end = header(msg, a_end)
+            value = msg[v_start:v_end]
+            if msg[a_start:a_end].lower() == b"objectcategory" and b"=" not in value:
+                # msExchExchangeServer -> CN=ms-Exch-Exchange-Server,CN=Schema,CN=Configuration,<domain>
+                value = b"CN=" + re.sub(rb"(?<=[a-z])(?=[A-Z])", b"-", value) + b",CN=Schema,CN=Configuration," + BASE.encode()
+                filt = element(0xA3, msg[f_start:a_end] + element(0x04, value))
+        op = element(0x63, element(0x04, base) + msg[b_end:pos] + filt + msg[f_end:op_end])
     else:
         return msg
     return element(0x30, msg[start:id_end] + op + msg[op_end:end])
@@ -130,10 +145,16 @@ def relay(source, target, change):
 
 
 def main():
-    listener = socket.socket(socket.AF_INET, socket.SOCK_STREAM)
-    listener.setsockopt(socket.SOL_SOCKET, socket.SO_REUSEADDR, 1)
-    listener.bind(("127.0.0.1", int(PORT)))
-    listener.listen(64)
+    for address in ["127.0.0.1"] + (sys.argv[6].split(",") if len(sys.argv) > 6 and sys.argv[6] else []):
+        listener = socket.socket(socket.AF_INET, socket.SOCK_STREAM)
+        listener.setsockopt(socket.SOL_SOCKET, socket.SO_REUSEADDR, 1)
+        listener.bind((address, int(PORT)))
+        listener.listen(64)
+        threading.Thread(target=serve, args=(listener,), daemon=True).start()
+    threading.Event().wait()
+
+
+def serve(listener):
     while True:
         client, _ = listener.accept()
         server = socket.socket(socket.AF_UNIX, socket.SOCK_STREAM)

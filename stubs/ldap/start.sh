@@ -52,7 +52,9 @@ awk '/^dn: /{ print; dn = substr($0, 5); rdn = dn; sub(/,.*/, "", rdn); sub(/^[^
               print "distinguishedName: " dn; print "name: " rdn; next } { print }' "$HERE/corp.ldif" |
   ldapadd -x -H "$URI" -D "$ROOTDN" -w "$ROOTPW" >/dev/null
 
-nohup python3 "$HERE/ldapfront.py" "$PORT" "$RUN/ldapi" "$BASE" "$ROOTDN" "$ROOTPW" >"$RUN/front.log" 2>&1 &
+# The relay answers on the domain controllers' addresses of /etc/hosts too (computers under OU=Domain Controllers).
+DCS=$(awk 'BEGIN { RS = "" } /\nobjectClass: computer\n/ { ++k; if ($0 ~ /^dn: [^\n]*,OU=Domain Controllers,/) printf "%s127.0.1.%d", (n++ ? "," : ""), k }' "$HERE/corp.ldif")
+nohup python3 "$HERE/ldapfront.py" "$PORT" "$RUN/ldapi" "$BASE" "$ROOTDN" "$ROOTPW" "$DCS" >"$RUN/front.log" 2>&1 &
 echo $! > "$RUN/front.pid"
 for i in $(seq 50); do answers && break; sleep 0.1; done
 

@@ -34,7 +34,9 @@ namespace Tests
         {
             string old = Directory.GetCurrentDirectory();
             Directory.CreateDirectory(dir);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "blank-database.sql"), Path.Combine(dir, "blank-database.sql"));
+            // the collector's folder (bin/ for nddc2) holds the schema and dsquery.exe, which Domains starts there
+            foreach (string f in new[] { "blank-database.sql", "dsquery.exe" })
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, f), Path.Combine(dir, f));
             File.WriteAllLines(Path.Combine(dir, outbase + ".ndp"), new[] { "-ad", "-addc", LdapStandIn.Dc, "-credsuser", LdapStandIn.User,
                 "-credspwd", pwd, "-credsdomain", "CORP", "-adous", "corp.example,headquarters,users,system/policies", "-outbase", outbase, "-logfile", outbase + ".log" });
             Environment.SetEnvironmentVariable("WMI_HOSTS_DIR", Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "stubs", "ldap", "wmi-hosts")));
@@ -87,6 +89,18 @@ namespace Tests
             Assert.Equal(new[] { "domaincount:1", "domain:corp.example:3:0:0:3" }, report.Take(2));
             Assert.Equal(new[] { "computer:corp.example:FS01:True:False", "computer:corp.example:WS-HQ01:True:False", "computer:corp.example:WS-SALES01:True:False" },
                 report.Skip(2).OrderBy(l => l, StringComparer.Ordinal));
+        }
+
+        // Mono has no System.DirectoryServices.ActiveDirectory: the controller and its roles come from dsquery
+        // (the stand-in reading the site's server object and the role keepers' fSMORoleOwner), and the
+        // Exchange search runs through that controller.
+        [Fact]
+        public void ControllerAndRolesComeFromDsqueryAndExchangeFromTheController()
+        {
+            Assert.Equal(new[] { "DC01|online" }, run.Column("select name || '|' || status from domainControllers"));
+            Assert.Equal(new[] { "InfrastructureRole|DC01", "NamingRole|DC01", "PdcRole|DC01", "RidRole|DC01", "SchemaRole|DC01" },
+                run.Column("select role || '|' || server from fsmoRoles"));
+            Assert.Equal(new[] { "EX01|Exchange 2010" }, run.Column("select name || '|' || version from exchangeServers"));
         }
 
         [Fact]
