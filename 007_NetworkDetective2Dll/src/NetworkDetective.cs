@@ -164,6 +164,9 @@ namespace NetworkDetective2Dll
 
                 string outdir = MyUtility.ArgGetString(argList, "-outdir", "");
                 string outbase = GetOutbase(MyUtility.ArgGetString(argList, "-outbase", ""));
+                // the .ndf holds only the XML this run writes, none left from an earlier run
+                if (Directory.Exists(Path.Combine(workdir, "ndf")))
+                    Directory.Delete(Path.Combine(workdir, "ndf"), true);
                 if (saveToNdf)
                     Directory.CreateDirectory(Path.Combine(workdir, "ndf"));
                 string err = OpenDatabase(outbase);
@@ -563,6 +566,7 @@ namespace NetworkDetective2Dll
                 if (guid == "")
                     guid = Guid.NewGuid().ToString();
                 localComputerName = Environment.MachineName.ToLower();
+                MyUtility.CheckAdminRights(ref hasAdminRights, ref fullIdentity);
                 runDescription = comment;
 
                 // The local run has its own database; ndfSql stays the network run's.

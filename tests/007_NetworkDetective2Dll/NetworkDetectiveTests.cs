@@ -49,6 +49,13 @@ namespace Tests
         [Fact]
         public void RunLocalWritesCdfWithThisComputerAndItsChildRows()
         {
+            // the identity of the account, as a network run records it (none yet in this process)
+            bool admin = false;
+            string identity = "";
+            Utility.MyUtility.CheckAdminRights(ref admin, ref identity);
+            NetworkDetective.fullIdentity = "";
+            NetworkDetective.hasAdminRights = !admin;
+
             NetworkDetective.RunLocal(dir, "", "", "local test", false);
 
             Assert.True(NetworkDetective.allDoneLocalRun);
@@ -71,14 +78,18 @@ namespace Tests
             Assert.Contains("C:", drives);
             Assert.Contains("/", drives);
             Assert.Equal("local test", Query(db, "select value from collectionDetails where property = 'comment'").Rows[0][0]);
+            Assert.Equal(identity + "|" + admin, Query(db, "select group_concat(value, '|') from collectionDetails where property in ('runAsIdentity', 'runAsHasAdminRights')").Rows[0][0]);
             db.Close();
         }
 
         [Fact]
         public void RunWithNothingEnabledWritesNdfWithDatabaseAndLog()
         {
-            File.WriteAllLines(Path.Combine(dir, "run.txt"), new[] { "# NDC START", "-logfile", "ndfRun.log", "-outdir", Path.Combine(dir, "out"), "-outbase", "scan1.zip", "-comment", "nothing but logging", "# NDC END" });
+            File.WriteAllLines(Path.Combine(dir, "run.txt"), new[] { "# NDC START", "-logfile", "ndfRun.log", "-outdir", Path.Combine(dir, "out"), "-outbase", "scan1.zip", "-comment", "nothing but logging", "-savexml", "# NDC END" });
             Directory.CreateDirectory(Path.Combine(dir, "out"));
+            // XML an earlier run left in the working folder
+            Directory.CreateDirectory(Path.Combine(dir, "ndf", "eventlog"));
+            File.WriteAllText(Path.Combine(dir, "ndf", "eventlog", "System.dat"), "<events />");
 
             NetworkDetective.Run(new List<string> { "-file", "run.txt" }, dir);
 
@@ -86,7 +97,10 @@ namespace Tests
             string ndf = Path.Combine(dir, "out", "scan1.ndf");
             Assert.True(File.Exists(ndf));
             using (Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(ndf))
+            {
                 Assert.True(zip.ContainsEntry("ndfRun.log"));
+                Assert.DoesNotContain(zip.EntryFileNames, n => n.EndsWith(".dat"));
+            }
             SQLiteDatabase db = OpenArchivedDb(ndf);
             Dictionary<string, string> details = new Dictionary<string, string>();
             foreach (DataRow r in Query(db, "select property, value from collectionDetails").Rows)

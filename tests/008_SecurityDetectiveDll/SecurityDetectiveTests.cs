@@ -18,7 +18,7 @@ namespace Tests
     // Needs the stand-ins that .ci/run starts (README): the port server (TCP 47021, UDP 47069) and
     // an HTTP server on 127.0.0.1:47180; nothing listens on TCP 47025, UDP 47161 or 47181.
     [Collection("SecurityDetective")]
-    public class SecurityDetectiveTests
+    public class SecurityDetectiveTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "sdtest-" + Guid.NewGuid().ToString("N"));
 
@@ -66,10 +66,35 @@ namespace Tests
             return n == null ? null : n.InnerText.Trim();
         }
 
-        static void SetValue(RegistryKey hive, string key, string name, object value)
+        // What the tests write into the registry is taken out again when each test ends (Dispose): the
+        // keys they made, or else the value they set back to what it was.
+        readonly List<Action> undo = new List<Action>();
+
+        void SetValue(RegistryKey hive, string key, string name, object value)
         {
+            string made = null;
+            for (string k = key; k != null && hive.OpenSubKey(k) == null; k = k.Contains("\\") ? k.Substring(0, k.LastIndexOf('\\')) : null)
+                made = k;
+            object old = null;
+            if (made == null)
+                using (RegistryKey k = hive.OpenSubKey(key))
+                    old = k.GetValue(name);
+            undo.Insert(0, () =>
+            {
+                if (made != null)
+                    hive.DeleteSubKeyTree(made, false);
+                else
+                    using (RegistryKey k = hive.OpenSubKey(key, true))
+                        if (old == null) k.DeleteValue(name, false); else k.SetValue(name, old);
+            });
             using (RegistryKey k = hive.CreateSubKey(key))
                 k.SetValue(name, value);
+        }
+
+        public void Dispose()
+        {
+            foreach (Action a in undo)
+                a();
         }
 
         [Fact]
