@@ -956,6 +956,8 @@ namespace DataCollector
             wrapUpFinished = false;
             wrapUpInProgress = false;
             progressScreen.Reset();
+            // Collection Progress disabled it
+            backButton.Enabled = true;
 
             screenIndex = 0;
             SetScreen();
