@@ -49,16 +49,7 @@ namespace Tests
         }
 
         // The rows a query gives from the database inside the run's .ndf.
-        public List<DataRow> Rows(string sql)
-        {
-            string s3db = "";
-            SqliteHelper.ExtractS3DB(Path.Combine(Dir, "ad.ndf"), Path.Combine(Dir, "x"), ref s3db);
-            SQLiteDatabase db = SqliteHelper.OpenDatabase(Path.Combine(Dir, "x", s3db));
-            DataTable dt = new DataTable();
-            Assert.Equal("", db.GetDataTable(sql, ref dt));
-            db.Close();
-            return dt.Rows.Cast<DataRow>().ToList();
-        }
+        public List<DataRow> Rows(string sql) { return ArchiveDb.Rows(Path.Combine(Dir, "ad.ndf"), sql); }
 
         public List<string> Column(string sql) { return Rows(sql).Select(r => r[0].ToString()).OrderBy(s => s, StringComparer.Ordinal).ToList(); }
 

@@ -5,8 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using NetworkDetective2Dll;
-using NetworkDetectiveHelper;
-using SQLiteHelper;
 using Xunit;
 
 namespace Tests
@@ -69,13 +67,7 @@ namespace Tests
 
         List<string> Column(string outbase, string sql)
         {
-            string s3db = "";
-            SqliteHelper.ExtractS3DB(Path.Combine(dir, outbase + ".ndf"), Path.Combine(dir, "x" + outbase), ref s3db);
-            SQLiteDatabase db = SqliteHelper.OpenDatabase(Path.Combine(dir, "x" + outbase, s3db));
-            DataTable dt = new DataTable();
-            Assert.Equal("", db.GetDataTable(sql, ref dt));
-            db.Close();
-            return dt.Rows.Cast<DataRow>().Select(r => r[0].ToString()).OrderBy(s => s, StringComparer.Ordinal).ToList();
+            return ArchiveDb.Rows(Path.Combine(dir, outbase + ".ndf"), sql).Select(r => r[0].ToString()).OrderBy(s => s, StringComparer.Ordinal).ToList();
         }
 
         [Fact]

@@ -9,8 +9,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using NetworkDetective2Dll;
-using NetworkDetectiveHelper;
-using SQLiteHelper;
 using Utility.Network;
 using Xunit;
 
@@ -36,16 +34,7 @@ namespace Tests
 
         public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
 
-        List<DataRow> Rows(string sql)
-        {
-            string s3db = "";
-            SqliteHelper.ExtractS3DB(Path.Combine(dir, "net.ndf"), Path.Combine(dir, "x"), ref s3db);
-            SQLiteDatabase db = SqliteHelper.OpenDatabase(Path.Combine(dir, "x", s3db));
-            DataTable dt = new DataTable();
-            Assert.Equal("", db.GetDataTable(sql, ref dt));
-            db.Close();
-            return dt.Rows.Cast<DataRow>().ToList();
-        }
+        List<DataRow> Rows(string sql) { return ArchiveDb.Rows(Path.Combine(dir, "net.ndf"), sql); }
 
         List<string> Column(string sql) { return Rows(sql).Select(r => r[0].ToString()).ToList(); }
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using NetworkDetective2Dll;
-using NetworkDetectiveHelper;
-using SQLiteHelper;
 using Xunit;
 
 namespace Tests
@@ -30,22 +28,6 @@ namespace Tests
             try { Directory.Delete(dir, true); } catch { }
         }
 
-        // The .s3db inside an .ndf or .cdf archive, opened as the merger opens it.
-        SQLiteDatabase OpenArchivedDb(string archive)
-        {
-            string s3db = "";
-            SqliteHelper.ExtractS3DB(archive, Path.Combine(dir, "x"), ref s3db);
-            SQLiteDatabase db = SqliteHelper.OpenDatabase(Path.Combine(dir, "x", s3db));
-            return db;
-        }
-
-        static DataTable Query(SQLiteDatabase db, string sql)
-        {
-            DataTable dt = new DataTable();
-            Assert.Equal("", db.GetDataTable(sql, ref dt));
-            return dt;
-        }
-
         [Fact]
         public void RunLocalWritesCdfWithThisComputerAndItsChildRows()
         {
@@ -61,25 +43,23 @@ namespace Tests
             Assert.True(NetworkDetective.allDoneLocalRun);
             string cdf = Path.Combine(dir, NetworkDetective.GetLocalRunOutbase() + ".cdf");
             Assert.True(File.Exists(cdf));
-            SQLiteDatabase db = OpenArchivedDb(cdf);
-            DataTable computers = Query(db, "select id, name, caption, cpu, ram, cdfrun from computers");
-            Assert.Equal(1, computers.Rows.Count);
-            Assert.Equal(Environment.MachineName, computers.Rows[0]["name"]);
+            List<DataRow> computers = ArchiveDb.Rows(cdf, "select id, name, caption, cpu, ram, cdfrun from computers");
+            Assert.Equal(1, computers.Count);
+            Assert.Equal(Environment.MachineName, computers[0]["name"]);
             // from the host file
-            Assert.Equal("Microsoft Windows 10 Pro", computers.Rows[0]["caption"]);
-            Assert.Equal("8192", computers.Rows[0]["ram"]);
-            Assert.Equal("True", computers.Rows[0]["cdfrun"]);
-            string id = computers.Rows[0]["id"].ToString();
-            Assert.Equal(1, Query(db, "select * from cpus where computerId = " + id).Rows.Count);
+            Assert.Equal("Microsoft Windows 10 Pro", computers[0]["caption"]);
+            Assert.Equal("8192", computers[0]["ram"]);
+            Assert.Equal("True", computers[0]["cdfrun"]);
+            string id = computers[0]["id"].ToString();
+            Assert.Equal(1, ArchiveDb.Rows(cdf, "select * from cpus where computerId = " + id).Count);
             // C: from WMI and this machine's own root from the local drive pass
             List<string> drives = new List<string>();
-            foreach (DataRow r in Query(db, "select drive from disks where computerId = " + id).Rows)
+            foreach (DataRow r in ArchiveDb.Rows(cdf, "select drive from disks where computerId = " + id))
                 drives.Add(r["drive"].ToString());
             Assert.Contains("C:", drives);
             Assert.Contains("/", drives);
-            Assert.Equal("local test", Query(db, "select value from collectionDetails where property = 'comment'").Rows[0][0]);
-            Assert.Equal(identity + "|" + admin, Query(db, "select group_concat(value, '|') from collectionDetails where property in ('runAsIdentity', 'runAsHasAdminRights')").Rows[0][0]);
-            db.Close();
+            Assert.Equal("local test", ArchiveDb.Rows(cdf, "select value from collectionDetails where property = 'comment'")[0][0]);
+            Assert.Equal(identity + "|" + admin, ArchiveDb.Rows(cdf, "select group_concat(value, '|') from collectionDetails where property in ('runAsIdentity', 'runAsHasAdminRights')")[0][0]);
         }
 
         [Fact]
@@ -101,15 +81,13 @@ namespace Tests
                 Assert.True(zip.ContainsEntry("ndfRun.log"));
                 Assert.DoesNotContain(zip.EntryFileNames, n => n.EndsWith(".dat"));
             }
-            SQLiteDatabase db = OpenArchivedDb(ndf);
             Dictionary<string, string> details = new Dictionary<string, string>();
-            foreach (DataRow r in Query(db, "select property, value from collectionDetails").Rows)
+            foreach (DataRow r in ArchiveDb.Rows(ndf, "select property, value from collectionDetails"))
                 details[r["property"].ToString()] = r["value"].ToString();
             Assert.Equal("nothing but logging", details["comment"]);
             Assert.Equal("False", details["runOptionAd"]);
             Assert.Equal("False", details["runOptionNetwork"]);
-            Assert.Equal(0, Query(db, "select * from computers").Rows.Count);
-            db.Close();
+            Assert.Equal(0, ArchiveDb.Rows(ndf, "select * from computers").Count);
         }
 
         [Fact]
