@@ -23,7 +23,7 @@ namespace DsQuery
             {
                 if (args.Length < 1 || args[0].ToLower() != "server")
                     throw new Exception("only \"dsquery server\" is answered by this stand-in");
-                Dictionary<string, string> rootDse = Read("", "base", "(objectClass=*)", "defaultNamingContext", "configurationNamingContext");
+                Dictionary<string, string> rootDse = Read("", "defaultNamingContext", "configurationNamingContext");
                 string domain = rootDse["defaultnamingcontext"], configuration = rootDse["configurationnamingcontext"];
                 if (args.Length < 3 || args[1].ToLower() != "-hasfsmo")
                 {
@@ -44,7 +44,7 @@ namespace DsQuery
                 if (!keepers.TryGetValue(args[2].ToLower(), out keeper))
                     throw new Exception("unknown role " + args[2]);
                 string owner;
-                if (!Read(keeper, "base", "(objectClass=*)", "fSMORoleOwner").TryGetValue("fsmoroleowner", out owner))
+                if (!Read(keeper, "fSMORoleOwner").TryGetValue("fsmoroleowner", out owner))
                     throw new Exception(keeper + " names no role owner");
                 Console.WriteLine("\"" + owner.Substring(owner.IndexOf(',') + 1) + "\"");
                 return 0;
@@ -72,18 +72,13 @@ namespace DsQuery
             return dns;
         }
 
-        /// <summary>The attributes of the first entry found, by lower-case name.</summary>
-        static Dictionary<string, string> Read(string baseDn, string scope, string filter, params string[] attributes)
+        /// <summary>The attributes of the entry, by lower-case name.</summary>
+        static Dictionary<string, string> Read(string dn, params string[] attributes)
         {
             Dictionary<string, string> values = new Dictionary<string, string>();
-            int entries = 0;
-            foreach (KeyValuePair<string, string> line in Ldapsearch(baseDn, scope, filter, attributes))
-            {
-                if (line.Key == "dn")
-                    entries++;
-                else if (entries <= 1 && !values.ContainsKey(line.Key))
+            foreach (KeyValuePair<string, string> line in Ldapsearch(dn, "base", "(objectClass=*)", attributes))
+                if (line.Key != "dn")
                     values[line.Key] = line.Value;
-            }
             return values;
         }
 
