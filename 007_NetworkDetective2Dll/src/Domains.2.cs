@@ -1570,16 +1570,13 @@ namespace NetworkDetective2Dll
             NetworkDetective.WriteToMainLog("Getting DHCP servers...");
             try
             {
-                string confignc;
-                using (DirectoryEntry rootDse = Utility.DomainController.DcUtilities.GetDirectoryEntry("LDAP://rootDSE", adDc, adUser, adPwd))
-                    confignc = (string)rootDse.Properties["configurationNamingContext"].Value;
+                DirectoryEntry rootDse = Utility.DomainController.DcUtilities.GetDirectoryEntry("LDAP://rootDSE", adDc, adUser, adPwd);
+                string confignc = (string)rootDse.Properties["configurationNamingContext"].Value;
                 List<SearchResult> servers = new List<SearchResult>();
-                // Disposed here, so that their connections are closed on this thread and not by
-                // Mono's finalizer.
-                using (DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry("LDAP://CN=NetServices,CN=Services," + confignc, adDc, adUser, adPwd))
-                using (DirectorySearcher s = new DirectorySearcher(root, "(objectClass=dHCPClass)", new string[] { "name", "dhcpServers" }))
-                    foreach (SearchResult r in s.FindAll())
-                        servers.Add(r);
+                DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry("LDAP://CN=NetServices,CN=Services," + confignc, adDc, adUser, adPwd);
+                DirectorySearcher s = new DirectorySearcher(root, "(objectClass=dHCPClass)", new string[] { "name", "dhcpServers" });
+                foreach (SearchResult r in s.FindAll())
+                    servers.Add(r);
                 int count = 1;
                 foreach (SearchResult r in servers)
                 {

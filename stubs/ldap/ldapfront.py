@@ -120,8 +120,9 @@ def entry(msg):
 
 
 def relay(source, target, change):
-    """Copies LDAP messages from source to target, each through change, until either side closes."""
-    buf = b""
+    """Copies LDAP messages from source to target, each through change, until either side closes.
+    A search's entries and references go out together with the response that ends it, in one send."""
+    buf, out = b"", b""
     try:
         while True:
             data = source.recv(65536)
@@ -132,7 +133,11 @@ def relay(source, target, change):
                 h = header(buf, 0)
                 if h is None or len(buf) < h[2]:
                     break
-                target.sendall(change(buf[:h[2]]))
+                out += change(buf[:h[2]])
+                # the operation follows the message ID; SearchResultEntry and -Reference wait for the rest
+                if header(buf, header(buf, h[1])[2])[0] not in (0x64, 0x73):
+                    target.sendall(out)
+                    out = b""
                 buf = buf[h[2]:]
     except OSError:
         pass
