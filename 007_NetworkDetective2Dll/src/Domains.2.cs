@@ -1572,13 +1572,10 @@ namespace NetworkDetective2Dll
             {
                 DirectoryEntry rootDse = Utility.DomainController.DcUtilities.GetDirectoryEntry("LDAP://rootDSE", adDc, adUser, adPwd);
                 string confignc = (string)rootDse.Properties["configurationNamingContext"].Value;
-                List<SearchResult> servers = new List<SearchResult>();
                 DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry("LDAP://CN=NetServices,CN=Services," + confignc, adDc, adUser, adPwd);
                 DirectorySearcher s = new DirectorySearcher(root, "(objectClass=dHCPClass)", new string[] { "name", "dhcpServers" });
-                foreach (SearchResult r in s.FindAll())
-                    servers.Add(r);
                 int count = 1;
-                foreach (SearchResult r in servers)
+                foreach (SearchResult r in s.FindAll())
                 {
                     MyDhcpServer dhcp = new MyDhcpServer();
                     dhcp.hostname = MyUtility.GetStringFromProperty(r.Properties, "name");
