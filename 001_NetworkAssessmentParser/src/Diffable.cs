@@ -55,6 +55,23 @@ namespace NetworkAssessmentParser
             return Equals(obj as Diffable);
         }
 
+        /// <summary>
+        /// Combines the hash codes of the key property values, so entries that compare equal
+        /// also hash alike.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            List<string> matchProps = new List<string>(this.GetMatchProperties());
+            int hash = 17;
+            foreach (PropertyInfo prop in this.GetType().GetProperties())
+            {
+                if (!matchProps.Contains(prop.Name)) continue;
+                object value = prop.GetValue(this, null);
+                unchecked { hash = hash * 31 + (value == null ? 0 : value.GetHashCode()); }
+            }
+            return hash;
+        }
+
         /* We are IEquatable<Diffable> which means we inherit the ability to call diffable1.Equals(diffable2), 
          * but we should IMHO do "if (diffable1 == diffable2)" instead of the less elegant 
          * "if (diffable1.Equals(diffable1)", so we override the equality operators.
