@@ -58,6 +58,7 @@ namespace DataCollector
             
             // clear any existing domains
             treeView1.Nodes.Clear();
+            disabledNodes.Clear();
 
             // populate tree
             TreeNode tn;
@@ -269,6 +270,18 @@ namespace DataCollector
             SetPartialParentNode(node.Parent);
         }
 
+        private void ClearPartialParentNodes(TreeNode node)
+        {
+            if (node == null || node.ForeColor != partialColor) return;
+            foreach (TreeNode tn in node.Nodes)
+            {
+                if (tn.ForeColor == selectedColor || tn.ForeColor == partialColor) return;
+            }
+            node.ForeColor = Color.Black;
+            node.ToolTipText = "";
+            ClearPartialParentNodes(node.Parent);
+        }
+
         private void treeView1_AfterCheck(object sender, TreeViewEventArgs e)
         {
             try
@@ -294,7 +307,10 @@ namespace DataCollector
                         if (e.Node.Parent != null && !e.Node.Parent.Checked) SetPartialParentNode(e.Node.Parent);
                     }
                     else
+                    {
                         e.Node.ForeColor = Color.Black;
+                        ClearPartialParentNodes(e.Node.Parent);
+                    }
                 }
             }
             catch { }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using DataCollector;
@@ -45,6 +46,7 @@ namespace Tests
             east.Checked = false;
             afterCheck.Invoke(tree, new object[] { view, new TreeViewEventArgs(east, TreeViewAction.ByMouse) });
             Assert.Equal("No OUs selected!", tree.ValidateControls(true));
+            Assert.Equal(Color.Black, view.Nodes[0].ForeColor);
         }
     }
 }
