@@ -875,6 +875,10 @@ namespace DataCollector
         /// </summary>
         int lcdProgress = 0;
         /// <summary>
+        /// Set by SaveRuntimeSettingToFile when the options file was written.
+        /// </summary>
+        private bool runtimeSettingsSaved = false;
+        /// <summary>
         /// Snapshots the scan choices into the static fields, writes every option to run.ndp
         /// through SaveRuntimeSettingToFile, then starts a background thread for each chosen
         /// collector and the polling timer. The order matters: SaveRuntimeSettingToFile fills
@@ -903,6 +907,12 @@ namespace DataCollector
 
 
             SaveRuntimeSettingToFile("run.ndp");
+            if (!runtimeSettingsSaved)
+            {
+                cancelCollection = true;
+                collectionTimer.Start();
+                return;
+            }
             
             // The sdcNet scan also runs on the network collector thread.
             if (scanTypeScreen.ndcChecked || scanTypeScreen.sdcNetChecked)
@@ -920,6 +930,7 @@ namespace DataCollector
                 folderBase = "";
                 comment = runScreen.comment;
                 ldcThread.Start();
+                lcdProgress = 0;
                 ldcTimer.Start();
             }
 
@@ -1019,6 +1030,7 @@ namespace DataCollector
         /// </summary>
         private void StopEverything()
         {
+            ldcTimer.Stop();
             if (ndcThread != null && ndcThread.IsAlive)
             {
                 NetworkDetective2Dll.NetworkDetective.StopEverything();
@@ -1144,14 +1156,14 @@ namespace DataCollector
         {
             try
             {
-                if (ndcChecked || ldcChecked)
+                if (ndcChecked || sdcNetChecked || ldcChecked)
                 {
                     NetworkDetective2Dll.NetworkDetective.WrapItUp();
                 }
                 if (sdcChecked)
                     SecurityDetectiveDll.SecurityDetective.WrapItUp();
 
-                while (ndcChecked && !NetworkDetective2Dll.NetworkDetective.allDone)
+                while ((ndcChecked || sdcNetChecked) && !NetworkDetective2Dll.NetworkDetective.allDone)
                     Thread.Sleep(250);
                 while (ldcChecked && !NetworkDetective2Dll.NetworkDetective.allDoneLocalRun)
                     Thread.Sleep(250);
@@ -1336,10 +1348,11 @@ namespace DataCollector
         /// Writes the options in sections: "# NDC START", the network flags one per line, "# NDC
         /// END" and a blank line; then the same with SDC for the security flags; then a GUI section
         /// filled by scanTypeScreen. A section with no flags is left out. Nothing is written if the
-        /// run screen fails validation, and any exception is swallowed.
+        /// run screen fails validation, and any exception is reported in a message box.
         /// </summary>
         public void SaveRuntimeSettingToFile(string filename)
         {
+            runtimeSettingsSaved = false;
             try
             {
                 bool wasValid = runScreen.ValidateControls();
@@ -1376,7 +1389,11 @@ namespace DataCollector
 
                 allOutput.Add("# GUI END");
                 File.WriteAllLines(filename, allOutput.ToArray());
-            } catch {}
+                runtimeSettingsSaved = true;
+            } catch (Exception ex)
+            {
+                ShowError("Network Detective", ex.Message);
+            }
         }
 
         private void versionLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

@@ -162,6 +162,10 @@ namespace DataCollector
         /// </summary>
         private bool movingBackwards = false;
         private int lcdProgress = 0;
+        /// <summary>
+        /// Set by SaveRuntimeSettingToFile when the options file was written.
+        /// </summary>
+        private bool runtimeSettingsSaved = false;
 
         private AdvancedForm advancedForm;
         private PreTestForm preTestForm;
@@ -997,6 +1001,15 @@ namespace DataCollector
 
             // let's just save the runtime settings for debugging
             SaveRuntimeSettingToFile("run.ndp");
+            // Without the file the collectors would read a stale or missing one, so none starts
+            // and the timer ends the run as cancelled.
+            if (!runtimeSettingsSaved)
+            {
+                cancelCollection = true;
+                CollectionManager.StartCollections(false, false, false, "run.ndp", runScreen.comment, forHipaa);
+                collectionTimer.Start();
+                return;
+            }
 
             // Both network scan types are passed as one value; the comment text from runScreen and
             // the HIPAA mode are passed alongside.
@@ -1300,11 +1313,12 @@ namespace DataCollector
         /// Writes the run settings as plain lines in sections: "# NDC START" … "# NDC END" with the
         /// network switches, the same for SDC, then "# GUI START" … "# GUI END" with the scan-type
         /// and advanced-form choices. Each switch and each value is a line of its own, which
-        /// LoadSettingFromFile relies on when it splits by line. Any failure, including a failed
-        /// runScreen check, leaves the file unwritten without notice.
+        /// LoadSettingFromFile relies on when it splits by line. A failed runScreen check leaves the
+        /// file unwritten; any other failure is reported in a message box.
         /// </summary>
         public void SaveRuntimeSettingToFile(string filename)
         {
+            runtimeSettingsSaved = false;
             try
             {
                 // Setting the current directory first makes a relative name such as run.ndp land
@@ -1353,8 +1367,12 @@ namespace DataCollector
                 lines.Add("# GUI END");
 
                 File.WriteAllLines(filename, lines.ToArray());
+                runtimeSettingsSaved = true;
             }
-            catch { }
+            catch (Exception ex)
+            {
+                ShowError("Network Detective", ex.Message);
+            }
         }
 
         /// <summary>
