@@ -73,7 +73,9 @@ namespace Tests
                 z.AddFile(Pack("PC4.cdf",
                     "insert into computers (name, localDomain) values ('PC4', 'corp')",
                     "insert into disks (drive, computerId) values ('C:', 1)"), "");
-                z.AddEntry("MAC1.cdf", Encoding.ASCII.GetBytes("Mac scan\nRun Date: 2024-09-02 10:15:00\nResolv.conf:\ndomain corp\nHardware:\n  Memory: 8 GB\nSoftware:\n  Computer Name: MAC1\n"));
+                z.AddEntry("MAC1.cdf", Encoding.ASCII.GetBytes("Mac scan\nRun Date: 2024-09-02 10:15:00\nResolv.conf:\ndomain corp\nHardware:\n  Memory: 8 GB\nSoftware:\n  Computer Name: MAC1\n"
+                    // an interface with an IPv4 block and no IPv6 block, then the next interface
+                    + "Network:\n  Ethernet:\n    Type: Ethernet\n    BSD Device Name: en0\n    IPv4:\n      Addresses: 10.0.0.5\n  Wi-Fi:\n    Type: AirPort\n    BSD Device Name: en1\n"));
                 z.Save();
             }
 
@@ -105,6 +107,7 @@ namespace Tests
             Assert.NotNull(db);
             Assert.Equal(new[] { "1|PC1|1|5|Windows 10|", "2|PC2|1|-1|Windows 11|", "3|PC4|1|-1||", "4|MAC1|1|-1||Apple" },
                 Rows(db, "select id, name, domainId, scanRecordId, caption, manufacturer from computers order by id"));
+            Assert.Equal(new[] { "4|Ethernet|en0|10.0.0.5", "4|AirPort|en1|" }, Rows(db, "select computerId, type, bsdDeviceName, ipV4Addresses from macOsNics order by id"));
             Assert.Equal(new[] { "1|i5" }, Rows(db, "select computerId, name from cpus"));
             Assert.Equal(new[] { "2|7-Zip" }, Rows(db, "select computerId, name from apps"));
             Assert.Equal(new[] { "3|C:" }, Rows(db, "select computerId, drive from disks"));

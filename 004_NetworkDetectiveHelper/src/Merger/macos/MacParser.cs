@@ -97,7 +97,12 @@ namespace NetworkDetectiveHelper.Merger.macos
                     for (; i < lines.Length; i++)
                     {
                         line = lines[i].Trim();
-                        if (line == "" || line.StartsWith("IPv6:"))
+                        if (line.StartsWith("Type:"))
+                        {
+                            i--;
+                            break;
+                        }
+                        else if (line == "" || line.StartsWith("IPv6:"))
                         {
                             break;
                         }
