@@ -26,10 +26,12 @@ namespace NetworkDetectiveHelper
                     try {
                         if (e.FileName.ToLower().EndsWith(".s3db")) { 
                             if (!IsInsideFolder(outdir, e.FileName)) continue;
-                            s3dbFile = e.FileName;
                             e.Extract(outdir, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently); 
+                            s3dbFile = e.FileName;
                         }
-                    } catch {}
+                    } catch (Exception ex) {
+                        System.Console.WriteLine(ex);
+                    }
                 }
             }
             } catch (Exception ex) { return ex.Message; } // not a zip (a Mac scan is text)
@@ -221,6 +223,7 @@ namespace NetworkDetectiveHelper
                     {
                         break;
                     }
+                    if (i == 1) System.Console.WriteLine(err);
                 }
             }
             catch (Exception)
