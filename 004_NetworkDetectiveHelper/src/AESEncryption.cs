@@ -83,7 +83,9 @@ namespace NetworkDetectiveHelper
                 {
                     using (var CryptoStream = new CryptoStream(MemStream, decryptor, CryptoStreamMode.Read))
                     {
-                        ByteCount = CryptoStream.Read(PlainTextBytes, 0, PlainTextBytes.Length);
+                        int BytesRead;
+                        while ((BytesRead = CryptoStream.Read(PlainTextBytes, ByteCount, PlainTextBytes.Length - ByteCount)) > 0)
+                            ByteCount += BytesRead;
                         MemStream.Close();
                         CryptoStream.Close();
                     }

@@ -108,7 +108,7 @@ namespace Utility
             RijndaelManaged SymmetricKey = new RijndaelManaged();
             SymmetricKey.Mode = CipherMode.CBC;
             // Padded ciphertext is never shorter than its plaintext, so a buffer of its length
-            // holds the result; ByteCount trims it to what the Read call returned.
+            // holds the result; ByteCount trims it to what the Read calls returned.
             byte[] PlainTextBytes = new byte[CipherTextBytes.Length];
             int ByteCount = 0;
             using (ICryptoTransform Decryptor = SymmetricKey.CreateDecryptor(KeyBytes, InitialVectorBytes))
@@ -117,7 +117,9 @@ namespace Utility
                 {
                     using (CryptoStream CryptoStream = new CryptoStream(MemStream, Decryptor, CryptoStreamMode.Read))
                     {
-                        ByteCount = CryptoStream.Read(PlainTextBytes, 0, PlainTextBytes.Length);
+                        int BytesRead;
+                        while ((BytesRead = CryptoStream.Read(PlainTextBytes, ByteCount, PlainTextBytes.Length - ByteCount)) > 0)
+                            ByteCount += BytesRead;
                         MemStream.Close();
                         CryptoStream.Close();
                     }
