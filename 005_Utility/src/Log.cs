@@ -162,11 +162,14 @@ namespace Utility
         public void Close()
         {
             // close log file
-            if (_mylog == null)
-                return;
-            _mylog.Close(); // flushes
-            _mylog = null;
-            Thread.Sleep(1000); // just to make sure we calm down. was having problems flushing last records. 1/29/16
+            lock (_locker)
+            {
+                if (_mylog == null)
+                    return;
+                _mylog.Close(); // flushes
+                _mylog = null;
+                Thread.Sleep(1000); // just to make sure we calm down. was having problems flushing last records. 1/29/16
+            }
         }
 
         public void Write(string s)
