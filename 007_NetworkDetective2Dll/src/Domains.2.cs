@@ -850,6 +850,7 @@ namespace NetworkDetective2Dll
 
                     NetworkDetective.ndfSql.FieldsToDatabase("users", fields);
                 }
+                userCollection.Dispose();
             }
             catch (Exception e)
             {
@@ -1882,8 +1883,8 @@ namespace NetworkDetective2Dll
                 NetworkDetective.WriteData(dpath + "\\dcs\\" + count2++ + ".dat", el.OuterXml);
             }
 
-            // base.dat is rewritten now that roles are known. Database errors here are swallowed,
-            // so the thread still reaches its finish log.
+            // base.dat is rewritten now that roles are known. Database errors here are logged and
+            // not rethrown, so the thread still reaches its finish log.
             try
             {
                 DomainXmlToDisk();
@@ -1891,8 +1892,9 @@ namespace NetworkDetective2Dll
                 NetworkDetective.ndfSql.DomainControllersToDatabase(currentDomain, currentDomainId);
                 NetworkDetective.ndfSql.FsmoRolesToDatabase(currentDomain, currentDomainId);
             }
-            catch
+            catch (Exception e)
             {
+                NetworkDetective.WriteToMainLog("EnumDomainControllers (save): " + e.ToString());
             }
 
             NetworkDetective.WriteToMainLog("DC DomainControllers thread finished.");
@@ -2146,7 +2148,7 @@ namespace NetworkDetective2Dll
                     if (oc.IndexOf("group") != -1) ou.numGroup++;
                     if (oc.IndexOf("inetorgperson") != -1) ou.numInetOrgPerson++;
                     if (oc.IndexOf("msexchdynamicdistributionlist") != -1) ou.numMsExchDynamicDistributionList++;
-                    if (oc.IndexOf("printer") != -1) ou.numPrinter++;
+                    if (oc.IndexOf("printqueue") != -1) ou.numPrinter++;
                     if (oc.IndexOf("sharedfolder") != -1) ou.numSharedFolder++;
 
                     // Computer objects carry user in their class chain, so they are kept out of

@@ -73,6 +73,8 @@ namespace Tests
             Assert.Equal(new[] { "Domain Admins", "HQ Staff" }, run.Column("select name from groups"));
             Assert.Equal(new[] { "Branch Workstations", "Default Domain Controllers Policy", "Default Domain Policy" }, run.Column("select displayname from groupPolicies"));
             Assert.Contains("OU=Sales,OU=Headquarters,DC=corp,DC=example", run.Column("select distinguishedname from ous"));
+            // FS01's published printer (a printQueue) lies under Headquarters
+            Assert.Equal(new[] { "1" }, run.Column("select numPrinter from ous where distinguishedname = 'OU=Headquarters,DC=corp,DC=example'"));
             Assert.Equal(new[] { "FS01|Microsoft Windows Server 2016 Standard|True", "WS-HQ01|Microsoft Windows 11 Pro|True", "WS-SALES01|Microsoft Windows 10 Pro|True" },
                 run.Column("select name || '|' || caption || '|' || wmiWorks from computers"));
             Assert.Equal(new[] { "4" }, run.Column("select count(*) from memoryBanks b join computers c on b.computerId = c.id where c.name = 'FS01'"));
