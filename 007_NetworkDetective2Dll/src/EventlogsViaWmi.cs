@@ -312,8 +312,8 @@ namespace NetworkDetective2Dll
 
             string q = "Select EventType,EventIdentifier,TimeWritten,Type,SourceName,Message from Win32_NTLogEvent Where Logfile = '";
             q += EscapeWql(logname) + "' and ";
-            // Entries are limited to those written since the daysBack cutoff.
-            q += "TimeWritten >= '" + DateTime.Now.AddDays(daysBack) + "'";
+            // Entries are limited to those written since now plus minusDays (callers pass -30).
+            q += "TimeWritten >= '" + DateTime.Now.AddDays(minusDays) + "'";
             // extraWhereClause is appended as raw WQL after 'and', so it must already be a
             // complete, correctly quoted condition; an empty string adds nothing.
             if (extraWhereClause != "")
@@ -483,6 +483,7 @@ namespace NetworkDetective2Dll
         {
             ResetResults();
             bool outer = false;
+            HashSet<string> queried = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             string theHost = host;
             domainAskedFor = domain;
             while (true)
@@ -492,6 +493,7 @@ namespace NetworkDetective2Dll
                 if (NetworkDetective.cancelCollection)
                     break;
                 string buf = "";
+                queried.Add(theHost.Trim());
                 DoLookup(theHost, port, domain, ref buf);
                 if (!success)
                 {
@@ -509,6 +511,7 @@ namespace NetworkDetective2Dll
                     {
                         // The fallback answer replaces buf, so it, not the first answer, is what
                         // gets appended to result.
+                        queried.Add(xx.Trim());
                         DoLookup(xx, port, domain, ref buf);
                         if (!success)
                         {
@@ -522,7 +525,7 @@ namespace NetworkDetective2Dll
                 // The length check below ends the chain when that label is absent or the value is
                 // blank.
                 theHost = Utility.MyUtility.GetStringBetween(buf, "Whois Server: ", "\n");
-                if (theHost.Length < 3)
+                if (theHost.Length < 3 || queried.Contains(theHost.Trim()))
                 {
                     break;
                 }
