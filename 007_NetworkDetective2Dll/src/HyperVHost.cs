@@ -281,11 +281,17 @@ namespace NetworkDetective2Dll
                     {
                     }
                 }
+                msvmEnumerator.Dispose();
+                msvmSearcher.Dispose();
                 // Released after every guest in this namespace has been processed. GetData then
                 // nulls the field.
                 virtualSystemService.Dispose();
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                if (virtualSystemService != null)
+                    virtualSystemService.Dispose();
+            }
         }
     }
 

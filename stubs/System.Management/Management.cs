@@ -332,7 +332,7 @@ namespace System.Management
     /// <summary>
     /// Runs a WQL SELECT or ASSOCIATORS OF query on a scope (see Wql.cs for the forms it reads).
     /// </summary>
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         public ManagementScope Scope { get; set; }
         public ObjectQuery Query { get; set; }
@@ -351,6 +351,8 @@ namespace System.Management
         {
             return new ManagementObjectCollection(Wql.Run(Scope, Query.QueryString));
         }
+
+        public void Dispose() { }
     }
 
     /// <summary>
