@@ -115,11 +115,13 @@ namespace NetworkDetective2Dll
                 string query = "\\\\" + ComputerName + "\\root\\SecurityCenter2";
                 ManagementScope managementScope = new ManagementScope(query, connectionOptionsForWmi);
                 ObjectQuery objquery = new ObjectQuery("select * from " + wmiTable);
-                ManagementObjectSearcher moSearcher = new ManagementObjectSearcher(managementScope, objquery);
+                using (ManagementObjectSearcher moSearcher = new ManagementObjectSearcher(managementScope, objquery))
+                {
                 // Limits the query to 10 seconds so that an unresponsive host does not block the
                 // scan.
                 moSearcher.Options.Timeout = new TimeSpan(0, 0, 10);
-                ManagementObjectCollection moCollection = moSearcher.Get();
+                using (ManagementObjectCollection moCollection = moSearcher.Get())
+                {
                 // Having no products of this class is treated as a valid answer, not as an error.
                 if (moCollection.Count == 0)
                 {
@@ -127,6 +129,7 @@ namespace NetworkDetective2Dll
                 }
 
                 foreach (ManagementObject mo in moCollection)
+                using (mo)
                 {
                     MySecurityCenter myValue = new MySecurityCenter();
 
@@ -161,6 +164,8 @@ namespace NetworkDetective2Dll
 
                     list.Add(myValue);
                 }
+                }
+                }
             }
             catch (Exception e)
             {
@@ -183,15 +188,18 @@ namespace NetworkDetective2Dll
                 string query = "\\\\" + ComputerName + "\\root\\SecurityCenter";
                 ManagementScope managementScope = new ManagementScope(query, connectionOptionsForWmi);
                 ObjectQuery objquery = new ObjectQuery("select * from " + wmiTable);
-                ManagementObjectSearcher moSearcher = new ManagementObjectSearcher(managementScope, objquery);
+                using (ManagementObjectSearcher moSearcher = new ManagementObjectSearcher(managementScope, objquery))
+                {
                 moSearcher.Options.Timeout = new TimeSpan(0, 0, 10);
-                ManagementObjectCollection moCollection = moSearcher.Get();
+                using (ManagementObjectCollection moCollection = moSearcher.Get())
+                {
                 if (moCollection.Count == 0)
                 {
                     return;
                 }
 
                 foreach (ManagementObject mo in moCollection)
+                using (mo)
                 {
                     MySecurityCenter myValue = new MySecurityCenter();
                     myValue.Name = mo["displayName"].ToString();
@@ -218,6 +226,8 @@ namespace NetworkDetective2Dll
                     myValue.Type = manufacturer + " - " + myValue.Name + " - " + version;
                     
                     list.Add(myValue);
+                }
+                }
                 }
             }
             catch (Exception myUnknownException)
