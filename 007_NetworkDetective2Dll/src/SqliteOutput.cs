@@ -270,7 +270,8 @@ namespace NetworkDetective2Dll
             Dictionary<string, string> printerExtraList = new Dictionary<string, string>();
             printerExtraList.Add("scanRecordId", "-1");
             printerExtraList.Add("domainId", "-1");
-            ObjectToDatabase(db, "printers", p, "computerId", lastId, printerExtraList);
+            if (!ObjectToDatabase(db, "printers", p, "computerId", lastId, printerExtraList))
+              continue;
             // The printer id is looked up only when there are alerts to link; each alert then
             // becomes its own printerAlerts row tied to that id.
             if (p.alertList.Count > 0)
@@ -285,10 +286,9 @@ namespace NetworkDetective2Dll
 
           foreach (MyNetworkShare share in data.Shares)
           {
-            ObjectToDatabase(db, "shares", share, "computerId", lastId);
             // The share id is read only when folder-security or trustee rows need linking, and it
             // is read right after the share insert.
-            if (share.folderSecurityList.Count > 0 || share.trusteeList.Count > 0)
+            if (ObjectToDatabase(db, "shares", share, "computerId", lastId) && (share.folderSecurityList.Count > 0 || share.trusteeList.Count > 0))
             {
               int lastShareId = -1;
               err = db.GetLastInsertedRowId(ref lastShareId);
@@ -550,9 +550,9 @@ namespace NetworkDetective2Dll
       }
     }
 
-    public void ObjectToDatabase(SQLiteDatabase db, string table, Object e, string parentIdName, int parentId)
+    public bool ObjectToDatabase(SQLiteDatabase db, string table, Object e, string parentIdName, int parentId)
     {
-      ObjectToDatabase(db, table, e, parentIdName, parentId, null);
+      return ObjectToDatabase(db, table, e, parentIdName, parentId, null);
     }
 
     public void ObjectToDatabase(SQLiteDatabase db, string table, Object e)
@@ -563,19 +563,19 @@ namespace NetworkDetective2Dll
     /// <summary>
     /// Builds the row from the object's fields, then adds the parent link and any extra columns. An
     /// extra column whose name matches an object field or parentIdName makes Add throw, so the
-    /// whole row is skipped and the error is logged.
+    /// whole row is skipped and the error is logged. Returns whether the row was written.
     /// </summary>
-    public void ObjectToDatabase(SQLiteDatabase db, string table, Object e, string parentIdName, int parentId, Dictionary<string, string> extraList)
+    public bool ObjectToDatabase(SQLiteDatabase db, string table, Object e, string parentIdName, int parentId, Dictionary<string, string> extraList)
     {
       if (!NetworkDetective.saveToDb)
-        return;
+        return false;
 
       try
       {
         Dictionary<string, string> fieldList = ObjectToDictionary(e);
         // An object with no storable fields gives an empty dictionary and no row.
         if (fieldList.Count < 1)
-          return;
+          return false;
         // With an empty parentIdName, the parentId value (usually -1) is never stored.
         if (parentIdName != "")
           fieldList.Add(parentIdName, "" + parentId);
@@ -585,11 +585,12 @@ namespace NetworkDetective2Dll
             fieldList.Add(pair.Key, pair.Value);
         }
 
-        FieldsToDatabase(db, table, fieldList);
+        return FieldsToDatabase(db, table, fieldList);
       }
       catch (Exception ex)
       {
         log.Write("ObjectToDatabase(): " + ex.ToString());
+        return false;
       }
     }
 
@@ -622,12 +623,12 @@ namespace NetworkDetective2Dll
 
     /// <summary>
     /// Inserts one row and treats it as written only when InsertRow returns no error and reports
-    /// exactly one changed row.
+    /// exactly one changed row, and returns whether one attempt did.
     /// </summary>
-    public void FieldsToDatabase(SQLiteDatabase db, string table, Dictionary<string, string> data)
+    public bool FieldsToDatabase(SQLiteDatabase db, string table, Dictionary<string, string> data)
     {
       if (!NetworkDetective.saveToDb)
-        return;
+        return false;
 
       int rowsChanged;
       int i;
@@ -638,7 +639,7 @@ namespace NetworkDetective2Dll
         rowsChanged = -1;
         // An empty dictionary is never sent to the database.
         if (data.Count < 1)
-          return;
+          return false;
 
         // Allows up to five attempts, one second apart. For example, a table that rejects every
         // insert leads to five attempts, five log lines and about five seconds of sleep before
@@ -652,8 +653,8 @@ namespace NetworkDetective2Dll
           else if (rowsChanged != 1)
             log.Write("FieldsToDatabase(try " + i + " of " + maxTries + "): Insert to database failed.");
           else
-            break;
-          // Reached only after a failed attempt, because success breaks out first; the sleep also
+            return true;
+          // Reached only after a failed attempt, because success returns first; the sleep also
           // follows the fifth failure.
           Thread.Sleep(1000);
         }
@@ -668,9 +669,8 @@ namespace NetworkDetective2Dll
         foreach (KeyValuePair<string, string> pair in data)
           str = str + pair.Key + " --> " + pair.Value;
         log.Write(str);
-
-        return;
       }
+      return false;
     }
 
     /// <summary>
@@ -765,8 +765,7 @@ namespace NetworkDetective2Dll
             Dictionary<string, string> printerExtraList = new Dictionary<string, string>();
             printerExtraList.Add("computerId", "-1");
             printerExtraList.Add("domainId", "-1");
-            ObjectToDatabase(db, "printers", data.Printer, "scanRecordId", scanRecordId, printerExtraList);
-            if (data.Printer.alertList.Count > 0)
+            if (ObjectToDatabase(db, "printers", data.Printer, "scanRecordId", scanRecordId, printerExtraList) && data.Printer.alertList.Count > 0)
             {
               int lastPrinterId = -1;
               error = db.GetLastInsertedRowId(ref lastPrinterId);
