@@ -142,7 +142,7 @@ namespace Utility
                     // Entries that would resolve outside outdir are skipped; the remaining entries
                     // overwrite existing files without asking.
                     if (!IsInsideFolder(outdir, zipFile.FileName)) continue;
-                    zipFile.Extract(outdir, ExtractExistingFileAction.OverwriteSilently);
+                    zipFile.Extract(string.IsNullOrEmpty(outdir) ? "." : outdir, ExtractExistingFileAction.OverwriteSilently);
                 }
             }
         }
@@ -163,7 +163,7 @@ namespace Utility
                 foreach (ZipEntry zipFile in zip)
                 {
                     if (files2.Contains(zipFile.FileName.ToLower()) && IsInsideFolder(outdir, zipFile.FileName))
-                    zipFile.Extract(outdir, ExtractExistingFileAction.OverwriteSilently);
+                    zipFile.Extract(string.IsNullOrEmpty(outdir) ? "." : outdir, ExtractExistingFileAction.OverwriteSilently);
                 }
             }
 

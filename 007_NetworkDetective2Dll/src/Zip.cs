@@ -121,7 +121,7 @@ namespace NetworkDetective2Dll
                 {
                     if (!IsInsideFolder(basePath, e.FileName))
                         continue;
-                    e.Extract(outdir, ExtractExistingFileAction.OverwriteSilently);
+                    e.Extract(basePath, ExtractExistingFileAction.OverwriteSilently);
                 }
             }
         }
