@@ -302,6 +302,7 @@ namespace SecurityDetectiveDll
 
 						three.AppendChild(tn);
 					}
+					rk.Close();
 				}else
 				{
 					RegistryKey rk = Registry.CurrentUser.OpenSubKey(key,false);
@@ -319,6 +320,7 @@ namespace SecurityDetectiveDll
 						three.SetAttribute("value",val);
 						three.AppendChild(tn);
 					}
+					rk.Close();
 
 				}
 			} catch(Exception ex)
