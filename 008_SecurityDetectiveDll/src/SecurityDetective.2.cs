@@ -634,8 +634,14 @@ namespace SecurityDetectiveDll
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
+                try
+                {
+                    log.Write("Run failed: " + ex.ToString(), 0, true, true);
+                }
+                catch { }
+                MyUtility.SendMessageToGUI(_guiProcess, "SDC:Error: " + ex.Message);
             }
 
             // Reached after both normal completion and any exception in the try block.
