@@ -2,9 +2,8 @@
  * Worker that repeatedly takes the next port entry from TestOutboundPorts, tests it against
  * SecurityDetective.externalServer and reports the result, until no entries remain or it is
  * stopped. Entries have the form number/protocol, such as "443/TCP". StartThread is the thread
- * body and sets DoneEvent only when it finishes normally, not when cancelCollection makes it
- * return early. StopWork may be called from another thread; the flag is read and written under
- * lock(this).
+ * body and sets DoneEvent when it finishes, also when cancelCollection ends it early. StopWork
+ * may be called from another thread; the flag is read and written under lock(this).
  */
 using System;
 
@@ -36,7 +35,7 @@ namespace SecurityDetectiveDll
             while (true)
             {
                 if (SecurityDetective.cancelCollection)
-                    return;
+                    break;
 
                 // An empty string means no entries remain, and the loop ends after this pass.
                 TestOutboundPorts.GetNextPort(ref _portToCheck);
@@ -62,7 +61,7 @@ namespace SecurityDetectiveDll
                 }
 
                 if (SecurityDetective.cancelCollection)
-                    return;
+                    break;
 
                 // Short pause between consecutive port checks.
                 System.Threading.Thread.Sleep(250);

@@ -266,12 +266,12 @@ namespace SecurityDetectiveDll
 			while (true)
 			{
 				//---------------------
-				if (SecurityDetective.cancelCollection) return;
+				if (SecurityDetective.cancelCollection) break;
 				//---------------------
 				TestUrls.GetNextUrl(ref _urlToCheck);
 				// Checked again after fetching, so a cancellation raised while waiting for the
 				// lock skips the fetched URL.
-				if (SecurityDetective.cancelCollection) return;
+				if (SecurityDetective.cancelCollection) break;
 				
 				//----------------------------------------
 				if (_urlToCheck != null)
@@ -299,7 +299,7 @@ namespace SecurityDetectiveDll
 				}
 
 				//---------------------
-				if (SecurityDetective.cancelCollection) return;
+				if (SecurityDetective.cancelCollection) break;
 				//---------------------
 				Thread.Sleep(250);
 			} // End of while forever loop
@@ -345,7 +345,7 @@ namespace SecurityDetectiveDll
 				{
 					// A stop requested during the request returns before any result is recorded or
 					// reported.
-					if (_stopWork) return;
+					if (_stopWork) { respUrl.Close(); return; }
 				}
 
 				//-----------------------------------------
@@ -403,6 +403,8 @@ namespace SecurityDetectiveDll
 				// The path is cut off so only the host is split into labels.
 				if (url.IndexOf("/") != -1)
 					url = MyUtility.GetStringBefore(url, "/");
+				if (url.IndexOf(":") != -1)
+					url = MyUtility.GetStringBefore(url, ":");
 
 				string[] urlParts = url.Split(new char[] { '.' });
 
