@@ -263,10 +263,18 @@ namespace DataCollector {
             }
         } // method: StartNdcCollection
         private static void StartLdcCollection() {
-            NetworkDetective.RunLocal(NdSettings.cwd, "", "", comment, forHipaa);
+            try {
+                NetworkDetective.RunLocal(NdSettings.cwd, "", "", comment, forHipaa);
+            } catch (Exception ex) {
+                Console.WriteLine(ex.ToString());
+            }
         } // method: StartLdcCollection
         private static void StartSdcCollection() {
-            SecurityDetective.Run(sdfFlags, NdSettings.cwd);
+            try {
+                SecurityDetective.Run(sdfFlags, NdSettings.cwd);
+            } catch (Exception ex) {
+                Console.WriteLine(ex.ToString());
+            }
         } // method: StartSdcCollection
 
  
