@@ -93,8 +93,10 @@ public static string GetDomains(string user, string pwd, string dc)
         search.PropertiesToLoad.Add("dnsroot");
         search.PropertiesToLoad.Add("ncname");
 
-        SearchResultCollection searchResults = search.FindAll();
-
+        using (rootEntry)
+        using (configurationEntry)
+        using (search)
+        using (SearchResultCollection searchResults = search.FindAll())
         foreach (SearchResult result in searchResults)
         {
 
@@ -154,8 +156,10 @@ public static List<MyDomain> GetDomainsAndOus(string user, string pwd, string dc
         search.PropertiesToLoad.Add("dnsroot");
         search.PropertiesToLoad.Add("ncname");
 
-        SearchResultCollection searchResults = search.FindAll();
-
+        using (rootEntry)
+        using (configurationEntry)
+        using (search)
+        using (SearchResultCollection searchResults = search.FindAll())
         foreach (SearchResult result in searchResults)
         {
             string dnsroot = result.Properties["dnsroot"][0].ToString();
@@ -205,7 +209,9 @@ public static List<MyDomain> GetDomainsAndOus(string user, string pwd, string dc
             // per-query limit still come back whole. The client waits up to thirty minutes.
             searcher.PageSize = 1000;
             searcher.ClientTimeout = new TimeSpan(0, 30, 0);
-            SearchResultCollection resCol = searcher.FindAll();
+            using (root)
+            using (searcher)
+            using (SearchResultCollection resCol = searcher.FindAll())
             foreach (SearchResult res in resCol)
             {
                 try

@@ -62,6 +62,10 @@ namespace Utility.DomainController
                 searcher.PropertiesToLoad.Add("ncname");
                 SearchResultCollection searchResultDomains = searcher.FindAll();
 
+                using (entry)
+                using (partitions)
+                using (searcher)
+                using (searchResultDomains)
                 foreach (SearchResult srDoms in searchResultDomains)
                 {
                     // Joins the first dnsroot value of each result with commas, for example
@@ -156,6 +160,10 @@ namespace Utility.DomainController
                 string ldapserver = "";
                 DcDomain myDomain;
 
+                using (entry)
+                using (partitions)
+                using (searcher)
+                using (searchResultDomains)
                 foreach (SearchResult srDoms in searchResultDomains)
                 {
                     dnsD = srDoms.Properties["dnsroot"][0].ToString();
@@ -201,6 +209,9 @@ namespace Utility.DomainController
                 string[] values;
                 List<string> l1;
                 string showinadvanced;
+                using (partitions)
+                using (searcher)
+                using (searchResis)
                 foreach (SearchResult sr in searchResis)
                 {
                     try
