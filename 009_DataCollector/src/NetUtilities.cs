@@ -317,6 +317,8 @@ static class NetUtilities
             while (startIp <= endIp)
             {
                 ipCount++;
+                if (startIp == endIp)
+                    break;
                 startIp++;
             }
         }
@@ -353,6 +355,8 @@ static class NetUtilities
         while (startIp <= endIp)
         {
             ipCount++;
+            if (startIp == endIp)
+                break;
             startIp++;
         }
 
