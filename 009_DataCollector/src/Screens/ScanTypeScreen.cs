@@ -128,18 +128,19 @@ namespace DataCollector.Screens
         /// </summary>
         private void LoadSettings()
         {
-            OpenFileDialog openFileDialog = new OpenFileDialog();
-
-            openFileDialog.Filter = "ND Settings files (*.settings)|*.settings";
-            openFileDialog.FilterIndex = 1;
-            openFileDialog.RestoreDirectory = true;
-
-            if (openFileDialog.ShowDialog() == DialogResult.OK)
+            using (OpenFileDialog openFileDialog = new OpenFileDialog())
             {
-                string settingsFile = openFileDialog.FileName;
+                openFileDialog.Filter = "ND Settings files (*.settings)|*.settings";
+                openFileDialog.FilterIndex = 1;
+                openFileDialog.RestoreDirectory = true;
 
-                _mainForm.LoadSettingFromFile(settingsFile);
+                if (openFileDialog.ShowDialog() == DialogResult.OK)
+                {
+                    string settingsFile = openFileDialog.FileName;
+
+                    _mainForm.LoadSettingFromFile(settingsFile);
   
+                }
             }
         }
 
