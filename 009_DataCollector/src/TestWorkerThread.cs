@@ -273,6 +273,7 @@ namespace DataCollector
                     {
                         // This only tests whether the remote hive opens; no key is read.
                         RegistryKey regKey = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, name);
+                        regKey.Close();
                         regWorking = "yes";
                     }
                     catch (Exception err)
