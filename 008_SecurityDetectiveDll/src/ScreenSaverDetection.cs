@@ -2,7 +2,7 @@
  * Reads the current user's screen saver settings from the Control Panel\Desktop registry key into
  * three static strings: whether it locks, its idle timeout and the screen saver program. AddXml
  * later copies those strings into a screensaver element, then adds the policy values
- * (ScreenSaverDetection.2.cs). GetData must run first; until then, or
+ * (ScreenSaverDetection.Policies.cs). GetData must run first; until then, or
  * when a value is missing, each string is empty.
  */
 using System;

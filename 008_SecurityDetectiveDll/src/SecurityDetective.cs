@@ -13,7 +13,7 @@ namespace SecurityDetectiveDll
 {
 	/// <summary>
 	/// Global run settings and run information. The flags, version, protocol and run facts this
-	/// file once declared are declared once, in SecurityDetective.2.cs; this part adds the rest.
+	/// file once declared are declared once, in SecurityDetective.Run.cs; this part adds the rest.
 	/// </summary>
 	public static partial class SecurityDetective
 	{
