@@ -60,7 +60,6 @@ namespace Utility
                     string[] dirFiles = Directory.GetFiles(item, "*", SearchOption.AllDirectories); 
                     foreach (string dirfile in dirFiles)
                     {
-                        DirectoryInfo di = new DirectoryInfo(item);
                         MyZipItem newItem = new MyZipItem();
                         newItem.path = dirfile;
                         string parentName = Directory.GetParent(item).ToString();
@@ -107,7 +106,6 @@ namespace Utility
                         try
                         {
                             outFile = tmpDir + "\\" + item.zipname;
-                            string parentName = Directory.GetParent(".\\" + item.zipname).ToString();
 
                             // The copy in tmpDir is added rather than the original, under the
                             // folder computed earlier. If adding one file throws, only that file
@@ -247,7 +245,6 @@ namespace Utility
                     string[] dirFiles = Directory.GetFiles(folder, "*", SearchOption.AllDirectories); 
                     foreach (string dirfile in dirFiles)
                     {
-                        DirectoryInfo di = new DirectoryInfo(folder);
                         MyZipItem newItem = new MyZipItem();
                         newItem.path = dirfile;
                         string parentName = Directory.GetParent(folder).ToString();
@@ -348,7 +345,6 @@ namespace Utility
                     string[] dirFiles = Directory.GetFiles(folder, "*", SearchOption.AllDirectories);
                     foreach (string dirfile in dirFiles)
                     {
-                        DirectoryInfo di = new DirectoryInfo(folder);
                         MyZipItem newItem = new MyZipItem();
                         newItem.path = dirfile;
                         string parentName = Directory.GetParent(folder).ToString();

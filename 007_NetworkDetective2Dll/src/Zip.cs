@@ -34,15 +34,15 @@ namespace NetworkDetective2Dll
             }
 
             //read the file list
-            foreach (string thething in thingsToZip)
+            foreach (string thingToZip in thingsToZip)
             {
-                if (File.Exists(thething))
+                if (File.Exists(thingToZip))
                 {
                     MyZipItem myZipItem = new MyZipItem();
-                    myZipItem.path = thething;
+                    myZipItem.path = thingToZip;
                     // GetFileName drops the folders, so the split below gives one part, zippath
                     // stays empty and a single file lands at the archive root.
-                    myZipItem.zipname = Path.GetFileName(thething);
+                    myZipItem.zipname = Path.GetFileName(thingToZip);
                     string[] pathparts = myZipItem.zipname.Split('\\');
                     if (pathparts.Length > 1)
                     {
@@ -54,20 +54,18 @@ namespace NetworkDetective2Dll
                         myZipItem.zippath = "";
                     files.Add(myZipItem);
                 }
-                else if (Directory.Exists(thething))
+                else if (Directory.Exists(thingToZip))
                 {
-                    String[] file_array = Directory.GetFiles(thething, "*", System.IO.SearchOption.AllDirectories);
+                    String[] file_array = Directory.GetFiles(thingToZip, "*", System.IO.SearchOption.AllDirectories);
                     foreach (string f in file_array)
                     {
-                        DirectoryInfo di = new DirectoryInfo(thething);
-
                         MyZipItem myZipItem = new MyZipItem();
                         myZipItem.path = f;
                         // Names are taken relative to the folder's parent so that the folder's own
-                        // name is kept, e.g. thething C:\data\logs and file C:\data\logs\a\b.txt
+                        // name is kept, e.g. thingToZip C:\data\logs and file C:\data\logs\a\b.txt
                         // give zipname logs\a\b.txt.
-                        string oneouttapath = Directory.GetParent(thething).ToString();
-                        myZipItem.zipname = f.Replace((oneouttapath + "\\"), "");
+                        string parentPath = Directory.GetParent(thingToZip).ToString();
+                        myZipItem.zipname = f.Replace((parentPath + "\\"), "");
 
                         // Everything except the last part becomes the folder inside the archive:
                         // logs\a\b.txt splits into logs, a and b.txt, giving zippath logs\a.
@@ -100,7 +98,6 @@ namespace NetworkDetective2Dll
                 foreach (MyZipItem myZipItem in files)
                 {
                     string fullpath = tmpDir + "\\" + myZipItem.zipname;
-                    string dir = System.IO.Directory.GetParent(".\\"+myZipItem.zipname).ToString();
                     // The entry is stored under zippath with the staged file's own name.
                     zip.AddFile(fullpath, myZipItem.zippath);
                 }
@@ -162,14 +159,12 @@ namespace NetworkDetective2Dll
                     String[] file_array = Directory.GetFiles(folder, "*", System.IO.SearchOption.AllDirectories);
                     foreach (string f in file_array)
                     {
-                        DirectoryInfo di = new DirectoryInfo(folder);
-
                         MyZipItem myZipItem = new MyZipItem();
                         myZipItem.path = f;
-                        string oneouttapath = Directory.GetParent(folder).ToString();
+                        string parentPath = Directory.GetParent(folder).ToString();
                         // Files directly inside the folder still get the folder's own name as
                         // their zippath, e.g. logs\x.txt gives logs.
-                        myZipItem.zipname = f.Replace((oneouttapath + "\\"), "");
+                        myZipItem.zipname = f.Replace((parentPath + "\\"), "");
 
                         string[] pathparts = myZipItem.zipname.Split('\\');
                         if (pathparts.Length > 1)
