@@ -253,10 +253,10 @@ namespace NetworkDetectiveHelper
             return ObjectToDictionary(e, null);
         }
 
-        public static Dictionary<string,string> ObjectToDictionary(object e, List<string> exlcudeList)
+        public static Dictionary<string,string> ObjectToDictionary(object e, List<string> excludeList)
         {
             Dictionary<string,string> dict = new Dictionary<string,string>();
-            ObjectToExistingDictionary(e,dict,exlcudeList);
+            ObjectToExistingDictionary(e,dict,excludeList);
             return dict;
         }
 
@@ -271,7 +271,7 @@ namespace NetworkDetectiveHelper
             return char.ToLower(s[0]) + s.Substring(1);
         }
 
-        public static void ObjectToExistingDictionary(object e, Dictionary<string, string> data, List<string> exlcudeList)
+        public static void ObjectToExistingDictionary(object e, Dictionary<string, string> data, List<string> excludeList)
         {
             try
             {
@@ -283,7 +283,7 @@ namespace NetworkDetectiveHelper
                     {
                         String fieldName = fi.Name.Replace("_", "");
                         fieldName = LowercaseFirst(fieldName);
-                        if (exlcudeList != null && exlcudeList.Contains(fieldName.ToLower())) continue;
+                        if (excludeList != null && excludeList.Contains(fieldName.ToLower())) continue;
                         var val = fi.GetValue(e);
                         if (val != null) data.Add(fieldName, "" + val);
                     }

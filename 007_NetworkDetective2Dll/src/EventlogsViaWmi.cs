@@ -235,7 +235,7 @@ namespace NetworkDetective2Dll
         {
             // Accumulates one text line per entry. It is returned empty when nothing matches, when
             // howMany is zero or less, or when the query fails before any entry.
-            string stuff = "";
+            string lines = "";
             string q = "Select EventType,EventIdentifier,TimeWritten,Type,SourceName,Message from Win32_NTLogEvent Where Logfile = '";
             // The log name is escaped before it goes between the quotes, so a name containing a
             // quote or backslash still forms a single literal.
@@ -262,7 +262,7 @@ namespace NetworkDetective2Dll
                             break;
                         string eventMessage = Utility.MyUtility.GetProperty(itemm, "Message", "").Trim();
                         string eventId = Utility.MyUtility.GetProperty(itemm, "EventIdentifier", "").Trim();
-                        string dmtfTime = Utility.MyUtility.GetProperty(itemm, "TimeWritten", "".Trim());
+                        string dmtfTime = Utility.MyUtility.GetProperty(itemm, "TimeWritten", "");
                         DateTime localTime = ManagementDateTimeConverter.ToDateTime(dmtfTime);
                         string date = localTime.ToShortDateString();
                         // Slashes in the short date become dashes, and carriage returns and line
@@ -273,7 +273,7 @@ namespace NetworkDetective2Dll
                         string msg = eventMessage;
                         msg = msg.Replace('\r', ' ');
                         msg = msg.Replace('\n', ' ');
-                        stuff += date + " " + time + " " + eventId + " " + msg + "\n";
+                        lines += date + " " + time + " " + eventId + " " + msg + "\n";
                         count++;
                     }
                     catch
@@ -287,7 +287,7 @@ namespace NetworkDetective2Dll
                 // gathered before the failure are still returned.
                 System.Console.WriteLine(e.Message);
             }
-            return stuff;
+            return lines;
         }
         /// <summary>
         /// Gets the entries of the given log, adds them to the current object
@@ -330,9 +330,9 @@ namespace NetworkDetective2Dll
                     {
                         string eventMessage = Utility.MyUtility.GetProperty(itemm, "Message", "").Trim();
                         string eventId = Utility.MyUtility.GetProperty(itemm, "EventIdentifier", "").Trim();
-                        string dmtfTime = Utility.MyUtility.GetProperty(itemm, "TimeWritten", "".Trim());
-                        string type = Utility.MyUtility.GetProperty(itemm, "Type", "".Trim());
-                        string sourceName = Utility.MyUtility.GetProperty(itemm, "SourceName", "".Trim());
+                        string dmtfTime = Utility.MyUtility.GetProperty(itemm, "TimeWritten", "");
+                        string type = Utility.MyUtility.GetProperty(itemm, "Type", "");
+                        string sourceName = Utility.MyUtility.GetProperty(itemm, "SourceName", "");
                         DateTime localTime = ManagementDateTimeConverter.ToDateTime(dmtfTime);
                         string date = localTime.ToShortDateString();
                         date = date.Replace('/', '-');
@@ -505,14 +505,14 @@ namespace NetworkDetective2Dll
                 if (string.IsNullOrEmpty(buf) || buf.Contains("No match for "))
                 {
                     string[] split = domain.Split(new char[] { '.' });
-                    string xx;
-                    whoisServerList.TryGetValue(split[split.Length - 1], out xx);
-                    if (!string.IsNullOrEmpty(xx))
+                    string tldServer;
+                    whoisServerList.TryGetValue(split[split.Length - 1], out tldServer);
+                    if (!string.IsNullOrEmpty(tldServer))
                     {
                         // The fallback answer replaces buf, so it, not the first answer, is what
                         // gets appended to result.
-                        queried.Add(xx.Trim());
-                        DoLookup(xx, port, domain, ref buf);
+                        queried.Add(tldServer.Trim());
+                        DoLookup(tldServer, port, domain, ref buf);
                         if (!success)
                         {
                             break;

@@ -386,7 +386,7 @@ namespace NetworkDetective2Dll
     /// </summary>
     /// <param name="e">The object to be deconstructed.</param>
     /// <param name="data">The dictionary.</param>
-    public void ObjectToExistingDictionary(Object e, Dictionary<string, string> data, List<string> exlcudeList)
+    public void ObjectToExistingDictionary(Object e, Dictionary<string, string> data, List<string> excludeList)
     {
       if (!NetworkDetective.saveToDb)
         return;
@@ -412,12 +412,12 @@ namespace NetworkDetective2Dll
 
           // The exclude list is matched against the fully lowercased name, so its entries must be
           // lowercase to match.
-          if (exlcudeList != null && exlcudeList.Contains(fieldName.ToLower()))
+          if (excludeList != null && excludeList.Contains(fieldName.ToLower()))
             continue;
-          Object foo = fi.GetValue(e);
+          Object value = fi.GetValue(e);
           // Null values send no column at all, rather than an empty string.
-          if (foo != null)
-            data.Add(fieldName, foo.ToString());
+          if (value != null)
+            data.Add(fieldName, value.ToString());
         }
       }
       catch (System.Exception ex)
@@ -441,10 +441,10 @@ namespace NetworkDetective2Dll
     /// Returns an empty dictionary when saveToDb is false, because the inner call returns before
     /// reading any field; callers then see Count &lt; 1 and write nothing.
     /// </summary>
-    public Dictionary<string, string> ObjectToDictionary(Object e, List<string> exlcudeList)
+    public Dictionary<string, string> ObjectToDictionary(Object e, List<string> excludeList)
     {
       Dictionary<string, string> data = new Dictionary<string, string>();
-      ObjectToExistingDictionary(e, data, exlcudeList);
+      ObjectToExistingDictionary(e, data, excludeList);
       return data;
     }
 

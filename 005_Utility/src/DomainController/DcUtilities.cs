@@ -204,15 +204,15 @@ namespace Utility.DomainController
                 // entries than fit in one server response; the client waits up to 30 minutes.
                 searcher.PageSize = 1000;
                 searcher.ClientTimeout = new TimeSpan(0, 30, 0);
-                SearchResultCollection searchResis = searcher.FindAll();
-                string ddd;
+                SearchResultCollection searchResults = searcher.FindAll();
+                string dn;
                 string[] values;
-                List<string> l1;
+                List<string> parts;
                 string showinadvanced;
                 using (partitions)
                 using (searcher)
-                using (searchResis)
-                foreach (SearchResult sr in searchResis)
+                using (searchResults)
+                foreach (SearchResult sr in searchResults)
                 {
                     try
                     {
@@ -221,20 +221,20 @@ namespace Utility.DomainController
                         {
                             continue;
                         }
-                        ddd = MyUtility.GetStringFromProperty(sr.Properties, "distinguishedname");
+                        dn = MyUtility.GetStringFromProperty(sr.Properties, "distinguishedname");
                         // Once the DN is cut at ",DC" and the CN= and OU= markers are removed, the
                         // parts are reversed to run parent first: "OU=Sales,OU=Staff" becomes
                         // "Staff/Sales".
-                        ddd = MyUtility.GetStringBefore(ddd, ",DC");
-                        ddd = ddd.Replace("CN=", string.Empty);
-                        ddd = ddd.Replace("OU=", string.Empty);
-                        values = ddd.Split(',');
-                        l1 = new List<string>(values);
-                        l1.Reverse();
+                        dn = MyUtility.GetStringBefore(dn, ",DC");
+                        dn = dn.Replace("CN=", string.Empty);
+                        dn = dn.Replace("OU=", string.Empty);
+                        values = dn.Split(',');
+                        parts = new List<string>(values);
+                        parts.Reverse();
                         // An empty remainder adds nothing, and an error on one entry skips just
                         // that entry.
-                        if (ddd != "")
-                            domain.ouList.Add(String.Join("/", l1.ToArray()));
+                        if (dn != "")
+                            domain.ouList.Add(String.Join("/", parts.ToArray()));
                     }
                     catch
                     {
