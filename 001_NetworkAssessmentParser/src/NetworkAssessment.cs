@@ -649,10 +649,10 @@ namespace NetworkAssessmentParser
 		{
 			int count = 0;
 			foreach (Domain d in domains) {
-				foreach (Group u in d.Groups) {
+				foreach (Group g in d.Groups) {
 					// Counts groups, not members: a group with five members adds 1, and an empty
 					// group adds nothing.
-					if (u.Members.Count > 0) {
+					if (g.Members.Count > 0) {
 						count++;
 					}
 				}

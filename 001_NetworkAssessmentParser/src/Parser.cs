@@ -192,7 +192,7 @@ namespace NetworkAssessmentParser
         {
             // The caller's culture is captured first because the document's culture may replace it
             // below. The method puts it back before returning or throwing.
-            System.Globalization.CultureInfo orginalThreadCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Globalization.CultureInfo originalThreadCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
             //store off the current culture
             // create a return value for the parse method
             NetworkAssessment assessment = new NetworkAssessment();
@@ -368,7 +368,7 @@ namespace NetworkAssessmentParser
             {
             // Restores the culture captured on entry, also when parsing throws, so callers on this
             // thread keep their own date and number formatting after the parse.
-            System.Threading.Thread.CurrentThread.CurrentCulture = orginalThreadCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = originalThreadCulture;
             }
             return assessment;
         }

@@ -213,12 +213,12 @@ namespace NetworkDetectiveHelper
         {
             try
             {
-                int rowId = -1;
+                int rowsChanged = -1;
                 if (data.Count < 1) return; // Table does not exist, tempDb remove later
 
                 for (var i = 5; i >= 1; i--)
                 {
-                    var err = db.InsertRow(table, data, ref rowId);
+                    var err = db.InsertRow(table, data, ref rowsChanged);
                     if (err == "")
                     {
                         break;

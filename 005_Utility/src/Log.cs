@@ -181,31 +181,31 @@ namespace Utility
             if (_mylog == null)
                 return;
 
-            string s1;
+            string indented;
             lock (_locker)
             {
                 try
                 {
-                    s1 = ""; for (int i = 0; i < indent; i++) s1 += " ";
-                    s1 += s;
+                    indented = ""; for (int i = 0; i < indent; i++) indented += " ";
+                    indented += s;
                     // Debug mirrors the text to the console, without the timestamp.
                     if (_debug)
                     {
                         if (withNewline)
-                            Console.WriteLine(s1);
+                            Console.WriteLine(indented);
                         else
-                            Console.Write(s1);
+                            Console.Write(indented);
                     }
                     // Checked again under the lock because Close on another thread can null the
                     // writer after the first check.
                     if (_mylog != null)
                     {
-                        if (withTimestamp) s = DateTime.Now.ToString() + ": " + s1; else s = s1;
+                        if (withTimestamp) s = DateTime.Now.ToString() + ": " + indented; else s = indented;
                         if (withNewline)
                             _mylog.WriteLine(s);
                         else
                             _mylog.Write(s);
-                        _bytesWritten += s1.Length;
+                        _bytesWritten += indented.Length;
                         _mylog.Flush();
                         if (_bytesWritten >= _maxBytes)
                         {

@@ -213,8 +213,6 @@ namespace Utility
         }
         bytesRead = 0;
 
-        string cmd = System.Text.Encoding.ASCII.GetString(cmdLenBytes, 0, 2);
-
         int cmdLen = BitConverter.ToInt32(cmdLenBytes, 2);
         if (cmdLen > 0)
         {
@@ -224,18 +222,18 @@ namespace Utility
           NetworkStream serverStream = tcpClient.GetStream();
 
           bytesRead = 0;
-          int offset = cmdLen;
+          int remaining = cmdLen;
           int bytesToRead = 0;
 
           while(true)
           {
-            bytesToRead = Math.Min(offset, chunkSize);
+            bytesToRead = Math.Min(remaining, chunkSize);
             int bytes = serverStream.Read(buf, 0, bytesToRead);
 
             if(bytes != 0) fs.Write(buf, 0, bytes);
 
             bytesRead = bytesRead + bytes;
-            offset = cmdLen - bytesRead;
+            remaining = cmdLen - bytesRead;
 
             if (bytes == 0 || bytesRead == cmdLen)
             {

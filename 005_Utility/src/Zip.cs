@@ -235,7 +235,6 @@ namespace Utility
         {
             // Any existing archive is deleted first, so the result holds only this folder's files.
             MyUtility.FileDelete(ziparchive);
-            List<MyZipItem> theItems = new List<MyZipItem>();
 
             using (ZipFile zipout = new ZipFile(ziparchive))
             {
@@ -334,8 +333,6 @@ namespace Utility
             // folder name and has no separator. For example, "\site" becomes "site" and then
             // matches "site\img".
             if (removeStartOfPath.StartsWith("\\")) removeStartOfPath = removeStartOfPath.Substring(1);
-
-            List<MyZipItem> theItems = new List<MyZipItem>();
 
             using (ZipFile zipout = new ZipFile(ziparchive))
             {

@@ -468,12 +468,10 @@ namespace NetworkDetectiveHelper.Merger
                 for (int i = 0; i < cdfDataGridView.Rows.Count; i++)
                 {
                     string mergeInto = "exclude";
-                    string runDate = "";
                     string userDomain = "";
                     try
                     {
                         mergeInto = (string)cdfDataGridView.Rows[i].Cells["MergeColumn"].Value;
-                        runDate = (string)cdfDataGridView.Rows[i].Cells["RunDateColumn"].Value;
                         userDomain = (string)cdfDataGridView.Rows[i].Cells["UserDomainColumn"].Value;
                     }
                     catch

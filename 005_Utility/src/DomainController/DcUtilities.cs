@@ -189,9 +189,9 @@ namespace Utility.DomainController
         {
             try
             {
-                DirectoryEntry partitions = GetDirectoryEntry(ldapServer, "", user, pwd);
+                DirectoryEntry domainEntry = GetDirectoryEntry(ldapServer, "", user, pwd);
 
-                DirectorySearcher searcher = new DirectorySearcher(partitions);
+                DirectorySearcher searcher = new DirectorySearcher(domainEntry);
                 searcher.Filter = "(|(objectClass=organizationalUnit)(objectClass=builtinDomain)(objectClass=container))";
 
                 // Without firstLevelOnly the search keeps DirectorySearcher's default subtree
@@ -209,7 +209,7 @@ namespace Utility.DomainController
                 string[] values;
                 List<string> parts;
                 string showinadvanced;
-                using (partitions)
+                using (domainEntry)
                 using (searcher)
                 using (searchResults)
                 foreach (SearchResult sr in searchResults)

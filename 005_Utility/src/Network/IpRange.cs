@@ -41,7 +41,7 @@ namespace Utility.Network
         // list the addresses lying between start and end
         public List<string> BuildIpPingList()
         {
-            List<string> thelist = new List<string>();
+            List<string> addresses = new List<string>();
 
             // The +1 and the strict < below keep both ends out of the list; when the two converted
             // values are equal or one apart, the list comes back empty.
@@ -51,11 +51,11 @@ namespace Utility.Network
             while (start < end)
             {
                 IPAddress ip = new IPAddress(NetUtilities.ReverseBytesArray(start));
-                thelist.Add(ip.ToString());
+                addresses.Add(ip.ToString());
                 start++;
             }
 
-            return thelist;
+            return addresses;
         }
 
         public static int NetmaskToBits(string netmask)

@@ -28,9 +28,9 @@ namespace Utility.UDP
         UdpClient uClient = Utility.UDP.UdpHelpers.GetRandomUdpPort(3000);
 
         try {
-          IPEndPoint ep2 = new IPEndPoint(IPAddress.Parse("255.255.255.255"), port);
+          IPEndPoint broadcastEndPoint = new IPEndPoint(IPAddress.Parse("255.255.255.255"), port);
           byte[] sendbuf = Encoding.ASCII.GetBytes(msg);
-          uClient.Send(sendbuf, sendbuf.Length, ep2);
+          uClient.Send(sendbuf, sendbuf.Length, broadcastEndPoint);
         }
         catch(Exception e1) {
           retVal = e1.Message;
