@@ -929,8 +929,6 @@ namespace NetworkDetective2Dll
                             strForm = this.FormLookup(strForm);
                             strType = this.TypeLookup(strType);
 
-                            string s = strForm + ", " + strType + ", " + strSize + ", " + strSpeed;
-
                             MyMemoryBank myBank = new MyMemoryBank();
                             // Banks are numbered from 0 in WMI order, as "Memory Bank0", "Memory
                             // Bank1" and so on, and the free banks added below continue the same
@@ -1063,8 +1061,6 @@ namespace NetworkDetective2Dll
                             // CurrentUsage codes 0 to 4 map to names, so "3" becomes "Available"
                             // and "4" becomes "In Use"; other values give "unknown".
                             usage = this.UsageLookup(usage);
-                            string val = slot + ", " + usage + ", " + status;
-
                             MySystemSlot mss = new MySystemSlot();
                             mss.name = tag;
                             mss.slot = slot;
@@ -1511,7 +1507,7 @@ namespace NetworkDetective2Dll
             {
                 try
                 {
-                    MyApp app = (MyApp)apps[name];
+                    MyApp app = apps[name];
                     if (systemComponent != "1" && app.systemComponent == "1") app.systemComponent = systemComponent;
                 }
                 catch { }
@@ -2208,18 +2204,18 @@ namespace NetworkDetective2Dll
                 ManagementObjectCollection dcol = search.Get();
 
                 MyLocalProfile myProfile;
-                foreach (ManagementObject share in dcol)
+                foreach (ManagementObject profile in dcol)
                 {
                     try
                     {
                         myProfile = new MyLocalProfile();
-                        myProfile.sid = MyUtility.GetProperty(share, "SID", "");
-                        myProfile.localPath = MyUtility.GetProperty(share, "LocalPath", "");
-                        myProfile.status = MyUtility.GetProperty(share, "Status", "");
-                        myProfile.roamingConfigured = MyUtility.GetProperty(share, "RoamingConfigured", "");
-                        myProfile.roamingPath = MyUtility.GetProperty(share, "RoamingPath", "");
-                        myProfile.roamingPreference = MyUtility.GetProperty(share, "RoamingPreference", "");
-                        myProfile.lastUseTime = MyUtility.GetProperty(share, "LastUseTime", "");
+                        myProfile.sid = MyUtility.GetProperty(profile, "SID", "");
+                        myProfile.localPath = MyUtility.GetProperty(profile, "LocalPath", "");
+                        myProfile.status = MyUtility.GetProperty(profile, "Status", "");
+                        myProfile.roamingConfigured = MyUtility.GetProperty(profile, "RoamingConfigured", "");
+                        myProfile.roamingPath = MyUtility.GetProperty(profile, "RoamingPath", "");
+                        myProfile.roamingPreference = MyUtility.GetProperty(profile, "RoamingPreference", "");
+                        myProfile.lastUseTime = MyUtility.GetProperty(profile, "LastUseTime", "");
                         this.localProfiles.Add(myProfile);
                     }
                     catch { }
@@ -2234,17 +2230,17 @@ namespace NetworkDetective2Dll
                 dcol = search.Get();
 
                 string sid;
-                foreach (ManagementObject share in dcol)
+                foreach (ManagementObject account in dcol)
                 {
-                    sid = MyUtility.GetProperty(share, "SID", "");
+                    sid = MyUtility.GetProperty(account, "SID", "");
                     foreach (MyLocalProfile mylp in localProfiles)
                     {
                         myProfile = mylp;
                         if (myProfile.sid == sid)
                         {
-                            myProfile.name = MyUtility.GetProperty(share, "Caption", "");
-                            myProfile.lockOut = MyUtility.GetProperty(share, "Lockout", "");
-                            myProfile.localAccount = MyUtility.GetProperty(share, "LocalAccount", "");
+                            myProfile.name = MyUtility.GetProperty(account, "Caption", "");
+                            myProfile.lockOut = MyUtility.GetProperty(account, "Lockout", "");
+                            myProfile.localAccount = MyUtility.GetProperty(account, "LocalAccount", "");
                         }
                     }
                 }
@@ -2727,23 +2723,23 @@ namespace NetworkDetective2Dll
                 ManagementObjectCollection dcol = search.Get();
 
                 MyLocalAccount mla;
-                foreach (ManagementObject share in dcol)
+                foreach (ManagementObject account in dcol)
                 {
                     try
                     {
                         mla = new MyLocalAccount();
-                        mla.name = MyUtility.GetProperty(share, "Name", "").ToLower();
+                        mla.name = MyUtility.GetProperty(account, "Name", "").ToLower();
                         if (string.IsNullOrEmpty(mla.name))
                         {
                             continue;
                         }
-                        mla.accountType = MyUtility.GetProperty(share, "AccountType", "");
-                        mla.disabled = MyUtility.GetProperty(share, "Disabled", "");
-                        mla.fullName = MyUtility.GetProperty(share, "FullName", "");
-                        mla.lockout = MyUtility.GetProperty(share, "Lockout", "");
-                        mla.passwordChangeable = MyUtility.GetProperty(share, "PasswordChangeable", "");
-                        mla.passwordExpires = MyUtility.GetProperty(share, "PasswordExpires", "");
-                        mla.passwordRequired = MyUtility.GetProperty(share, "PasswordRequired", "");
+                        mla.accountType = MyUtility.GetProperty(account, "AccountType", "");
+                        mla.disabled = MyUtility.GetProperty(account, "Disabled", "");
+                        mla.fullName = MyUtility.GetProperty(account, "FullName", "");
+                        mla.lockout = MyUtility.GetProperty(account, "Lockout", "");
+                        mla.passwordChangeable = MyUtility.GetProperty(account, "PasswordChangeable", "");
+                        mla.passwordExpires = MyUtility.GetProperty(account, "PasswordExpires", "");
+                        mla.passwordRequired = MyUtility.GetProperty(account, "PasswordRequired", "");
                         this.localAccounts.Add(mla.name, mla);
                     }
                     catch { }
@@ -2767,14 +2763,12 @@ namespace NetworkDetective2Dll
                 ManagementObjectSearcher search = new ManagementObjectSearcher(this._wmiScopeCimv2, query);
                 ManagementObjectCollection dcol = search.Get();
 
-                foreach (ManagementObject share in dcol)
+                foreach (ManagementObject session in dcol)
                 {
                     try
                     {
-                        string ls = MyUtility.GetProperty(share, "LogonId", "");
-                        string lt = MyUtility.GetProperty(share, "LogonType", "");
-                        string st = MyUtility.GetProperty(share, "StartTime", "");
-                        string ap = MyUtility.GetProperty(share, "AuthenticationPackage", "");
+                        string ls = MyUtility.GetProperty(session, "LogonId", "");
+                        string st = MyUtility.GetProperty(session, "StartTime", "");
 
                         // The associators query takes the session's LogonId and returns the
                         // accounts linked to that session in the Dependent role.

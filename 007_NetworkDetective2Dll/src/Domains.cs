@@ -701,7 +701,7 @@ namespace NetworkDetective2Dll
                     string memberof = MyUtility.GetStringFromProperty(r.Properties, "memberof");
                     string primarygroupid = MyUtility.GetStringFromProperty(r.Properties, "primarygroupid");
 
-                    string pwd_never_expire = "FALSE";
+                    string pwdExpires = "FALSE";
                     string access = "";
 
                     // The full entry is fetched to read userAccountControl. A missing or
@@ -712,8 +712,6 @@ namespace NetworkDetective2Dll
                     {
                         try
                         {
-                            AdsUserFlags de = (AdsUserFlags)Convert.ToInt32(dirEntry.Properties["userAccountControl"].Value);
-
                             // CheckAdsFlag returns true when AccountDisabled is absent, so true
                             // here means the account is enabled.
                             if (CheckAdsFlag(AdsUserFlags.AccountDisabled, dirEntry))
@@ -726,9 +724,9 @@ namespace NetworkDetective2Dll
                             // The value written as PwdExpires is TRUE when the don't-expire bit is
                             // clear: 0x0200 gives TRUE and 0x10200 gives FALSE.
                             if (Convert.ToBoolean(flags & UF_DONT_EXPIRE_PASSWD))
-                                pwd_never_expire = "FALSE";
+                                pwdExpires = "FALSE";
                             else
-                                pwd_never_expire = "TRUE";
+                                pwdExpires = "TRUE";
 
 
                         }
@@ -816,7 +814,7 @@ namespace NetworkDetective2Dll
 
                     el2 = xmlDoc.CreateElement("PwdExpires");
                     el.AppendChild(el2);
-                    t = xmlDoc.CreateTextNode(pwd_never_expire);
+                    t = xmlDoc.CreateTextNode(pwdExpires);
                     el2.AppendChild(t);
 
                     el2 = xmlDoc.CreateElement("memberof");
@@ -838,7 +836,7 @@ namespace NetworkDetective2Dll
                     fields.Add("access", access);
                     fields.Add("displayname", full_name);
                     fields.Add("distinguishedName", distinguishedName);
-                    fields.Add("pwdexpires", pwd_never_expire);
+                    fields.Add("pwdexpires", pwdExpires);
                     fields.Add("name", sam_account);
                     fields.Add("memberof", memberof);
                     fields.Add("primarygroupid", primarygroupid);
@@ -1013,7 +1011,7 @@ namespace NetworkDetective2Dll
                     if (sam_account == "") sam_account = full_name;
                     string primarygroupid = MyUtility.GetStringFromProperty(r.Properties, "primarygroupid");
 
-                    string pwd_never_expire = "FALSE";
+                    string pwdExpires = "FALSE";
                     string access = "";
 
                     DirectoryEntry dirEntry = r.GetDirectoryEntry();
@@ -1022,8 +1020,6 @@ namespace NetworkDetective2Dll
                     {
                         try
                         {
-                            AdsUserFlags de = (AdsUserFlags)Convert.ToInt32(dirEntry.Properties["userAccountControl"].Value);
-
                             if (CheckAdsFlag(AdsUserFlags.AccountDisabled, dirEntry))
                                 access = "enabled";
                             else
@@ -1034,9 +1030,9 @@ namespace NetworkDetective2Dll
                             // Same meaning as in GetUsers: TRUE when the don't-expire bit is
                             // clear.
                             if (Convert.ToBoolean(flags & UF_DONT_EXPIRE_PASSWD))
-                                pwd_never_expire = "FALSE";
+                                pwdExpires = "FALSE";
                             else
-                                pwd_never_expire = "TRUE";
+                                pwdExpires = "TRUE";
 
 
                         }
@@ -1114,7 +1110,7 @@ namespace NetworkDetective2Dll
 
                     el2 = xmlDoc.CreateElement("PwdExpires");
                     el.AppendChild(el2);
-                    t = xmlDoc.CreateTextNode(pwd_never_expire);
+                    t = xmlDoc.CreateTextNode(pwdExpires);
                     el2.AppendChild(t);
 
                     el2 = xmlDoc.CreateElement("primarygroupid");
@@ -1129,7 +1125,7 @@ namespace NetworkDetective2Dll
                     fields.Add("access", access);
                     fields.Add("displayname", full_name);
                     fields.Add("distinguishedName", distinguishedName);
-                    fields.Add("pwdexpires", pwd_never_expire);
+                    fields.Add("pwdexpires", pwdExpires);
                     fields.Add("name", sam_account);
                     if (last_dt != new DateTime()) fields.Add("lastLogon", SqliteHelper.SQLiteDateTime(last_dt));
                     if (last_ts_dt != new DateTime()) fields.Add("lastLogonTimestamp", SqliteHelper.SQLiteDateTime(last_ts_dt));
@@ -1483,9 +1479,9 @@ namespace NetworkDetective2Dll
                 // The configuration partition is the forest's, named by the controller's root DSE
                 // (in a child domain it is not CN=Configuration under the domain's own DN).
                 DirectoryEntry rootDse = Utility.DomainController.DcUtilities.GetDirectoryEntry("LDAP://rootDSE", dc, adUser, adPwd);
-                string ccddn = (string)rootDse.Properties["configurationNamingContext"].Value;
+                string configNc = (string)rootDse.Properties["configurationNamingContext"].Value;
 
-                DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry("LDAP://" + ccddn, dc, adUser, adPwd);
+                DirectoryEntry root = Utility.DomainController.DcUtilities.GetDirectoryEntry("LDAP://" + configNc, dc, adUser, adPwd);
                 DirectorySearcher s = new DirectorySearcher(root);
                 s.Filter = "(objectCategory=msExchExchangeServer)";
                 s.PropertiesToLoad.Add("name");
@@ -1493,9 +1489,9 @@ namespace NetworkDetective2Dll
                 s.PropertiesToLoad.Add("distinguishedname");
                 s.SearchScope = SearchScope.Subtree;
 
-                SearchResultCollection ouCollection = s.FindAll();
+                SearchResultCollection exchangeServerCollection = s.FindAll();
                 int count2 = 1;
-                foreach (SearchResult r in ouCollection)
+                foreach (SearchResult r in exchangeServerCollection)
                 {
                     string distinguishedName = MyUtility.GetStringFromProperty(r.Properties, "distinguishedname");
                     string version = "unknown";
@@ -2412,18 +2408,18 @@ namespace NetworkDetective2Dll
                 OutputXml.AddXmlElement(xmlDoc, diskNode, "volumeSerialNumber", d.volumeSerialNumber);
             }
 
-            XmlElement members = xmlDoc.CreateElement("MemoryBanks");
-            computerElement.AppendChild(members);
+            XmlElement memoryBanksNode = xmlDoc.CreateElement("MemoryBanks");
+            computerElement.AppendChild(memoryBanksNode);
             foreach (MyMemoryBank m in e.MemoryBanks)
             {
-                XmlElement memberNode = xmlDoc.CreateElement("MemoryBank");
-                members.AppendChild(memberNode);
-                OutputXml.AddXmlElement(xmlDoc, memberNode, "name", m.name);
-                OutputXml.AddXmlElement(xmlDoc, memberNode, "form", m.form);
-                OutputXml.AddXmlElement(xmlDoc, memberNode, "detail", m.detail);
-                OutputXml.AddXmlElement(xmlDoc, memberNode, "size", m.size);
-                OutputXml.AddXmlElement(xmlDoc, memberNode, "speed", m.speed);
-                OutputXml.AddXmlElement(xmlDoc, memberNode, "available", m.available);
+                XmlElement bankNode = xmlDoc.CreateElement("MemoryBank");
+                memoryBanksNode.AppendChild(bankNode);
+                OutputXml.AddXmlElement(xmlDoc, bankNode, "name", m.name);
+                OutputXml.AddXmlElement(xmlDoc, bankNode, "form", m.form);
+                OutputXml.AddXmlElement(xmlDoc, bankNode, "detail", m.detail);
+                OutputXml.AddXmlElement(xmlDoc, bankNode, "size", m.size);
+                OutputXml.AddXmlElement(xmlDoc, bankNode, "speed", m.speed);
+                OutputXml.AddXmlElement(xmlDoc, bankNode, "available", m.available);
             }
 
             XmlElement cpus = xmlDoc.CreateElement("CPUs");
@@ -2540,17 +2536,17 @@ namespace NetworkDetective2Dll
 
             if (e.hypervHost != null && e.hypervHost.guestList.Count > 0)
             {
-                XmlElement nignNode = xmlDoc.CreateElement("hostName");
-                hypervNode.AppendChild(nignNode);
-                XmlText ignText = xmlDoc.CreateTextNode(e.hypervHost.hostName);
-                nignNode.AppendChild(ignText);
+                XmlElement hostNameNode = xmlDoc.CreateElement("hostName");
+                hypervNode.AppendChild(hostNameNode);
+                XmlText hostNameText = xmlDoc.CreateTextNode(e.hypervHost.hostName);
+                hostNameNode.AppendChild(hostNameText);
 
-                nignNode = xmlDoc.CreateElement("guestList");
-                hypervNode.AppendChild(nignNode);
+                XmlElement guestListNode = xmlDoc.CreateElement("guestList");
+                hypervNode.AppendChild(guestListNode);
                 foreach (HyperVGuest g in e.hypervHost.guestList)
                 {
                     XmlElement guestNode = xmlDoc.CreateElement("guest");
-                    nignNode.AppendChild(guestNode);
+                    guestListNode.AppendChild(guestNode);
 
                     OutputXml.AddXmlElement(xmlDoc, guestNode, "name", g.name);
                     OutputXml.AddXmlElement(xmlDoc, guestNode, "elementName", g.elementName);
@@ -2569,13 +2565,13 @@ namespace NetworkDetective2Dll
                     OutputXml.AddXmlElement(xmlDoc, guestNode, "statusDescriptions", g.statusDescriptions);
                     OutputXml.AddXmlElement(xmlDoc, guestNode, "uptime", g.uptime);
 
-                    XmlElement idxgEnsNode = xmlDoc.CreateElement("guestIntrinsicExchangeItems");
-                    guestNode.AppendChild(idxgEnsNode);
+                    XmlElement exchangeItemsNode = xmlDoc.CreateElement("guestIntrinsicExchangeItems");
+                    guestNode.AppendChild(exchangeItemsNode);
                     // Each exchange item's key is passed as the element name and its value as the
                     // text.
                     foreach (KeyValuePair<string, string> kvp in g.guestIntrinsicExchangeItems)
                     {
-                        OutputXml.AddXmlElement(xmlDoc, idxgEnsNode, kvp.Key, kvp.Value);
+                        OutputXml.AddXmlElement(xmlDoc, exchangeItemsNode, kvp.Key, kvp.Value);
                     }
                 }
             }
@@ -2612,12 +2608,12 @@ namespace NetworkDetective2Dll
             OutputXml.AddXmlElement(xmlDoc, computerElement, "directxversion", e.directXVersion);
             OutputXml.AddXmlElement(xmlDoc, computerElement, "sse2support", e.sse2Support);
 
-            XmlElement npdNode = xmlDoc.CreateElement("physicalDisks");
-            computerElement.AppendChild(npdNode);
+            XmlElement physicalDisksNode = xmlDoc.CreateElement("physicalDisks");
+            computerElement.AppendChild(physicalDisksNode);
             foreach (MyPhysicalDisk m in e.physicalDisks)
             {
                 XmlElement pDiskNode = xmlDoc.CreateElement("physicalDisk");
-                npdNode.AppendChild(pDiskNode);
+                physicalDisksNode.AppendChild(pDiskNode);
 
                 OutputXml.AddXmlElement(xmlDoc, pDiskNode, "caption", m.caption);
                 OutputXml.AddXmlElement(xmlDoc, pDiskNode, "configManagerErrorCode", m.configManagerErrorCode);

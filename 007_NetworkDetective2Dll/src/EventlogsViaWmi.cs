@@ -70,15 +70,15 @@ namespace NetworkDetective2Dll
                 DateTime oneDayAgo = DateTime.Today.AddDays(-1);
                 DateTime oneWeekAgo = DateTime.Today.AddDays(-7);
 
-                foreach (ManagementObject itemm in results)
+                foreach (ManagementObject item in results)
                 {
                     // Per-entry guard: an entry whose message or time can't be read or parsed is
                     // skipped, and enumeration goes on with the next one.
                     try
                     {
-                        string message = Utility.MyUtility.GetProperty(itemm, "Message", "").Trim();
-                        string eventId = Utility.MyUtility.GetProperty(itemm, "EventIdentifier", "").Trim();
-                        string dmtfTime = Utility.MyUtility.GetProperty(itemm, "TimeWritten", "").Trim();
+                        string message = Utility.MyUtility.GetProperty(item, "Message", "").Trim();
+                        string eventId = Utility.MyUtility.GetProperty(item, "EventIdentifier", "").Trim();
+                        string dmtfTime = Utility.MyUtility.GetProperty(item, "TimeWritten", "").Trim();
                         // TimeWritten comes back as a DMTF datetime string; converting it gives
                         // the local DateTime used for the day and week windows and for the stored
                         // times.
@@ -251,7 +251,7 @@ namespace NetworkDetective2Dll
             {
                 ManagementObjectCollection results = searcher.Get();
                 int count = 0;
-                foreach (ManagementObject itemm in results)
+                foreach (ManagementObject item in results)
                 {
                     try
                     {
@@ -260,9 +260,9 @@ namespace NetworkDetective2Dll
                         // howMany slots.
                         if (count >= howMany)
                             break;
-                        string eventMessage = Utility.MyUtility.GetProperty(itemm, "Message", "").Trim();
-                        string eventId = Utility.MyUtility.GetProperty(itemm, "EventIdentifier", "").Trim();
-                        string dmtfTime = Utility.MyUtility.GetProperty(itemm, "TimeWritten", "");
+                        string eventMessage = Utility.MyUtility.GetProperty(item, "Message", "").Trim();
+                        string eventId = Utility.MyUtility.GetProperty(item, "EventIdentifier", "").Trim();
+                        string dmtfTime = Utility.MyUtility.GetProperty(item, "TimeWritten", "");
                         DateTime localTime = ManagementDateTimeConverter.ToDateTime(dmtfTime);
                         string date = localTime.ToShortDateString();
                         // Slashes in the short date become dashes, and carriage returns and line
@@ -324,15 +324,15 @@ namespace NetworkDetective2Dll
             try
             {
                 ManagementObjectCollection results = searcher.Get();
-                foreach (ManagementObject itemm in results)
+                foreach (ManagementObject item in results)
                 {
                     try
                     {
-                        string eventMessage = Utility.MyUtility.GetProperty(itemm, "Message", "").Trim();
-                        string eventId = Utility.MyUtility.GetProperty(itemm, "EventIdentifier", "").Trim();
-                        string dmtfTime = Utility.MyUtility.GetProperty(itemm, "TimeWritten", "");
-                        string type = Utility.MyUtility.GetProperty(itemm, "Type", "");
-                        string sourceName = Utility.MyUtility.GetProperty(itemm, "SourceName", "");
+                        string eventMessage = Utility.MyUtility.GetProperty(item, "Message", "").Trim();
+                        string eventId = Utility.MyUtility.GetProperty(item, "EventIdentifier", "").Trim();
+                        string dmtfTime = Utility.MyUtility.GetProperty(item, "TimeWritten", "");
+                        string type = Utility.MyUtility.GetProperty(item, "Type", "");
+                        string sourceName = Utility.MyUtility.GetProperty(item, "SourceName", "");
                         DateTime localTime = ManagementDateTimeConverter.ToDateTime(dmtfTime);
                         string date = localTime.ToShortDateString();
                         date = date.Replace('/', '-');
@@ -482,7 +482,7 @@ namespace NetworkDetective2Dll
         public bool GetData(string host, int port, string domain)
         {
             ResetResults();
-            bool outer = false;
+            bool gotAnswer = false;
             HashSet<string> queried = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             string theHost = host;
             domainAskedFor = domain;
@@ -520,7 +520,7 @@ namespace NetworkDetective2Dll
                     }
                 }
                 result += buf;
-                outer = true;
+                gotAnswer = true;
                 // The next host is the text between 'Whois Server: ' and the following line feed.
                 // The length check below ends the chain when that label is absent or the value is
                 // blank.
@@ -530,7 +530,7 @@ namespace NetworkDetective2Dll
                     break;
                 }
             }
-            return outer;
+            return gotAnswer;
         }
 
         public void BuildWhoIsList()

@@ -220,8 +220,8 @@ namespace NetworkDetective2Dll
                     for (; x < gets; x++)
                         d = wc.DownloadData(url);
                     sw.Stop();
-                    double sec = sw.Elapsed.TotalMilliseconds / gets;
-                    returnTime = (int)Math.Round(sec, 0);
+                    double msPerGet = sw.Elapsed.TotalMilliseconds / gets;
+                    returnTime = (int)Math.Round(msPerGet, 0);
                 }
 
             }

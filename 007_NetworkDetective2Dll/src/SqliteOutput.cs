@@ -905,23 +905,21 @@ namespace NetworkDetective2Dll
           log.Write("ExternalDomainToDatabase(): Row not added to externalDomains table.");
         else
         {
-          // Despite its name, this variable holds the new external-domain row id, which becomes
-          // externalDomainId below.
-          int scanRecordId = -1;
-          error = db.GetLastInsertedRowId(ref scanRecordId);
+          int externalDomainId = -1;
+          error = db.GetLastInsertedRowId(ref externalDomainId);
           if (error != "")
           {
             log.Write("ExternalDomainToDatabase(): " + error);
             return;
           }
-          if (scanRecordId < 1)
+          if (externalDomainId < 1)
           {
             log.Write("ExternalDomainToDatabase(): Failed to get external domain id from database.");
             return;
           }
 
           foreach (MyDnsRec dr in mxList)
-            ObjectToDatabase(db, "mxRecords", dr, "externalDomainId", scanRecordId);
+            ObjectToDatabase(db, "mxRecords", dr, "externalDomainId", externalDomainId);
         }
       }
       catch (Exception ex)
