@@ -59,10 +59,10 @@ namespace SecurityDetectiveDll
 					root.AppendChild(sub);
 					// The overload without a path delegates the whole subtree to PolicyChecker.
 					PolicyBuilder(sw,ref xmlDoc,sub);
-				} catch(Exception gratz)
+				} catch(Exception ex)
 				{
-					OutputXml.NdfLog(gratz.ToString(),0,true,true);
-					sw.WriteLine(gratz.ToString());
+					OutputXml.NdfLog(ex.ToString(),0,true,true);
+					sw.WriteLine(ex.ToString());
 				}
 
 				sw.WriteLine(""+(i++)+") Recursed through Risk Management/Internet Options/Security Settings");

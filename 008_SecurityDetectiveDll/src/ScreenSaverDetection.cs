@@ -27,11 +27,10 @@ namespace SecurityDetectiveDll
         {
 			try
 			{
-				string systemname = Environment.MachineName;
 				// Opens this machine's HKEY_CURRENT_USER directly; the remote registry API needs the
 				// Remote Registry service, which Mono's registry does not offer.
-				RegistryKey remoteLocal = Registry.CurrentUser;
-				RegistryKey controlKey = remoteLocal.OpenSubKey(@"Control Panel\Desktop",
+				RegistryKey currentUser = Registry.CurrentUser;
+				RegistryKey controlKey = currentUser.OpenSubKey(@"Control Panel\Desktop",
 					false);
 
 				// Values are kept as the stored text, e.g. a timeout of "600", without conversion.
@@ -40,7 +39,7 @@ namespace SecurityDetectiveDll
 				scrnsaveExe = GetCleanValue(controlKey, "SCRNSAVE.EXE");
 
 				controlKey.Close();
-				remoteLocal.Close();
+				currentUser.Close();
 			}
 			catch (Exception ex)
 			{

@@ -168,10 +168,10 @@ namespace SecurityDetectiveDll
                 // This callback applies process-wide, including to the URL tests, and accepts a
                 // server certificate only when there are no SSL policy errors.
                 System.Net.ServicePointManager.ServerCertificateValidationCallback =
-                    delegate(object e, System.Security.Cryptography.X509Certificates.X509Certificate i, System.Security.Cryptography.X509Certificates.X509Chain m,
-                        System.Net.Security.SslPolicyErrors n)
+                    delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain,
+                        System.Net.Security.SslPolicyErrors sslPolicyErrors)
                     {
-                        return n == System.Net.Security.SslPolicyErrors.None;
+                        return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
                     };
 
                 wrapItUp = false;
@@ -475,8 +475,6 @@ namespace SecurityDetectiveDll
                     if (tvalue2 > 0)
                         urlThreads = tvalue2;
 
-                    List<string> tarr1 = new List<string>();
-
                     string tQuickRead = MyUtility.ArgGetString(argList, "-urls", "");
 
                     // A non-empty -urls replaces the defaults; -customurls entries, or those from
@@ -720,7 +718,7 @@ namespace SecurityDetectiveDll
                 // compared.
                 string[] arr = x.Split('|');
 
-                string tl1 = arr[0];
+                string location = arr[0];
                 string cat = "EN";
                 if (arr.Length > 1)
                 {
@@ -734,20 +732,20 @@ namespace SecurityDetectiveDll
                     (skipwebmail && cat == "WM") ||
                     (skipshareware && cat == "SW"))
                 {
-                    log.Write("Skipping URL: "+ tl1, 3, true, true);
+                    log.Write("Skipping URL: "+ location, 3, true, true);
                     continue;
                 }
                    
 
-                if (!tl1.StartsWith("http://") && !tl1.StartsWith("https://"))
-                    tl1 = "http://" + tl1;
+                if (!location.StartsWith("http://") && !location.StartsWith("https://"))
+                    location = "http://" + location;
 
-                if (!tempList.Contains(tl1))
+                if (!tempList.Contains(location))
                 {
-                    tempList.Add(tl1);
+                    tempList.Add(location);
 
                     Url newU = new Url();
-                    newU.location = tl1;
+                    newU.location = location;
                     newU.category = cat;
 
                     urlList.Add(newU);

@@ -319,16 +319,16 @@ namespace SecurityDetectiveDll
 			//---------Add all of the ports to check to the queue -------------
 			foreach (int port in SecurityDetective.outboundTcpList)
 			{
-				string protocol = port + " / TCP";
-				if (!_portsToCheck.Contains(protocol))
-					_portsToCheck.Add(protocol);
+				string portEntry = port + " / TCP";
+				if (!_portsToCheck.Contains(portEntry))
+					_portsToCheck.Add(portEntry);
 			}
 
 			foreach (int port in SecurityDetective.outboundUdpList)
 			{
-				string protocol = port + " / UDP";
-				if (!_portsToCheck.Contains(protocol))
-					_portsToCheck.Add(protocol);
+				string portEntry = port + " / UDP";
+				if (!_portsToCheck.Contains(portEntry))
+					_portsToCheck.Add(portEntry);
 			}
 
 			//--------------------------------
