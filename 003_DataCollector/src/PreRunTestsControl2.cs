@@ -674,11 +674,9 @@ namespace DataCollector
             string start = items[0].Trim();
             string end = items[1].Trim();
 
-            IPAddress ipaddr = new IPAddress(1);
-            ipaddr = IPAddress.Parse(start);
+            IPAddress ipaddr = IPAddress.Parse(start);
 
-            IPAddress ipaddr2 = new IPAddress(1);
-            ipaddr2 = IPAddress.Parse(end);
+            IPAddress ipaddr2 = IPAddress.Parse(end);
 
             startIp = NetUtilities.IpToUint(ipaddr.GetAddressBytes());
             endIp = NetUtilities.IpToUint(ipaddr2.GetAddressBytes());

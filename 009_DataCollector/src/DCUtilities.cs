@@ -18,11 +18,11 @@ namespace DataCollector
     {
         /// <summary>
         /// Returns true only when the last Win32_ComputerSystem instance reports DomainRole "4" or
-        /// "5". A failed, timed-out or empty query leaves dcorm empty and gives false.
+        /// "5". A failed, timed-out or empty query leaves domainRole empty and gives false.
         /// </summary>
         public static bool CheckIfDomainController()
         {
-            string dcorm = "";
+            string domainRole = "";
 
             try
             {
@@ -30,14 +30,14 @@ namespace DataCollector
                 win32CompObj.Options.Timeout = new TimeSpan(0, 0, 10); // 10 seconds
                 foreach (ManagementObject queryObj in win32CompObj.Get())
                 {
-                    dcorm = queryObj["DomainRole"].ToString();
+                    domainRole = queryObj["DomainRole"].ToString();
                 }
             }
             catch
             {
             }
 
-            if (dcorm == "4" || dcorm == "5")
+            if (domainRole == "4" || domainRole == "5")
             {
                 return true;
             }

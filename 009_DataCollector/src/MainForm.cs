@@ -690,15 +690,14 @@ namespace DataCollector
                 wizardRunPanel.Visible = true;
                 SetNextButtonText("Start");
 
-                // Builds the default output name. The sdc value here comes from the two network
-                // scan boxes (ndcChecked or sdcNetChecked), not from sdcChecked, and it selects
-                // the domain-based name.
+                // Builds the default output name. networkScan comes from the two network scan
+                // boxes (ndcChecked or sdcNetChecked) and selects the domain-based name.
                 bool ndc = scanTypeScreen.ndcChecked;
 
-                bool sdc = false;
+                bool networkScan = false;
 
                 if (scanTypeScreen.ndcChecked == true || scanTypeScreen.sdcNetChecked == true)
-                    sdc = true;
+                    networkScan = true;
 
                 DateTime dt = DateTime.Now;
                 string d = String.Format("{0:yyyyMMdd}", dt);
@@ -711,7 +710,7 @@ namespace DataCollector
                 // first selected domain, or use "nodomain" when the credentials screen reports no
                 // domain.
                 string outputBase = "NetworkDetective-nodomain-" + d + ".zip";
-                if (ndc || sdc)
+                if (ndc || networkScan)
                 {
                     if (useAdvDomainScreen == true)
                     {
@@ -741,7 +740,7 @@ namespace DataCollector
                     catch { }
                 }
 
-                runScreen.SetButtonsAndOutput(ndc, sdc, outputPath, outputBase, advancedDomainsScreen.GetOuFilter());
+                runScreen.SetButtonsAndOutput(ndc, networkScan, outputPath, outputBase, advancedDomainsScreen.GetOuFilter());
                 runScreen.Visible = true;
             }
             else if (selectedOption.Text == "Collection Progress")
@@ -1513,9 +1512,8 @@ namespace DataCollector
                     mSQLiteDB.Open();
 
                     int rowCount = 0;
-                    DataTable dt = new DataTable();
-                    string whole = mSQLiteDB.GetCountFromTable("computers", "", ref rowCount);
-                    if (whole == "" && rowCount > 0)
+                    string err = mSQLiteDB.GetCountFromTable("computers", "", ref rowCount);
+                    if (err == "" && rowCount > 0)
                         ndcError = false;
 
                     mSQLiteDB.Close();
@@ -1533,9 +1531,8 @@ namespace DataCollector
                     mSQLiteDB.Open();
 
                     int rowCount = 0;
-                    DataTable dt = new DataTable();
-                    string whole = mSQLiteDB.GetCountFromTable("computers", "", ref rowCount);
-                    if (whole == "" && rowCount > 0)
+                    string err = mSQLiteDB.GetCountFromTable("computers", "", ref rowCount);
+                    if (err == "" && rowCount > 0)
                         ldcError = false;
 
                     mSQLiteDB.Close();

@@ -80,22 +80,22 @@ namespace hipaadc
             System.Threading.Thread.Sleep(2000);
             // Each flag records whether that thread's finish message has already been printed, so
             // each message prints only once.
-            bool ldc = false;
-            bool sdc = false;
+            bool ldcReported = false;
+            bool sdcReported = false;
             while (ldcThread.IsAlive || sdcThread.IsAlive)
             {
-                if (!ldcThread.IsAlive && !ldc)
+                if (!ldcThread.IsAlive && !ldcReported)
                 {
-                    ldc = true;
+                    ldcReported = true;
                     System.Console.WriteLine("Local data collection thread finished.");
-                    if (!sdc)
+                    if (!sdcReported)
                         System.Console.WriteLine("Waiting on security thread to finish...");
                 }
-                if (!sdcThread.IsAlive && !sdc)
+                if (!sdcThread.IsAlive && !sdcReported)
                 {
-                    sdc = true;
+                    sdcReported = true;
                     System.Console.WriteLine("Security data collection thread finished.");
-                    if (!ldc)
+                    if (!ldcReported)
                         System.Console.WriteLine("Waiting on local data collection thread to finish...");
                 }
                 // Re-checks both threads every half second until neither is alive.
@@ -103,9 +103,9 @@ namespace hipaadc
             }
             // If both threads end before the first check, for example during the two-second sleep,
             // the loop body never runs and these lines print both messages.
-            if (!ldc)
+            if (!ldcReported)
                 System.Console.WriteLine("Local data collection thread finished.");
-            if (!sdc)
+            if (!sdcReported)
                 System.Console.WriteLine("Security data collection thread finished.");
             //take all 3 outbases and zip them into one .hdf
             //(hipaa data format)

@@ -341,8 +341,8 @@ namespace DataCollector.Screens {
             try {
                 // Reads the Workgroup property of this machine's Win32_ComputerSystem WMI
                 // instance; a WMI failure or a null value falls through to the default below.
-                ManagementObject os = new ManagementObject(string.Format("Win32_ComputerSystem.Name='{0}'", Environment.MachineName));
-                object prop = os["Workgroup"];
+                ManagementObject computerSystem = new ManagementObject(string.Format("Win32_ComputerSystem.Name='{0}'", Environment.MachineName));
+                object prop = computerSystem["Workgroup"];
                 if (prop != null) return prop.ToString().Trim();
             } catch { }
             #endregion
