@@ -477,7 +477,7 @@ namespace NetworkDetective2Dll
         /// Queries host for domain, then follows referrals. Each answer is appended to result, and
         /// its 'Whois Server: ' line, if any, names the next host to ask. The loop ends on
         /// cancellation, on a failed lookup, or when no next host of at least three characters is
-        /// found. Returns whether any answer was added to result.
+        /// found that has not been asked already. Returns whether any answer was added to result.
         /// </summary>
         public bool GetData(string host, int port, string domain)
         {

@@ -29,8 +29,8 @@ namespace SecurityDetectiveDll
         public static string protocol = "1.0";
 
         /// <summary>
-        /// Set by StopEverything and cleared when Run starts. PortCheckThread polls it and
-        /// returns at once when it is set, without signalling its done event.
+        /// Set by StopEverything and cleared when Run starts. The port and URL workers poll it and
+        /// stop at once when it is set, signalling their done events.
         /// </summary>
         public static bool cancelCollection = false;
         /// <summary>
