@@ -162,10 +162,6 @@ namespace DataCollector
         /// </summary>
         private bool movingBackwards = false;
         private int lcdProgress = 0;
-        /// <summary>
-        /// Set by SaveRuntimeSettingToFile when the options file was written.
-        /// </summary>
-        private bool runtimeSettingsSaved = false;
 
         private AdvancedForm advancedForm;
         private PreTestForm preTestForm;
@@ -999,10 +995,9 @@ namespace DataCollector
             sdfFlags.Clear();
 
             // let's just save the runtime settings for debugging
-            SaveRuntimeSettingToFile("run.ndp");
             // Without the file the collectors would read a stale or missing one, so none starts
             // and the timer ends the run as cancelled.
-            if (!runtimeSettingsSaved)
+            if (!SaveRuntimeSettingToFile("run.ndp"))
             {
                 cancelCollection = true;
                 CollectionManager.StartCollections(false, false, false, "run.ndp", runScreen.comment, forHipaa);
@@ -1313,11 +1308,11 @@ namespace DataCollector
         /// network switches, the same for SDC, then "# GUI START" … "# GUI END" with the scan-type
         /// and advanced-form choices. Each switch and each value is a line of its own, which
         /// LoadSettingFromFile relies on when it splits by line. A failed runScreen check leaves the
-        /// file unwritten; any other failure is reported in a message box.
+        /// file unwritten; any other failure is reported in a message box. Returns whether the file
+        /// was written.
         /// </summary>
-        public void SaveRuntimeSettingToFile(string filename)
+        public bool SaveRuntimeSettingToFile(string filename)
         {
-            runtimeSettingsSaved = false;
             try
             {
                 // Setting the current directory first makes a relative name such as run.ndp land
@@ -1325,7 +1320,7 @@ namespace DataCollector
                 Directory.SetCurrentDirectory(NdSettings.cwd);
 
                 if (!runScreen.ValidateControls())
-                    return;
+                    return false;
                 // a scan type unticked since an earlier save leaves no section behind
                 ndfFlags.Clear();
                 sdfFlags.Clear();
@@ -1366,11 +1361,12 @@ namespace DataCollector
                 lines.Add("# GUI END");
 
                 File.WriteAllLines(filename, lines.ToArray());
-                runtimeSettingsSaved = true;
+                return true;
             }
             catch (Exception ex)
             {
                 ShowError("Network Detective", ex.Message);
+                return false;
             }
         }
 
