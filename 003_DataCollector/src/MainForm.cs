@@ -1398,7 +1398,7 @@ namespace DataCollector
 
         private void versionLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            VersionCheck.VersionCheckForm vcForm = new VersionCheck.VersionCheckForm("Network Detective Data Collector - Version Check", "http://updates.example/download/NetworkDetectiveNdSettings.txt", "http://updates.example/download/NetworkDetectiveNdSettings.exe", Version.version, ipCountForWarning);
+            VersionCheck.VersionCheckForm vcForm = new VersionCheck.VersionCheckForm("Network Detective Data Collector - Version Check", "https://updates.example/download/NetworkDetectiveNdSettings.txt", "https://updates.example/download/NetworkDetectiveNdSettings.exe", Version.version, ipCountForWarning);
             vcForm.ShowDialog();
         }
 

@@ -1380,17 +1380,17 @@ namespace DataCollector
 
             if (forXpMigration == true)
             {
-                form = new VersionCheckForm("XP Migration Data Collector - Version Check", "http://www.collector-updates.example/download/nd/xpma/XPMigrationDataCollector.txt", "http://www.collector-updates.example/download/nd/xpma/XPMigrationDataCollector.exe", Version.version, ipCountForWarning);
+                form = new VersionCheckForm("XP Migration Data Collector - Version Check", "https://www.collector-updates.example/download/nd/xpma/XPMigrationDataCollector.txt", "https://www.collector-updates.example/download/nd/xpma/XPMigrationDataCollector.exe", Version.version, ipCountForWarning);
                 form.ShowDialog();
             }
             else if (forHipaa == true)
             {
-                form = new VersionCheckForm("HIPAA Data Collector - Version Check", "http://www.collector-updates.example/download/HIPAADataCollector.txt", "http://www.collector-updates.example/download/HIPAADataCollector.exe", Version.version, ipCountForWarning);
+                form = new VersionCheckForm("HIPAA Data Collector - Version Check", "https://www.collector-updates.example/download/HIPAADataCollector.txt", "https://www.collector-updates.example/download/HIPAADataCollector.exe", Version.version, ipCountForWarning);
                 form.ShowDialog();
             }
             else
             {
-                form = new VersionCheckForm("Network Detective Data Collector - Version Check", "http://www.collector-updates.example/download/NetworkDetectiveDataCollector.txt", "http://www.collector-updates.example/download/NetworkDetectiveDataCollector.exe", Version.version, ipCountForWarning);
+                form = new VersionCheckForm("Network Detective Data Collector - Version Check", "https://www.collector-updates.example/download/NetworkDetectiveDataCollector.txt", "https://www.collector-updates.example/download/NetworkDetectiveDataCollector.exe", Version.version, ipCountForWarning);
                 form.ShowDialog();
             }
         }
