@@ -171,7 +171,7 @@ public static List<MyDomain> GetDomainsAndOus(string user, string pwd, string dc
             // with an empty or partial ouList, when GetOUsAndContainers hits an error it swallows.
             domainList.Add(netDomain);
 
-            GetOUsAndContainers(ldapDomainRoot, netDomain, firstLevelOnly, includeAdv);
+            GetOUsAndContainers(ldapDomainRoot, user, pwd, netDomain, firstLevelOnly, includeAdv);
             // A parent path such as "East" sorts ahead of "East/Sales" because it is a prefix of
             // that path.
             netDomain.ouList.Sort();
@@ -190,14 +190,14 @@ public static List<MyDomain> GetDomainsAndOus(string user, string pwd, string dc
     //////////////////////////////////////////////////////////////////////
     /// get ou list
     //////////////////////////////////////////////////////////////////////
-    public static void GetOUsAndContainers(string ldapServer, MyDomain domain, bool firstLevelOnly, bool includeAdv)
+    public static void GetOUsAndContainers(string ldapServer, string user, string pwd, MyDomain domain, bool firstLevelOnly, bool includeAdv)
     {
         // Appends one path to domain.ouList for each organizational unit, builtinDomain or
-        // container under ldapServer. A failed bind or search ends silently, keeping whatever was
-        // already added.
+        // container under ldapServer, bound as user when one is given. A failed bind or search
+        // ends silently, keeping whatever was already added.
         try
         {
-            DirectoryEntry root = new DirectoryEntry(ldapServer);
+            DirectoryEntry root = user == "" ? new DirectoryEntry(ldapServer) : new DirectoryEntry(ldapServer, user, pwd, AuthenticationTypes.Secure);
             DirectorySearcher searcher = new DirectorySearcher(root);
             searcher.Filter = "(|(objectClass=organizationalUnit) (objectClass=builtinDomain) (objectClass=container))";
             if (firstLevelOnly)
