@@ -104,9 +104,11 @@ namespace NetworkDetective2Dll
             int connectionTimeout = 30;
             try
             {
-                SqlConnection con = new
+                // Disposed when the block ends, also on an exception, which hands the connection back.
+                using (SqlConnection con = new
                    SqlConnection("Data Source=" + server +
-                   ";Integrated Security=SSPI;Persist Security Info=True;Enlist=False;Pooling=True;Min Pool Size=50;Max Pool Size=500;timeout=" + connectionTimeout);
+                   ";Integrated Security=SSPI;Persist Security Info=True;Enlist=False;Pooling=True;Min Pool Size=50;Max Pool Size=500;timeout=" + connectionTimeout))
+                {
                 con.Open();
                 SqlCommand cmd = new SqlCommand();
                 cmd.Connection = con;
@@ -133,7 +135,7 @@ namespace NetworkDetective2Dll
                     jobs.Add(rdr.GetString(0));
                 }
                 rdr.Close();
-
+                }
             }
             catch (Exception)
             {
