@@ -351,7 +351,8 @@ namespace DataCollector
         #region active directory thread
         /// <summary>
         /// Plain domain filter: names are stored in lower case to match the lower-cased dnsroot in
-        /// AdThread. Both overloads clear the other list, so only one filter mode is ever active.
+        /// AdThread. Both overloads clear the other list, so only one filter mode is ever active;
+        /// this one also drops the OU list an earlier OU-filtered scan left.
         /// </summary>
         public void UpdateValues(string user, string pwd, bool skipDc, bool allDomains, List<string> selectedDomains)
         {
@@ -361,6 +362,7 @@ namespace DataCollector
             doAllDomains = allDomains;
             advDomainList.Clear();
             domainList.Clear();
+            wantedOuList = new List<string>();
 
             foreach (string str in selectedDomains) domainList.Add(str.ToLower());
         }

@@ -23,6 +23,11 @@ namespace Tests
                 Assert.True(PreRunTestsControl.WantedOu("CN=PC2,OU=Desk,OU=Staff,DC=corp,DC=example"));
                 Assert.False(PreRunTestsControl.WantedOu("CN=PC3,OU=West,OU=Sales,DC=corp,DC=example"));
                 Assert.False(PreRunTestsControl.WantedOu("CN=PC4,OU=Staffing,DC=corp,DC=example"));
+
+                // Plain domain filtering after that OU-filtered scan keeps every computer again.
+                using (PreRunTestsControl tests = new PreRunTestsControl(new ToolStripStatusLabel()))
+                    tests.UpdateValues("", "", false, true, new List<string>());
+                Assert.True(PreRunTestsControl.WantedOu("CN=PC3,OU=West,OU=Sales,DC=corp,DC=example"));
             }
             finally { list.SetValue(null, new List<string>()); }
         }
