@@ -103,32 +103,22 @@ namespace Utility
                 {
                     foreach (MyZipItem item in theItems)
                     {
-                        try
-                        {
-                            outFile = tmpDir + "\\" + item.zipname;
+                        outFile = tmpDir + "\\" + item.zipname;
 
-                            // The copy in tmpDir is added rather than the original, under the
-                            // folder computed earlier. If adding one file throws, only that file
-                            // is skipped and the rest still go into the archive.
-                            zipout.AddFile(outFile, item.zippath);
-                        }
-                        catch
-                        {
-                            //didnt work
-                        }
+                        // The copy in tmpDir is added rather than the original, under the
+                        // folder computed earlier.
+                        zipout.AddFile(outFile, item.zippath);
                     }
 
-                    // Any failure while creating or saving the archive is swallowed, and the
-                    // scratch folder is still removed afterwards.
                     zipout.Save();
                 }
             }
-            catch
+            finally
             {
-                //didnt work
+                // A failure to add a file or to save the archive reaches the caller, once the
+                // scratch folder is removed.
+                MyUtility.RemoveDir(tmpDir);
             }
-
-            MyUtility.RemoveDir(tmpDir);
         }
 
         public static void Extract(string ziparchive, string outdir)

@@ -337,8 +337,8 @@ namespace DataCollector {
 
             Utility.Zip.Compress(abFolderFileName, sources, "ziptmp");
             // Only the network file is removed, and only once the archive holds it (Compress
-            // deletes an old archive first and swallows its errors); the local .cdf, .sdf and
-            // .wdf files are left in place.
+            // deletes an old archive first and throws when the new one cannot be written); the
+            // local .cdf, .sdf and .wdf files are left in place.
             if (File.Exists(abFolderFileName)) File.Delete(ndfName);
         } // method: FinalZipAndCopy
 

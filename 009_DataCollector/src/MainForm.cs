@@ -884,8 +884,13 @@ namespace DataCollector
                     if (cancelCollection == false)
                     {
                         CheckForCollectionErrors();
-                        CollectionManager.FinalZipAndCopy(runScreen.outfolder, runScreen.outfile, localName, scanTypeScreen.ndcChecked || scanTypeScreen.sdcNetChecked,
-                        scanTypeScreen.ldcChecked, scanTypeScreen.sdcChecked, forHipaa);
+                        // An archive that cannot be written is reported before Finish.
+                        try
+                        {
+                            CollectionManager.FinalZipAndCopy(runScreen.outfolder, runScreen.outfile, localName, scanTypeScreen.ndcChecked || scanTypeScreen.sdcNetChecked,
+                            scanTypeScreen.ldcChecked, scanTypeScreen.sdcChecked, forHipaa);
+                        }
+                        catch (Exception ex) { ShowError("Network Detective", ex.Message); }
                     }
                     screenIndex++;
                     SetScreen();
@@ -919,8 +924,12 @@ namespace DataCollector
                 if (cancelCollection == false && wrapItUp == false)
                 {
                     CheckForCollectionErrors();
-                    CollectionManager.FinalZipAndCopy(runScreen.outfolder, runScreen.outfile, localName, scanTypeScreen.ndcChecked || scanTypeScreen.sdcNetChecked,
-                        scanTypeScreen.ldcChecked, scanTypeScreen.sdcChecked, forHipaa);
+                    try
+                    {
+                        CollectionManager.FinalZipAndCopy(runScreen.outfolder, runScreen.outfile, localName, scanTypeScreen.ndcChecked || scanTypeScreen.sdcNetChecked,
+                            scanTypeScreen.ldcChecked, scanTypeScreen.sdcChecked, forHipaa);
+                    }
+                    catch (Exception ex) { ShowError("Network Detective", ex.Message); }
                 }
                 // On wrap-up the index stays on Collection Progress, so SetScreen shows the
                 // wrap-up screen instead of advancing.

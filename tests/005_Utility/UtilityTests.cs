@@ -93,6 +93,9 @@ namespace Tests
             Assert.False(Directory.Exists(tmp));
             Assert.Equal("alpha2", Encoding.UTF8.GetString(Zip.Read(archive + ".zip", "A.TXT")));
             Assert.Null(Zip.Read(archive + ".zip", "b.sdf"));
+            // An archive that cannot be written (its folder is gone) is an error, not a silent miss.
+            Assert.ThrowsAny<Exception>(() => Zip.Compress(Path.Combine(root, "gone", "out.zip"), new List<string> { Path.Combine(root, "a.txt") }, tmp));
+            Assert.False(Directory.Exists(tmp));
 
             string outdir = Path.Combine(root, "x");
             Zip.Extract(archive + ".zip", outdir);
