@@ -104,7 +104,7 @@ namespace Tests
             run.AddFlags(written);
             Assert.Equal(L("-outdir", dir, "-outbase", "scan1"), written);
 
-            // Missing updates only go with MBSA; skipping WhoIs drops the external domains.
+            // Missing updates only go with MBSA; skipping WhoIs drops the external domains, not the SNMP communities.
             MbsaScreen mbsa = new MbsaScreen(mainForm);
             mbsa.LoadSettings(L("-updates"));
             ExternalDomainsScreen domains = new ExternalDomainsScreen(mainForm);
@@ -113,8 +113,9 @@ namespace Tests
             written.Clear();
             mbsa.AddFlags(written);
             domains.AddFlags(written);
+            new SnmpScreen(mainForm).AddFlags(written);
             NdSettings.skipWhoIs = false;
-            Assert.Empty(written);
+            Assert.Equal(L("-snmp", "public"), written);
 
             // Domains and OUs chosen in the tree come back as -adous after the screen's check.
             AdvancedDomainsScreen ad = new AdvancedDomainsScreen(mainForm);

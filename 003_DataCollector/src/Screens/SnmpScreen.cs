@@ -29,8 +29,6 @@ namespace DataCollector.Screens
         /// </summary>
         public void AddFlags(List<string> flags)
         {
-            if (NdSettings.skipWhoIs) { return; }
-
             string strings = "";
             foreach (DataGridViewRow row in dgv.Rows)
             {
