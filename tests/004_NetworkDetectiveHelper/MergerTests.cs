@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.IO;
 using System.Reflection;
@@ -83,6 +84,11 @@ namespace Tests
             // left by an earlier Merge Now that was answered No
             form.skipListFiles.Add("PC4.cdf");
             BindingFlags nonPublic = BindingFlags.NonPublic | BindingFlags.Instance;
+            // PC2 into the custom domain, typed as the existing domain's name in other case
+            DataGridView grid = (DataGridView)typeof(MergerMainForm).GetField("cdfDataGridView", nonPublic).GetValue(form);
+            Assert.Equal("PC2", grid.Rows[1].Cells["ComputerColumn"].Value);
+            grid.Rows[1].Cells["MergeColumn"].Value = "CUSTOM";
+            ((TextBox)typeof(MergerMainForm).GetField("customTextBox", nonPublic).GetValue(form)).Text = "CORP";
             typeof(MergerMainForm).GetMethod("mergeButton_Click", nonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
             for (int i = 0; i < 600 && form.DialogResult == DialogResult.None; i++)
             {
@@ -105,6 +111,7 @@ namespace Tests
             Assert.Equal("", SqliteHelper.ExtractS3DB(Path.Combine(dir, "out", "net.ndf"), Path.Combine(dir, "out"), ref s3db));
             SQLiteDatabase db = SqliteHelper.OpenDatabase(Path.Combine(dir, "out", s3db));
             Assert.NotNull(db);
+            Assert.Equal(new[] { "Corp" }, Rows(db, "select name from domains"));
             Assert.Equal(new[] { "1|PC1|1|5|Windows 10|", "2|PC2|1|-1|Windows 11|", "3|PC4|1|-1||", "4|MAC1|1|-1||Apple" },
                 Rows(db, "select id, name, domainId, scanRecordId, caption, manufacturer from computers order by id"));
             Assert.Equal(new[] { "4|Ethernet|en0|10.0.0.5", "4|AirPort|en1|" }, Rows(db, "select computerId, type, bsdDeviceName, ipV4Addresses from macOsNics order by id"));
@@ -115,6 +122,47 @@ namespace Tests
                 Rows(db, "select s.computerId, s.name, t.name as trustee from shares s join sharesTrustees t on t.shareId = s.id order by s.name"));
             Assert.NotEqual(new[] { "old" }, Rows(db, "select value from collectionDetails where property = 'guid'"));
             db.Close();
+        }
+
+        [Fact]
+        public void ClosingDuringTheMergeKeepsTheCdfsNotMergedAtTheRoot()
+        {
+            string ndz = Path.Combine(dir, "stopped.zip");
+            using (ZipFile z = new ZipFile(ndz))
+            {
+                z.AddFile(Pack("net.ndf", "insert into domains (name, isWorkgroup) values ('Corp', 'False')"), "");
+                z.AddFile(Pack("PC1.cdf", "insert into computers (name, localDomain) values ('PC1', 'corp')"), "");
+                z.AddFile(Pack("PC2.cdf", "insert into computers (name, localDomain) values ('PC2', 'corp')"), "");
+                z.Save();
+            }
+            MergerMainForm form = new MergerMainForm(ndz, Path.Combine(dir, "tmp"));
+            BindingFlags nonPublic = BindingFlags.NonPublic | BindingFlags.Instance;
+            FieldInfo merged = typeof(MergerMainForm).GetField("_computersMerged", nonPublic);
+            BackgroundWorker worker = (BackgroundWorker)typeof(MergerMainForm).GetField("backgroundWorker1", nonPublic).GetValue(form);
+            // As the dialog runs: Merge Now, then Close while the worker pauses after the first computer
+            System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 5 };
+            closer.Tick += delegate
+            {
+                if ((int)merged.GetValue(form) == 0) return;
+                closer.Stop();
+                typeof(MergerMainForm).GetMethod("closeButton_Click", nonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
+            };
+            form.Shown += delegate
+            {
+                typeof(MergerMainForm).GetMethod("mergeButton_Click", nonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
+                closer.Start();
+            };
+            Assert.Equal(DialogResult.Cancel, form.ShowDialog());
+            for (int i = 0; i < 600 && worker.IsBusy; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+
+            List<string> entries = new List<string>();
+            using (ZipFile z = ZipFile.Read(ndz)) foreach (ZipEntry e in z) entries.Add(e.FileName);
+            entries.Sort(StringComparer.Ordinal);
+            Assert.Equal(new[] { "PC2.cdf", "mergedCdfs/PC1.cdf", "net.ndf" }, entries);
         }
     }
 }

@@ -276,10 +276,10 @@ namespace NetworkDetectiveHelper.Merger
                     if (action == "CUSTOM") _createCustomDomain = true;
                 }
             }
-            // ContainsKey is case-sensitive and the typed name is upper-cased here. For example,
-            // with a stored key "CORP" and typed text "corp", no new domain is created and CUSTOM
-            // rows merge into CORP.
-            if (_createCustomDomain && domains.ContainsKey(_customDomain.ToUpper())) _createCustomDomain = false;
+            // Names are compared without case, as the merge looks them up. For example, with a
+            // stored domain "corp" and typed text "CORP", no new domain is created and CUSTOM rows
+            // merge into corp.
+            if (_createCustomDomain && new List<string>(domains.Keys).Exists(k => k.ToLower() == _customDomain.ToLower())) _createCustomDomain = false;
             // Confirmation only appears when some row is excluded. Answering No returns before the
             // worker starts, so nothing is written.
             if (skipList.Count > 0)
@@ -534,6 +534,7 @@ namespace NetworkDetectiveHelper.Merger
                     if (mergeInto == "CUSTOM") mergeInto = _customDomain;
                     else if (mergeInto == "[Use Workgroup]") mergeInto = userDomain;
                     string computerName = (string)cdfDataGridView.Rows[i].Cells["ComputerColumn"].Value;
+                    int mergedBefore = _computersMerged;
                     if (cdfDataGridView.Rows[i].Tag is string)
                     {
                         string cdfFile = (string)cdfDataGridView.Rows[i].Tag;
@@ -544,17 +545,21 @@ namespace NetworkDetectiveHelper.Merger
                         MacComputer mc = (MacComputer)cdfDataGridView.Rows[i].Tag;
                         MergeMacOsCdfFile(mc, computerName, mergeInto, runDate);
                     }
+                    // A computer that was not merged (its domain has no id, its insert failed, or
+                    // the merge was stopped) keeps its CDF at the archive root, as an excluded one.
+                    if (_computersMerged == mergedBefore) skipListFiles.Add(CdfEntryName(cdfDataGridView.Rows[i].Tag));
                     // There is a 200 ms pause after each computer. _stopNow is checked only after
                     // a computer is done, so cancelling never stops partway through one computer's
                     // updates.
                     Thread.Sleep(200);
                     if (_stopNow)
                     {
+                        for (int j = i + 1; j < cdfDataGridView.Rows.Count; j++) skipListFiles.Add(CdfEntryName(cdfDataGridView.Rows[j].Tag));
                         break;
                     }
                 }
                 // The archive is rebuilt even after a stop, so computers merged before the cancel
-                // are still saved.
+                // are still saved; the CDFs not merged stay at the root.
                 RebuildNdz();
             }
             catch (Exception ex)
@@ -1426,6 +1431,16 @@ namespace NetworkDetectiveHelper.Merger
                 }
                 zip.Save();
             }
+        }
+
+        /// <summary>
+        /// The archive entry name of a grid row's CDF: a Windows row holds the database extracted
+        /// from it (PC1.s3db for PC1.cdf), a Mac row the CDF itself.
+        /// </summary>
+        private static string CdfEntryName(object tag)
+        {
+            if (tag is MacComputer) return Path.GetFileName(((MacComputer)tag).cdfFile);
+            return Path.GetFileName((string)tag).Replace(".s3db", ".cdf");
         }
 
         /// <summary>
