@@ -2252,9 +2252,8 @@ namespace NetworkDetective2Dll
         }
 
         /// <summary>
-        /// Walks the root of each ready fixed or removable drive through DirectorySearch; a drive
-        /// whose volume label matches one already walked is skipped, so only the first drive with a
-        /// given label is searched.
+        /// Walks the root of each ready fixed or removable drive through DirectorySearch, each drive
+        /// once, whatever its volume label.
         /// </summary>
         private void FindHipaaFiles()
         {
@@ -2266,11 +2265,11 @@ namespace NetworkDetective2Dll
             {
                 if (drive.IsReady && (drive.DriveType == DriveType.Fixed || drive.DriveType == DriveType.Removable))
                 {
-                    if (doneDrives.Contains(drive.VolumeLabel)) continue;
+                    if (doneDrives.Contains(drive.Name)) continue;
 
                     DirectorySearch(drive.Name, false);
 
-                    doneDrives.Add(drive.VolumeLabel);
+                    doneDrives.Add(drive.Name);
                 }
             }
         }
