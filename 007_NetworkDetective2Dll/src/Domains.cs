@@ -208,10 +208,11 @@ namespace NetworkDetective2Dll
         {
             // Counters and the AD computer list are reset so that a second call starts clean.
             // domainList is replaced too, so domains from an earlier run drop out of HaveIp and
-            // CreateReportFiles.
+            // CreateReportFiles, and so is the OU filter an earlier run's -adous left.
             computersFinished = 0;
             computersTotal = 0;
             domainList = new List<MyDomain>();
+            wantedOuList = new List<string>();
             NetworkDetective.adComputers = new List<string>();
 
             adUser = NetworkDetective.credsUser;

@@ -30,15 +30,17 @@ namespace Tests
             Run(Dir, "ad", LdapStandIn.Pwd);
         }
 
-        public static void Run(string dir, string outbase, string pwd)
+        public static void Run(string dir, string outbase, string pwd, string adous = "corp.example,headquarters,users,system/policies")
         {
             string old = Directory.GetCurrentDirectory();
             Directory.CreateDirectory(dir);
             // the collector's folder (bin/ for nddc2) holds the schema and dsquery.exe, which Domains starts there
             foreach (string f in new[] { "blank-database.sql", "dsquery.exe" })
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, f), Path.Combine(dir, f));
-            File.WriteAllLines(Path.Combine(dir, outbase + ".ndp"), new[] { "-ad", "-addc", LdapStandIn.Dc, "-credsuser", LdapStandIn.User,
-                "-credspwd", pwd, "-credsdomain", "CORP", "-adous", "corp.example,headquarters,users,system/policies", "-outbase", outbase, "-logfile", outbase + ".log" });
+            List<string> ndp = new List<string> { "-ad", "-addc", LdapStandIn.Dc, "-credsuser", LdapStandIn.User,
+                "-credspwd", pwd, "-credsdomain", "CORP", "-outbase", outbase, "-logfile", outbase + ".log" };
+            if (adous != "") ndp.AddRange(new[] { "-adous", adous });
+            File.WriteAllLines(Path.Combine(dir, outbase + ".ndp"), ndp);
             Environment.SetEnvironmentVariable("WMI_HOSTS_DIR", Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "stubs", "ldap", "wmi-hosts")));
             try { NetworkDetective.Run(new List<string> { "-file", Path.Combine(dir, outbase + ".ndp") }, dir); }
             finally
@@ -104,6 +106,14 @@ namespace Tests
                 run.Column("select distinguishedname from ous where isOU = 'True'"));
             Assert.DoesNotContain("CN=System,DC=corp,DC=example", run.Column("select distinguishedname from ous"));
             Assert.Empty(run.Rows("select * from computers where name in ('DC01', 'WS-BR01', 'svc-backup')"));
+        }
+
+        [Fact]
+        public void ARunWithoutOusAfterAnOuFilteredRunKeepsEveryComputer()
+        {
+            string dir = Path.Combine(run.Dir, "all");
+            AdRun.Run(dir, "all", LdapStandIn.Pwd, "");
+            Assert.NotEmpty(ArchiveDb.Rows(Path.Combine(dir, "all.ndf"), "select * from computers where name = 'WS-BR01'"));
         }
 
         [Fact]
