@@ -37,9 +37,9 @@ namespace Tests
             CollectionManager.FinalZipAndCopy(dir, "scan2", local, false, false, true, true);
             Assert.Equal(new[] { "PC-1.sdf", "PC-1.wdf" }, Entries(Path.Combine(dir, "scan2.hdf")));
 
-            // no archive written (its name is taken by a folder): the .ndf stays
+            // no archive written (its name is taken by a folder): the caller is told, and the .ndf stays
             Directory.CreateDirectory(Path.Combine(dir, "scan3.zip"));
-            CollectionManager.FinalZipAndCopy(dir, "scan3", local, true, false, false, false);
+            Assert.ThrowsAny<Exception>(() => CollectionManager.FinalZipAndCopy(dir, "scan3", local, true, false, false, false));
             Assert.True(File.Exists(Path.Combine(dir, "scan3.ndf")));
         }
 
