@@ -84,10 +84,12 @@ namespace Tests
             // left by an earlier Merge Now that was answered No
             form.skipListFiles.Add("PC4.cdf");
             BindingFlags nonPublic = BindingFlags.NonPublic | BindingFlags.Instance;
-            // PC2 into the custom domain, typed as the existing domain's name in other case
+            // PC2 into the custom domain, typed as the existing domain's name in other case, and PC4
+            // into its workgroup, named as that domain too
             DataGridView grid = (DataGridView)typeof(MergerMainForm).GetField("cdfDataGridView", nonPublic).GetValue(form);
-            Assert.Equal("PC2", grid.Rows[1].Cells["ComputerColumn"].Value);
+            Assert.Equal("PC2|PC4", grid.Rows[1].Cells["ComputerColumn"].Value + "|" + grid.Rows[2].Cells["ComputerColumn"].Value);
             grid.Rows[1].Cells["MergeColumn"].Value = "CUSTOM";
+            grid.Rows[2].Cells["MergeColumn"].Value = "[Use Workgroup]";
             ((TextBox)typeof(MergerMainForm).GetField("customTextBox", nonPublic).GetValue(form)).Text = "CORP";
             typeof(MergerMainForm).GetMethod("mergeButton_Click", nonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
             for (int i = 0; i < 600 && form.DialogResult == DialogResult.None; i++)

@@ -482,8 +482,9 @@ namespace NetworkDetectiveHelper.Merger
                     // above uses "False".
                     if (mergeInto == "[Use Workgroup]")
                     {
-                        //Create Workgroup
-                        if (!domains.ContainsKey(userDomain))
+                        //Create Workgroup (unless a domain of that name exists, in any case, as the
+                        //merge looks names up without case)
+                        if (!new List<string>(domains.Keys).Exists(k => k.ToLower() == userDomain.ToLower()))
                         {
                             var dictionary = new Dictionary<string, string>()
                             {
