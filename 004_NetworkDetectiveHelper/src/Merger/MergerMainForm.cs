@@ -250,24 +250,7 @@ namespace NetworkDetectiveHelper.Merger
                     if (!skipList.Contains(cn))
                     {
                         skipList.Add(cn);
-                        if (cdfDataGridView.Rows[i].Tag is string)
-                        {
-                            string cdfFile = (string)cdfDataGridView.Rows[i].Tag;
-                            string s = Path.GetFileName(cdfFile);
-                            // Turns the extracted s3db name back into a .cdf name so it can match
-                            // the archive entry name in RebuildNdz; for example PC1.s3db becomes
-                            // PC1.cdf.
-                            skipListFiles.Add(s.Replace(".s3db", ".cdf"));
-                        }
-                        else if (cdfDataGridView.Rows[i].Tag is MacComputer)
-                        {
-                            MacComputer mc = (MacComputer)cdfDataGridView.Rows[i].Tag;
-                            string s = Path.GetFileName(mc.cdfFile);
-                            // Mac rows keep the original CDF path on the MacComputer, so its file
-                            // name matches the archive entry directly.
-                            skipListFiles.Add(s);
-                        }
-
+                        skipListFiles.Add(CdfEntryName(cdfDataGridView.Rows[i].Tag));
                     }
                 }
                 else
@@ -1435,8 +1418,9 @@ namespace NetworkDetectiveHelper.Merger
         }
 
         /// <summary>
-        /// The archive entry name of a grid row's CDF: a Windows row holds the database extracted
-        /// from it (PC1.s3db for PC1.cdf), a Mac row the CDF itself.
+        /// The archive entry name of a grid row's CDF, as RebuildNdz matches it: a Windows row holds
+        /// the database extracted from it, whose name is turned back into the .cdf name (PC1.s3db
+        /// becomes PC1.cdf); a Mac row keeps the original CDF path, whose name is the entry's.
         /// </summary>
         private static string CdfEntryName(object tag)
         {
